@@ -1,0 +1,254 @@
+using System;
+using System.IO;
+
+namespace Elnevex.SigNETPro.Presentation.AudioManager
+{
+    /// <summary>
+    /// This class is used to generate the audio file (spc_audio.rec)
+    /// </summary>
+    internal class SpxFileGenerator
+    {
+        private System.IO.BinaryWriter _bWriter;
+        /// <summary>
+        /// Type 1 selects .spx input copied whole; any other value selects .wav input, whose
+        /// 44-byte header is left out of both the length field and the payload.
+        /// </summary>
+        private short _type = 1;
+        private short _FileFormatVer = 1;
+        /// <summary>
+        /// The default limit is replaced by whatever the constructor receives.
+        /// </summary>
+        private int _maxBundleSize = 2000000;
+       
+        #region Constructors
+        /// <summary>
+        /// Constructor to initiatlize maximum bundle size
+        /// </summary>
+        /// <param name="maxBundleSize"></param>
+        public SpxFileGenerator(int maxBundleSize)
+        {
+            _maxBundleSize = maxBundleSize;
+        }
+        #endregion
+
+        #region Methods
+
+        #region public methods
+
+        /// <summary>
+        /// Build audio file with out indexes
+        /// </summary>
+        /// <param name="messageCount"></param>
+        /// <param name="path"></param>
+        /// <returns></returns>
+        public int BuildAudioFile(int messageCount, string path)
+        {
+            System.IO.BinaryReader br;
+            byte[] buffer = null;
+            System.IO.FileInfo fiPrev = null;
+
+            try
+            {
+                // Making a safety measure by creating a backup file 
+                // incase length of file goes wrong
+                // If the new file is too long, the .bak file is copied back to the .rec file
+                fiPrev = new FileInfo(path + "spc_audio.rec");
+                // The backup is taken before the .rec file is truncated by FileMode.Create; if no
+                // .rec file exists yet, CopyTo throws and the method returns 1 without writing
+                // anything.
+                fiPrev.CopyTo(path + "spc_audio.bak", true);
+
+                // Opening the output stream in write mode to write into the new 
+                _bWriter = new BinaryWriter(File.Open(path + "spc_audio.rec", FileMode.Create));
+                // Every header field is a 16-bit value in network (big-endian) byte order; the
+                // bundle starts with the format version, then each message has type, length, index
+                // and payload.
+                short sTemp = System.Net.IPAddress.HostToNetworkOrder(_FileFormatVer);
+                _bWriter.Write(sTemp);
+
+                // Process Audio Files of index 0 till messageCount
+                for (short i = 0; i < messageCount; i++)
+                {
+                    //set the file object as pointer to the wanted file
+                    if (_type == 1)
+                        fiPrev = new FileInfo(path + i.ToString() + ".spx");
+                    else
+                        fiPrev = new FileInfo(path + i.ToString() + ".wav");
+
+
+                    sTemp = System.Net.IPAddress.HostToNetworkOrder(_type); // Type of audio data
+                    _bWriter.Write(sTemp);
+
+                    // File Length
+                    if (_type == 1)
+                        sTemp = System.Net.IPAddress.HostToNetworkOrder((short)fiPrev.Length);
+                    else
+                        sTemp = System.Net.IPAddress.HostToNetworkOrder((short)(fiPrev.Length - 44));
+
+                    _bWriter.Write(sTemp);
+
+                    // Save the index of the message
+                        {
+                            // The index written is the loop counter, so messages are numbered 0 to
+                            // messageCount-1 in the order they are appended.
+                            sTemp = System.Net.IPAddress.HostToNetworkOrder(i);
+                            _bWriter.Write(sTemp);
+                        }
+                    // Now appending file content
+                    if (_type == 1)
+                        br = new BinaryReader(File.Open(path + i.ToString() + ".spx", FileMode.Open));
+                    else
+                        br = new BinaryReader(File.Open(path + i.ToString() + ".wav", FileMode.Open));
+
+                    // The buffer holds the whole source file, so the WAV branch below skips the
+                    // first 44 bytes of it and writes only the rest.
+                    buffer = new byte[fiPrev.Length];
+
+                    if (br.Read(buffer, 0, (int)fiPrev.Length) != fiPrev.Length)
+                    {
+                        // Returning here leaves the writer and reader open and the .rec file
+                        // partly written; the backup is not copied back.
+                        return 1;
+                    }
+                    if (_type == 1)
+                        _bWriter.Write(buffer, 0, buffer.Length);
+                    else
+                        _bWriter.Write(buffer, 44, buffer.Length - 44);
+                    br.Close();
+                }
+                _bWriter.Close();
+
+                // Check the modified file spc_audio.rec. If the length exceeds the specifed length then restore it from the backup
+                fiPrev = new FileInfo(path + "spc_audio.rec");
+                // The size check runs only after the writer is closed, so the length seen includes
+                // every header and payload byte; a bundle over the limit is replaced by the
+                // backup, and the result is 2.
+                if (fiPrev.Length > _maxBundleSize)
+                {
+                    //re-generate spc_audio.rec file from spc_audio.bak for use on Labview
+                    fiPrev = new FileInfo(path + "spc_audio.bak");
+                    fiPrev.CopyTo(path + "spc_audio.rec", true);
+                    //then delete the .bak file
+                    fiPrev = new FileInfo(path + "spc_audio.bak");
+                    fiPrev.Delete();
+                    return 2;
+                }
+
+                //if OK just return 0
+                return 0;
+            }
+            catch (Exception)
+            {
+                // Any exception, including a missing .spx or .wav file, yields 1; a writer opened
+                // before the failure stays open.
+                return 1;
+            }
+        }
+
+        /// <summary>
+        /// Build audio createing from an array of of indexes
+        /// </summary>
+        /// <param name="indexesArray"></param>
+        /// <param name="path"></param>
+        /// <returns></returns>
+        public int BuildAudioFile(string[] indexesArray, string path)
+        {
+            System.IO.BinaryReader br;
+            byte[] buffer = null;
+            System.IO.FileInfo fiPrev = null;
+
+            try
+            {
+                // Making a safety measure by creating a backup file 
+                // incase length of file goes wrong
+                // If the new file is too long, the .bak file is copied back to the .rec file
+                fiPrev = new FileInfo(path + "spc_audio.rec");
+                fiPrev.CopyTo(path + "spc_audio.bak", true);
+
+                // Opening the output stream in write mode to write into the new 
+                _bWriter = new BinaryWriter(File.Open(path + "spc_audio.rec", FileMode.Create));
+                short sTemp = System.Net.IPAddress.HostToNetworkOrder(_FileFormatVer);
+                _bWriter.Write(sTemp);
+
+                // Process the Audio Files named in indexesArray
+                for (short i = 0; i < indexesArray.Length; i++)
+                {
+                    //set the file object as pointer to the wanted file
+                    if (_type == 1)
+                        fiPrev = new FileInfo(path + indexesArray[i] + ".spx");
+                    else
+                        fiPrev = new FileInfo(path + indexesArray[i] + ".wav");
+
+
+                    sTemp = System.Net.IPAddress.HostToNetworkOrder(_type); // Type of audio data
+                    _bWriter.Write(sTemp);
+
+                    // File Length
+                    if (_type == 1)
+                        sTemp = System.Net.IPAddress.HostToNetworkOrder((short)fiPrev.Length);
+                    else
+                        sTemp = System.Net.IPAddress.HostToNetworkOrder((short)(fiPrev.Length - 44));
+
+                    _bWriter.Write(sTemp);
+
+                    // Save the index of the message
+                    {
+                        // The index field comes from the name itself, so each entry must parse as
+                        // a short; for example "12" gets index 12 and reads 12.spx, and a name
+                        // that does not parse throws and the method returns 1.
+                        sTemp = System.Net.IPAddress.HostToNetworkOrder(short.Parse(indexesArray[i]));
+                        _bWriter.Write(sTemp);
+                    }
+                    // Now appending file content
+                    if (_type == 1)
+                        br = new BinaryReader(File.Open(path + indexesArray[i] + ".spx", FileMode.Open));
+                    else
+                        br = new BinaryReader(File.Open(path + indexesArray[i] + ".wav", FileMode.Open));
+
+                    // As in the count-based overload, the whole file is read, and for WAV input
+                    // the first 44 bytes are skipped when written.
+                    buffer = new byte[fiPrev.Length];
+
+                    if (br.Read(buffer, 0, (int)fiPrev.Length) != fiPrev.Length)
+                    {
+                        return 1;
+                    }
+                    if (_type == 1)
+                        _bWriter.Write(buffer, 0, buffer.Length);
+                    else
+                        _bWriter.Write(buffer, 44, buffer.Length - 44);
+                    br.Close();
+                }
+                _bWriter.Close();
+
+                // Check the modified file spc_audio.rec. If the length exceeds the specifed length then restore it from the backup
+                fiPrev = new FileInfo(path + "spc_audio.rec");
+                // An over-limit bundle is rolled back from the backup and the backup deleted;
+                // otherwise the .bak file stays beside the new bundle.
+                if (fiPrev.Length > _maxBundleSize)
+                {
+                    //re-generate spc_audio.rec file from spc_audio.bak for use on Labview
+                    fiPrev = new FileInfo(path + "spc_audio.bak");
+                    fiPrev.CopyTo(path + "spc_audio.rec", true);
+                    //then delete the .bak file
+                    fiPrev = new FileInfo(path + "spc_audio.bak");
+                    fiPrev.Delete();
+                    return 2;
+                }
+
+                //if OK just return 0
+                return 0;
+            }
+            catch
+            {
+                // Any failure yields 1; a bundle that is partly written is not restored from the
+                // backup here.
+                return 1;
+            }
+        }
+
+        #endregion
+
+        #endregion
+    }
+}

@@ -1,0 +1,6 @@
+namespace Elnevex.SigNETPro.UIServices
+{
+    class NamespaceDoc
+    {
+    }
+}
