@@ -200,5 +200,8 @@ namespace PMANCTRLLib
         /// </summary>
         [DispId(0x45)]
         public virtual extern int CommandSetpanel([MarshalAs(UnmanagedType.BStr)] string license, [MarshalAs(UnmanagedType.BStr)] string Serialnum, int SIgnature, [MarshalAs(UnmanagedType.BStr)] string unlockpass);
+        public virtual extern event _DPManCtrlEvents_CommandCompleteEventHandler CommandComplete;
+        public virtual extern event _DPManCtrlEvents_TraceEventHandler Trace;
+        public virtual extern event _DPManCtrlEvents_TransferProgressEventHandler TransferProgress;
     }
 }
