@@ -3,6 +3,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using Elnevex.SigNETPro.TechnicalServices.LogManager;
+using Elnevex.SigNETPro.TechnicalServices.XmlParsing;
 using System.IO;
 using System.Reflection;
 using Microsoft.Win32;

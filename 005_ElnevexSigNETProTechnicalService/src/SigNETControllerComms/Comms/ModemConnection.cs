@@ -5,6 +5,7 @@ using System.IO.Ports;
 using System.Text;
 using System.Threading;
 using Elnevex.SigNETPro.TechnicalServices.LogManager;
+using Elnevex.SigNETPro.TechnicalServices.XmlParsing;
 
 namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
 {
@@ -22,6 +23,11 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
         bool _ymodemFree = true;
         string _nEventsReport = "";
         string _pathAndFileM = "";
+
+        /// <summary>
+        /// Values of responseStatus: -2 no free port, 0 waiting for the reply, 1 reply received.
+        /// </summary>
+        public enum modemComm { IN_USE = -2, NO_RESPONSE_YET = 0, OK = 1 };
 
         public int responseStatus = -3;
 

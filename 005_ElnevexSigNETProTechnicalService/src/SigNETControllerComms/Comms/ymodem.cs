@@ -620,7 +620,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
                             string tmpUrl = tmpStr.Substring(0, occuIdx);
                             tmpStr = new string(frame, 3 + occuIdx + 1, 1026 - 1 - occuIdx);
                             occuIdx = tmpStr.IndexOf('\0');
-                            int tmpDataLen = int.Parse(tmpStr.Substring(0, occuIdx));
+                            int tmpDataLen = int.Parse(tmpStr.Substring(0, occuIdx).Split(' ')[0]);
                             Console.WriteLine("YMODEM: Receive file \"" + tmpUrl + "\", Length= " + tmpDataLen + "\n");
                             Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(Elnevex.SigNETPro.TechnicalServices.LogManager.abLogger.typeLog.INFORMATION, 3, "YMODEM: ymodem_rx_receive_byte:Receive file \"" + tmpUrl + "\", Length= " + tmpDataLen + "\n");
 
