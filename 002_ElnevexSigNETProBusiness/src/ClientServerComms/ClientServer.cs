@@ -3,15 +3,10 @@ using System.IO;
 using System.IO.Ports;
 using System.Reflection;
 using System.Threading;
-using Elnevex.SigNETPro.Business.Configuration;
 using Elnevex.SigNETPro.Business.Entity;
-using Elnevex.SigNETPro.TechnicalServices.Databases;
-using Elnevex.SigNETPro.TechnicalServices.Databases.DataObjects;
-using Elnevex.SigNETPro.TechnicalServices.Databases.StoredProcedureInterface;
 using Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms;
 using Elnevex.SigNETPro.TechnicalServices.Encrypt;
 using Elnevex.SigNETPro.TechnicalServices.LogManager;
-using Elnevex.SigNETPro.TechnicalServices.UIMessageSystem;
 using Elnevex.SigNETPro.TechnicalServices.XmlParsing;
 
 namespace Elnevex.SigNETPro.Business.ClientServerComms

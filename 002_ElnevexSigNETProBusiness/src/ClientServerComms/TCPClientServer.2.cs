@@ -16,11 +16,8 @@ using Microsoft.XmlDiffPatch;
 
 using Elnevex.SigNETPro.Business.Entity;
 using Elnevex.SigNETPro.TechnicalServices.Encrypt;
-using Elnevex.SigNETPro.TechnicalServices.DBServices;
-using Elnevex.SigNETPro.TechnicalServices.CacheManager;
 using LogManager = Elnevex.SigNETPro.TechnicalServices.LogManager;
 using Elnevex.SigNETPro.TechnicalServices.UserManagement;
-using Elnevex.SigNETPro.TechnicalServices.Common;
 using Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms;
 using Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms;
 
@@ -35,9 +32,9 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 
             try
             {
-                LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.CLIENTSERVER, 2, "User Request : " + e.Command.CommandType.ToString(), e.Command.UserId.ToString());
+                LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.CLIENTSERVER, 2, "User Request : " + e.Command.CommandType.ToString(), e.Command.UserId.ToString());
 
-                LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.CLIENTSERVER, 2, "TCPClientServer CommandReceived ThreadID: " + Thread.CurrentThread.ManagedThreadId.ToString());
+                LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.CLIENTSERVER, 2, "TCPClientServer CommandReceived ThreadID: " + Thread.CurrentThread.ManagedThreadId.ToString());
 
                 if (e.Command.CommandType == CommandType.ClientLoginInform)
                 {
@@ -66,7 +63,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                     {
                         resultUserType = -1;
                         resultUserId = -1;
-                        LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.CLIENTSERVER,
+                        LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.CLIENTSERVER,
                                 2,
                                 "User Login attempt for " + commandData[0] + "failed");
                     }
@@ -74,7 +71,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                     {
                         resultUserType = (int)result.Type;
                         resultUserId = result.UserID;
-                        LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.CLIENTSERVER,
+                        LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.CLIENTSERVER,
                                 2,
                                 "User Login found for username " + commandData[0]);
                     }
@@ -118,7 +115,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                     command.SenderPort = e.Command.SenderPort;
                     SendCommandToTarget(command);
 
-                    LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.CLIENTSERVER, 2,
+                    LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.CLIENTSERVER, 2,
                         "Initial entity list sent to client on login", e.Command.UserId.ToString());
 
                     return;
@@ -144,7 +141,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             newCommand.SenderName = "server";
                             SendCommandToTarget(newCommand);
 
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 2,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 2,
                                 "Add entity failed for " + e_t.ID +
                                 " (Uid : " + e_t.Uid + ") ", e.Command.UserId.ToString());
                         }
@@ -158,7 +155,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                 if ((panelConfig != null) && (EntityManager.Instance.SaveNewInstallation(e_t.Uid, panelConfig, 0)))
                                 {
                                     LogManager.LogManager.Instance.log(
-                                            LogManager.LogManager.typeLog.CLIENTSERVER, 2,
+                                            LogManager.abLogger.typeLog.CLIENTSERVER, 2,
                                             "Good Add of default config for uid : " + e_t.Uid + " Name: " + e_t.ID, e.Command.UserId.ToString());
                                     bSucessState = true;
                                 }
@@ -168,17 +165,17 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                     if (panelConfig == null)
                                         {
                                         LogManager.LogManager.Instance.log(
-                                            LogManager.LogManager.typeLog.CLIENTSERVER, 2,
+                                            LogManager.abLogger.typeLog.CLIENTSERVER, 2,
                                             "DefaultConfiguration of panel uid is null : " + e_t.Uid + " Name: " + e_t.ID, e.Command.UserId.ToString());
                                         }
                                         else
                                         {
                                             LogManager.LogManager.Instance.log(
-                                                LogManager.LogManager.typeLog.CLIENTSERVER, 2,
+                                                LogManager.abLogger.typeLog.CLIENTSERVER, 2,
                                                 "saveNewInstallation failed for panel uid is null : " + e_t.Uid + " Name: " + e_t.ID, e.Command.UserId.ToString());
                                         }
                                         LogManager.LogManager.Instance.log(
-                                            LogManager.LogManager.typeLog.DATABASE, 2,
+                                            LogManager.abLogger.typeLog.DATABASE, 2,
                                             "Failed to Add  default config for uid : " + e_t.Uid + " Name: " + e_t.ID, e.Command.UserId.ToString());
                                     }
                                 }
@@ -258,7 +255,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             
                             #endregion
 
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.CLIENTSERVER, 2,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.CLIENTSERVER, 2,
                             "Successfully added entity " + e_t.ID +
                             " (Uid : " + e_t.Uid + ") ", e.Command.UserId.ToString());
 
@@ -285,7 +282,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             SendCommandToTarget(newCommand);
 
 
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 2,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 2,
                                 "Update entity failed : " + e_t.ID +
                                 " (Uid : " + e_t.Uid + ") ", e.Command.UserId.ToString());
                         }
@@ -338,7 +335,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             //send individual command
                             BroadCastCommand(newCommand, false);
 
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.CLIENTSERVER, 2,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.CLIENTSERVER, 2,
                             "Sucessfully updated entity " + e_t.ID +
                             " (Uid : " + e_t.Uid + ") ", e.Command.UserId.ToString());
                         }
@@ -353,7 +350,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         newCommand.SenderName = "server";
                         SendCommandToTarget(newCommand);
 
-                        LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 2,
+                        LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 2,
                         "Update entity failed for " + e_t.ID +
                         " (Uid : " + e_t.Uid + ") ", e.Command.UserId.ToString());
 
@@ -386,7 +383,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         Entity.Entity entity = EntityManager.Instance.GetEntity(curParentUid);
                         newCommand.SenderName = "server";
                         SendCommandToTarget(newCommand);
-                        LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 2,
+                        LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 2,
                         "Move entity failed for " + entity.ID +
                         " (Uid : " + entity.Uid + ") ", e.Command.UserId.ToString());
                     }
@@ -439,7 +436,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         newCommand.SenderName = "server";
                         BroadCastCommand(newCommand, false);
 
-                        LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.CLIENTSERVER, 2,
+                        LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.CLIENTSERVER, 2,
                         "Successfully moved entity " + entity.ID +
                         " (Uid : " + curParentUid + ") to " + newParentUid, e.Command.UserId.ToString());
                     }
@@ -459,7 +456,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         catch (Exception exx)
                         {
                             uid = -1;
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                             "TCPClientServer.CommandReceived: DeleteEntity unable to read entity uid in payload " +
                             exx.ToString());
                         }
@@ -473,7 +470,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             newCommand.SenderName = "server";
                             SendCommandToTarget(newCommand);
 
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 2,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 2,
                             "Delete entity failed for " + entity.ID + " (Uid : " + entity.Uid + ") ", e.Command.UserId.ToString());
                         }
                         else
@@ -491,7 +488,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             newCommand.SenderName = "server";
                             BroadCastCommand(newCommand, false);
 
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 2,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 2,
                             "Deleted entity for " + entity.ID +
                             " (Uid : " + entity.Uid + ") ", e.Command.UserId.ToString());
 
@@ -501,7 +498,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                     catch (Exception ex)
                     {
 
-                        LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                        LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                             "TCPClientServer.CommandReceived: DeleteEntity " + ex.ToString());
                     }
                     return;
@@ -519,7 +516,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         catch (Exception exx)
                         {
                             uid = -1;
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                             "TCPClientServer.CommandReceived: DeleteEntity unable to read entity uid in payload " +
                             exx.ToString());
                         }
@@ -527,7 +524,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         // Attemp to delete it
                         if (uid == -1 || !EntityManager.Instance.DeleteEntity(uid))
                         {
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 2,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 2,
                             "Failed to Delete entity (no reply) for uid : " + uid, e.Command.UserId.ToString());
                         }
                         else
@@ -539,7 +536,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             newCommand.SenderName = "server";
                             BroadCastCommand(newCommand, false);
 
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.CLIENTSERVER, 2,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.CLIENTSERVER, 2,
                             "Good Delete entity (no reply)for  uid : " + uid, e.Command.UserId.ToString());
 
                         }
@@ -548,7 +545,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                     catch (Exception ex)
                     {
 
-                        LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                        LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                             "TCPClientServer.CommandReceived: DeleteEntity " + ex.ToString());
                     }
                     return;
@@ -570,13 +567,13 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                     }
                     catch (Exception x)
                     {
-                        LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                        LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                         "TCPClientServer.CommandReceived-Installation: unable to read uid" + x.ToString());
                         return;
                     }
                     if (installation == null || installation.Length == 0)
                     {
-                        LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                        LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                             "TCPClientServer.CommandReceived-Installation: data zero returned");
                         return;
                     }
@@ -589,7 +586,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 
                     SendCommandToTarget(command);
 
-                    LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.CLIENTSERVER, 2,
+                    LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.CLIENTSERVER, 2,
                     "Sucessfully sent installation for uid : " + installUid +
                     " and panel Installation ID: " + panel.InstallationID, e.Command.UserId.ToString());
 
@@ -638,7 +635,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                 panel.InSyncWithPanel = false;
                                 if (!EntityManager.Instance.UpdateEntity(panel))
                                 {
-                                    LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                                    LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                                         "TCPClientServer.SaveInstallation: unable to mark panel as no longer in sync, panel Installation Id: " + panel.InstallationID);
 
                                 }
@@ -652,7 +649,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                     catch (Exception x)
                     {
                         okayFlag = false;
-                        LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                        LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                         "TCPClientServer.SaveInstallation: unable to read uid" + x.ToString());
                     }
                     finally
@@ -663,7 +660,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         command.SenderName = "server";
                         SendCommandToTarget(command);
 
-                        LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.CLIENTSERVER, 2,
+                        LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.CLIENTSERVER, 2,
                             "SaveInstallation " + okayFlag.ToString() + " for  panel installation id : " + panel.InstallationID, e.Command.UserId.ToString());
 
                         if (okayFlag)
@@ -681,7 +678,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             command.SenderName = "server";
                             BroadCastCommand(command, false);
 
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.CLIENTSERVER, 2,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.CLIENTSERVER, 2,
                                 "Broadcast of sucessfull SaveInstallation for panel installation id : " + panel.InstallationID + " Name: " + panel.ID
                                 , e.Command.UserId.ToString());
                         }
@@ -723,7 +720,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         {
                             // STORE config upgrade to history
                             okayFlag = true;
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.CLIENTSERVER, 2,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.CLIENTSERVER, 2,
                                 "Sucessfully saved new installation for panel : " + id, e.Command.UserId.ToString());
                         }
                         else
@@ -743,7 +740,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             panel.InSyncWithPanel = false;
                             if ((!okayFlag) && (!EntityManager.Instance.UpdateEntity(panel)))
                             {
-                                LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                                LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                                     "TCPClientServer.SaveNewInstallation: unable mark panel as no longer in sync, panel Installation Id: " + panel.InstallationID, e.Command.UserId.ToString());
 
                             }
@@ -763,7 +760,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         }
                         command.SenderName = "server";
                         SendCommandToTarget(command);
-                        LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.CLIENTSERVER, 1,
+                        LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.CLIENTSERVER, 1,
                             "TCPClientServer.SaveNewInstallation: " + okayFlag.ToString() + " for panel Installation Id: " + panel.InstallationID, e.Command.UserId.ToString());
 
                         if (okayFlag)
@@ -782,7 +779,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             command.SenderName = "server";
                             BroadCastCommand(command, false);
 
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.CLIENTSERVER, 1,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.CLIENTSERVER, 1,
                             "TCPClientServer.SaveNewInstallation: sucessfull for panel Installation Id: " + panel.InstallationID + " Name: " + panel.ID
                             , e.Command.UserId.ToString());
                         }
@@ -790,7 +787,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                     }
                     catch (Exception x)
                     {
-                        LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                        LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                         "TCPClientServer.SaveNewInstallation: unable to read uid" + x.ToString());
                     }
                 }
@@ -827,7 +824,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         {
                             // STORE config upgrade to history
                             okayFlag = true;
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.CLIENTSERVER, 2,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.CLIENTSERVER, 2,
                                 "Sucessfully save of new MERGE installation for panel : " + id, e.Command.UserId.ToString());
                         }
                         else
@@ -847,7 +844,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             panel.InSyncWithPanel = false;
                             if ((!okayFlag) && (!EntityManager.Instance.UpdateEntity(panel)))
                             {
-                                LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                                LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                                     "TCPClientServer.MergeConfig: unable mark panel as no longer in sync, panel Installation Id: " + panel.InstallationID, e.Command.UserId.ToString());
 
                             }
@@ -867,7 +864,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         }
                         command.SenderName = "server";
                         SendCommandToTarget(command);
-                        LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.CLIENTSERVER, 1,
+                        LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.CLIENTSERVER, 1,
                             "TCPClientServer.SaveNewInstallation: " + okayFlag.ToString() + " for panel Installation Id: " + panel.InstallationID, e.Command.UserId.ToString());
 
                         if (okayFlag)
@@ -886,7 +883,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             command.SenderName = "server";
                             BroadCastCommand(command, false);
 
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.CLIENTSERVER, 1,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.CLIENTSERVER, 1,
                             "TCPClientServer.MergeConfig: sucessfull for panel Installation Id: " + panel.InstallationID + " Name: " + panel.ID
                             , e.Command.UserId.ToString());
                         }
@@ -899,7 +896,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                                 e.Command.SenderPort, 0);
                         command.SenderName = "server";
                         SendCommandToTarget(command);
-                        LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                        LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                         "TCPClientServer.MergeConfig: unable to read uid" + x.ToString());
                     }
                 }
@@ -941,7 +938,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         {
                             // STORE config upgrade to history
                             okayFlag = true;
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.CLIENTSERVER, 2,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.CLIENTSERVER, 2,
                                 "Good Save of new installation for panel : " + panelUid, e.Command.UserId.ToString());
                         }
                         else
@@ -961,7 +958,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             panel.InSyncWithPanel = false;
                             if ((!okayFlag) && (!EntityManager.Instance.UpdateEntity(panel)))
                             {
-                                LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                                LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                                     "TCPClientServer.SaveNewInstallation: unable mark panel as no longer in sync, panel Installation Id: " + panel.InstallationID, e.Command.UserId.ToString());
 
                             }
@@ -994,10 +991,10 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         SendCommandToTarget(command);
 
                         if (panel != null)
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.CLIENTSERVER, 1,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.CLIENTSERVER, 1,
                                 "TCPClientServer.SaveNewInstallation: " + okayFlag.ToString() + " for panel Installation Id: " + panel.InstallationID, e.Command.UserId.ToString());
                         else
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                                 "TCPClientServer.SaveNewInstallation: " + okayFlag.ToString() + " for panel Installation Id: " + installationUID, e.Command.UserId.ToString());
 
                         if (okayFlag)
@@ -1019,7 +1016,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             command.SenderName = "server";
                             BroadCastCommand(command, false);
 
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.CLIENTSERVER, 1,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.CLIENTSERVER, 1,
                             "TCPClientServer.SaveNewInstallation: sucessfull for panel Installation Id: " + panel.InstallationID + " Name: " + panel.ID
                             , e.Command.UserId.ToString());
                         }
@@ -1027,7 +1024,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                     }
                     catch (Exception x)
                     {
-                        LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                        LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                         "TCPClientServer.SaveNewInstallation: unable to read uid" + x.ToString());
                     }
                 }
@@ -1046,13 +1043,13 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             newCommand.SenderName = "server";
                             SendCommandToTarget(newCommand);
                         }
-                        LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.CLIENTSERVER, 2,
+                        LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.CLIENTSERVER, 2,
         "Loaded Users : " + e.Command.CommandType.ToString(), e.Command.UserId.ToString());
                         return;
                     }
                     catch (Exception x)
                     {
-                        LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                        LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                             "TCPClientServer.LoadUsers: " + x.ToString());
                     }
 
@@ -1074,7 +1071,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             newCommand.SenderName = "server";
                             SendCommandToTarget(newCommand);
 
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 2,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 2,
                                 "Failed to add user : " + args.UserName, e.Command.UserId.ToString());
                         }
                         else
@@ -1093,7 +1090,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 
                             BroadCastCommand(newCommand, true);
 
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.CLIENTSERVER, 2,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.CLIENTSERVER, 2,
                                 "Sucessfully added user : " + args.UserName, e.Command.UserId.ToString());
 
                         }
@@ -1116,7 +1113,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             newCommand.SenderName = "server";
                             SendCommandToTarget(newCommand);
 
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 2,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 2,
                                 "Failed to add user : " + user_v.UserName, e.Command.UserId.ToString());
                         }
                         else
@@ -1132,7 +1129,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             newCommand.SenderName = "server";
                             BroadCastCommand(newCommand, true);
 
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.CLIENTSERVER, 2,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.CLIENTSERVER, 2,
                                 "Sucessfully updated user : " + user_v.UserName, e.Command.UserId.ToString());
                         }
                     }
@@ -1165,7 +1162,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             newCommand.SenderName = "server";
                             SendCommandToTarget(newCommand);
 
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 2,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 2,
                                 "Failed to delete user : " + uid, e.Command.UserId.ToString());
                         }
                         else
@@ -1180,7 +1177,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             newCommand.SenderName = "server";
                             BroadCastCommand(newCommand, true);
 
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.CLIENTSERVER, 2,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.CLIENTSERVER, 2,
                                 "Sucessfully deleted user " + name + "(ID: " + uid + ") ", e.Command.UserId.ToString());
 
                         }
@@ -1188,7 +1185,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                     }
                     catch (Exception ex)
                     {
-                        LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                        LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                         "TCPClientServer.CommandReceived: DeleteUser " + ex.ToString());
                     }
                     return;
@@ -1208,7 +1205,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         }
                         catch (Exception x)
                         {
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                             "TCPClientServer.CommandReceived: LogEntry unable to read entity uid in payload" +
                             x.ToString());
                             return;
@@ -1236,7 +1233,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                     }
                     catch (Exception ex)
                     {
-                        LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                        LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                         "TCPClientServer.CommandReceived: LogEntry " + ex.ToString());
                     }
                 }
@@ -1260,7 +1257,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 
                     try
                     {
-                        LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.CLIENTSERVER, 1,
+                        LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.CLIENTSERVER, 1,
                         "TCPClientServer.CommandReceived - ViewChanges: ");
 
 
@@ -1294,7 +1291,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 
                         if (diffGramFromConfig == null || diffGramFromConfig.Length == 0)
                         {
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                             "TCPClientServer.CommandReceived - ViewChanges: DiffGram is null");
                             return;
                         }
@@ -1302,7 +1299,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         byte[] oldConfig = EntityManager.Instance.GetPreviousInstallation(panelUid);
                         if (oldConfig == null || oldConfig.Length == 0)
                         {
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                             "TCPClientServer.CommandReceived - ViewChanges: OldConfig file is null");
                             return;
                         }
@@ -1338,7 +1335,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         if (!_sigNETController.DecompressConfigurationFile(destinationDir + "config_old" + threadId.ToString() + ".cfg",
                         destinationDir + "config_old" + threadId.ToString() + ".xml", panelType))
                         {
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                                 "TCPClientServer.CommandReceived - ViewChanges failed to decompress old config file for panel Installation Id: " +panel.InstallationID , e.Command.UserId.ToString());
                             return;
                         }
@@ -1424,13 +1421,13 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         command.BinaryMetaData = diffGramFromConfig;
                         SendCommandToTarget(command);
 
-                        LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.CLIENTSERVER, 2,
+                        LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.CLIENTSERVER, 2,
                         "Sucessfully sent config changes Diffgram for panel installation id " + panel.InstallationID + " and installation uid " + configUid, e.Command.UserId.ToString());
                         return;
                     }
                     catch (Exception x)
                     {
-                        LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                        LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                             "TCPClientServer.CommandReceived - ViewChanges: " + x.ToString(), e.Command.UserId.ToString());
                         return;
                     }
@@ -1495,7 +1492,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         }
                         catch (Exception x)
                         {
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                             "TCPClientServer.CommandReceived: ConfigHistory " + x.ToString(), e.Command.UserId.ToString());
                             records = null;
                         }
@@ -1506,7 +1503,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             command.SenderName = "server";
                             SendCommandToTarget(command);
 
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 2,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 2,
                                 "Failed to send config history for panel installation ID " + panel.InstallationID, e.Command.UserId.ToString());
                         }
                         else
@@ -1518,14 +1515,14 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             newCommand.SenderName = "server";
                             SendCommandToTarget(newCommand);
 
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.CLIENTSERVER, 2,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.CLIENTSERVER, 2,
                                 "Sucessfully sent config history for Panel installation ID " + panel.InstallationID, e.Command.UserId.ToString());
                         }
                         return;
                     }
                     catch (Exception ex)
                     {
-                        LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                        LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                         "TCPClientServer.CommandReceived: ConfigHistory " + ex.ToString(), e.Command.UserId.ToString());
                     }
 
@@ -1546,7 +1543,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                     String destinationDir = null;
                     try
                     {
-                        LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.CLIENTSERVER, 1,
+                        LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.CLIENTSERVER, 1,
                         "TCPClientServer.CommandReceived - HistoricChange: ", e.Command.UserId.ToString());
 
                         byte[] diffGramFromConfig = null;
@@ -1583,7 +1580,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         compare = EntityManager.Instance.GetDiffGram(panelUid, compareTime);
                         if (compare == null)
                         {
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                             "TCPClientServer.CommandReceived - ViewChanges: DiffGram is null for panel installation Id " + panel.InstallationID, e.Command.UserId.ToString());
                             return;
                         }
@@ -1591,7 +1588,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         byte[] oldConfig = EntityManager.Instance.GetInstallation(compare.PreviousConfigurationUid);
                         if (oldConfig == null || oldConfig.Length == 0)
                         {
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                             "TCPClientServer.CommandReceived - ViewChanges: OldConfig file is null for panel installation Id " + panel.InstallationID, e.Command.UserId.ToString());
                             return;
                         }
@@ -1628,7 +1625,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         if (!_sigNETController.DecompressConfigurationFile(destinationDir + "config_old" + threadId.ToString() + ".cfg",
                         destinationDir + "config_old" + threadId.ToString() + ".xml", panelType))
                         {
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                                 "TCPClientServer.CommandReceived - ViewChanges failed to decompress old config file: for panel installation Id " + panel.InstallationID, e.Command.UserId.ToString());
                             return;
                         }
@@ -1698,13 +1695,13 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         command.BinaryMetaData = diffGramFromConfig;
                         SendCommandToTarget(command);
 
-                        LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.CLIENTSERVER, 2,
+                        LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.CLIENTSERVER, 2,
                          "Send diff gram based on timestamp for panel installation Id " + panel.InstallationID , e.Command.UserId.ToString());
                         return;
                     }
                     catch (Exception x)
                     {
-                        LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                        LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                             "TCPClientServer.CommandReceived - ViewChanges: " + x.ToString(), e.Command.UserId.ToString());
                         return;
                     }
@@ -1775,7 +1772,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                 if (!ec.ConnectIP())
                                 {
                                     okayFlag = false;
-                                    LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                                    LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                                         "TCPClientServer.DownloadConfiguration - failed to connect to panel installation id : " + panel.InstallationID);
                                     errorCode = 7;
                                 }
@@ -1811,7 +1808,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                     if (!response.Contains("RESULT ID=\"0\""))
                                     {
                                         okayFlag = false;
-                                        LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE,
+                                        LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE,
                                             1,
                                             "TCPClientServer.DownloadConfiguration - failed to upload configuration from panel installation ID: " + panel.InstallationID);
                                         errorCode = 6;
@@ -1859,11 +1856,11 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                             {
                                                 if (!mc.connectModemSP(panel.PhoneNumber1))
                                                 {
-                                                    LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                                                    LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                                                         "TCPClientServer.DownloadConfiguration Modem - unable to dial phone number 1 for panel installation ID " + panel.InstallationID);
                                                     if ((panel.PhoneNumber2.Length != 0) && (!mc.connectModemSP(panel.PhoneNumber2)))
                                                     {
-                                                        LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                                                        LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                                                             "TCPClientServer.DownloadConfiguration Modem - unable to dial phone number 2 for panel installation ID " + panel.InstallationID);
                                                         okayFlag = false;
                                                     }
@@ -1878,7 +1875,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                             }
                                             else
                                             {
-                                                LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                                                LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                                                     "TCPClientServer.DownloadConfiguration Modem- unable to find phone number fpr panel installation id: " + panel.InstallationID, e.Command.UserId.ToString());
                                                 okayFlag = false;
                                             }
@@ -1890,7 +1887,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                                 if (mc.responseStatus != (int)ModemConnection.modemComm.OK)
                                                 {
                                                     okayFlag = false;
-                                                    LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                                                    LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                                                         "TCPClientServer.DownloadConfiguration (Modem) - failed set engineer mode for panel installation ID : " + panel.InstallationID, e.Command.UserId.ToString());
                                                 }
 
@@ -1901,7 +1898,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                                     if (mc.responseStatus != (int)ModemConnection.modemComm.OK)
                                                     {
                                                         okayFlag = false;
-                                                        LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                                                        LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                                                             "TCPClientServer.DownloadConfiguration (Modem) - failed to download for panel installation ID : " + panel.InstallationID, e.Command.UserId.ToString());
                                                     }
                                                 }
@@ -1911,7 +1908,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                                     if (mc.responseStatus != (int)ModemConnection.modemComm.OK)
                                                     {
                                                         okayFlag = false;
-                                                        LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                                                        LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                                                         "TCPClientServer.DownloadConfiguration (Modem) - failed unset engineer mode for panel installation ID : " + panel.InstallationID);
                                                     }
                                                 }
@@ -1937,13 +1934,13 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                     }
                                     catch (ModemConnException ex) 
                                     {
-                                        LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                                        LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                                                 "TCPClientServer.DownloadConfiguration modem connection exception for panel installation ID " + panel.InstallationID + " : " + ex.ToString(), e.Command.UserId.ToString());
                                     }
                                 }
                                 catch (Exception ex)
                                 {
-                                    LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                                    LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                                             "TCPClientServer.DownloadConfiguration modem connection exception for panel installation ID: " + panel.InstallationID  + " : " + ex.ToString());
                                 }
 
@@ -1986,7 +1983,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 
                                 if (!EntityManager.Instance.SaveNewInstallation(id, installation, 2, panelUploadTime))
                                 {
-                                    LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                                    LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                                             "TCPClientServer.DownloadConfiguration - failed to save new config to d/b: for panel installation ID: " + panel.InstallationID, e.Command.UserId.ToString());
                                     ec.SocketSendReceive_PSComplete(2, 3, "0");
                                     okayFlag = false;
@@ -2008,7 +2005,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         catch (Exception x)
                         {
                             okayFlag = false;
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                                 "TCPClientServer.DownloadConfiguration - error : " + x.ToString(), e.Command.UserId.ToString());
                         }
 
@@ -2018,7 +2015,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             panel.InSyncWithPanel = true;
                             if ((!okayFlag) && (!EntityManager.Instance.UpdateEntity(panel)))
                             {
-                                LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                                LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                                     "TCPClientServer.DownloadConfiguration: unable mark panel as no now in sync for panel installation ID: " + panel.InstallationID, e.Command.UserId.ToString());
 
                             }
@@ -2040,7 +2037,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             newCommand.SenderName = "server";
                             BroadCastCommand(newCommand, false);
 
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.CLIENTSERVER, 2,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.CLIENTSERVER, 2,
                                 "Sucessfully download of configuration to panel, installation ID : " + panel.InstallationID + " Name: " + panel.ID
                                 , e.Command.UserId.ToString());
 
@@ -2051,7 +2048,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                                      e.Command.SenderPort, 0);
                             newCommand.SenderName = "server";
                             SendCommandToTarget(newCommand);
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 2,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 2,
                                 "Failed download of configuration to panel, installation ID : " + panel.InstallationID + " Name: " + panel.ID
                                 , e.Command.UserId.ToString());
                         }//end failed
@@ -2061,7 +2058,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                     }
                     catch (Exception exc)
                     {
-                        LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                        LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                             "TCPClientServer.DownloadConfiguration - error : " + exc.ToString(), e.Command.UserId.ToString());
                         Command failedCommand = new Command(CommandType.DownloadConfiguration, e.Command.SenderIP, "false:0", e.Command.SenderIP,
                                                  e.Command.SenderPort, 0);
@@ -2107,7 +2104,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                 if (!ec.ConnectIP())
                                 {
                                     okayFlag = false;
-                                    LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                                    LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                                         "TCPClientServer.UploadConfiguration - failed to unset engineer mode for panel installation ID: " + panel.InstallationID, e.Command.UserId.ToString());
                                     //add error 7, unable to connect to panel
                                     errorCode = 7;
@@ -2169,14 +2166,14 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                     {
                                         if ((panel.TimeSync) && (ec.SocketSendReceive("settime") == "false"))
                                         {
-                                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                                                 "TCPClientServer.UpConfiguration - failed to set time for panel installation id : " + panel.InstallationID);
                                         }
                                     }
                                     if (!okayFlag)
                                     {
                                         ec.SocketSendReceive_PSComplete(1, 3, "0");
-                                        LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                                        LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                                         "TCPClientServer.UploadConfiguration - failed to upload configuration to panel installation ID: " + panel.InstallationID, e.Command.UserId.ToString());
                                     }
                                 }
@@ -2218,11 +2215,11 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                             {
                                                 if (!mc.connectModemSP(panel.PhoneNumber1))
                                                 {
-                                                    LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                                                    LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                                                         "TCPClientServer.DownloadConfiguration Modem - unable to dial phone number 1 for panel installation ID " + panel.InstallationID, e.Command.UserId.ToString());
                                                     if ((panel.PhoneNumber2.Length != 0) && (!mc.connectModemSP(panel.PhoneNumber2)))
                                                     {
-                                                        LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                                                        LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                                                             "TCPClientServer.DownloadConfiguration Modem - unable to dial phone number 2 for panel installation ID" + panel.InstallationID, e.Command.UserId.ToString());
                                                         okayFlag = false;
                                                     }
@@ -2237,7 +2234,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                             }
                                             else
                                             {
-                                                LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                                                LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                                                     "TCPClientServer.DownloadConfiguration Modem- unable to find phone number for panel installation ID" + panel.InstallationID, e.Command.UserId.ToString());
                                                 okayFlag = false;
                                             }
@@ -2249,7 +2246,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                                 if (mc.responseStatus != (int)ModemConnection.modemComm.OK)
                                                 {
                                                     okayFlag = false;
-                                                    LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                                                    LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                                                         "TCPClientServer.DownloadConfiguration (Modem) - failed to download for panel installation ID" + panel.InstallationID, e.Command.UserId.ToString());
                                                 }
                                                 if (okayFlag)
@@ -2259,7 +2256,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                                     if (mc.responseStatus != (int)ModemConnection.modemComm.OK)
                                                     {
                                                         okayFlag = false;
-                                                        LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                                                        LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                                                             "TCPClientServer.DownloadConfiguration (Modem) - failed to download for panel installation ID" + panel.InstallationID, e.Command.UserId.ToString());
                                                     }
                                                 }
@@ -2269,7 +2266,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                                     if (mc.responseStatus != (int)ModemConnection.modemComm.OK)
                                                     {
                                                         okayFlag = false;
-                                                        LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                                                        LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                                                             "TCPClientServer.DownloadConfiguration (Modem) - failed to download for panel installation ID" + panel.InstallationID, e.Command.UserId.ToString());
                                                     }
                                                 }
@@ -2295,13 +2292,13 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                     }
                                     catch (ModemConnException ex)
                                     {
-                                        LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                                        LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                                                 "TCPClientServer.DownloadConfiguration modem connection exception: " + ex.ToString() + " for panel installation ID " + panel.InstallationID, e.Command.UserId.ToString());
                                     }
                                 }
                                 catch (Exception ex)
                                 {
-                                    LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                                    LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                                             "TCPClientServer.DownloadConfiguration modem connection exception: " + ex.ToString() + " for panel installation ID " + panel.InstallationID, e.Command.UserId.ToString());
                                 }
 
@@ -2331,7 +2328,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         catch (Exception x)
                         {
                             okayFlag = false;
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                                 "TCPClientServer.UploadConfiguration - error : " + x.ToString(), e.Command.UserId.ToString());
                         }
 
@@ -2341,7 +2338,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             if (!DownloadConfiguration(id, e.Command.UserId, e.Command, ec))
                             {
                                 okayFlag = false;
-                                LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                                LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                                     "TCPClientServer.UploadConfiguration - FAILEd to rx configuration back immediately from panel for accurate copy : " + id, e.Command.UserId.ToString());
                                 errorCode = 5;
                             }
@@ -2356,7 +2353,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             panel.InSyncWithPanel = true;
                             if (!EntityManager.Instance.UpdateEntity(panel))
                             {
-                                LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                                LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                                     "TCPClientServer.UploadConfiguration: unable mark panel as no now in sync for panel installation Id " + panel.InstallationID, e.Command.UserId.ToString());
 
                             }
@@ -2380,7 +2377,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             command.SenderName = "server";
                             BroadCastCommand(command, false);
 
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.CLIENTSERVER, 2,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.CLIENTSERVER, 2,
                                 "Sucessfully upload of configuration to panel, installation id : " + panel.InstallationID
                                 , e.Command.UserId.ToString());
                         }//end ok
@@ -2399,7 +2396,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             }
                             catch(Exception)
                             {
-                              LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 2,
+                              LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 2,
                                   "Failed attach configuration for Eng.Mode in upload of configuration to panel, installation id : " + panel.InstallationID
                                   + " Name: " + panel.ID, e.Command.UserId.ToString());
                             }
@@ -2407,7 +2404,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             nextCommand.SenderName = "server";
                             SendCommandToTarget(nextCommand);
                           
-                          LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 2,
+                          LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 2,
                                 "Failed upload of configuration to panel, installation id : " + panel.InstallationID
                                 + " Name: " + panel.ID, e.Command.UserId.ToString());
                         }//end fail
@@ -2416,7 +2413,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                     }
                     catch (Exception exc)
                     {
-                        LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                        LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                             "TCPClientServer.UploadConfiguration - error : " + exc.ToString(), e.Command.UserId.ToString());
                         Command failedCommand = new Command(CommandType.UploadConfiguration, e.Command.SenderIP, "false", e.Command.SenderIP,
                                                  e.Command.SenderPort, 0);
@@ -2440,7 +2437,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         catch (Exception x)
                         {
                             okayFlag = false;
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                             "TCPClientServer.CommandReceived: DeleteEntity unable to read entity uid in payload " +
                             x.ToString(), e.Command.UserId.ToString());
                         }
@@ -2450,7 +2447,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             newCommand.SenderName = "server";
                             SendCommandToTarget(newCommand);
 
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 2,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 2,
                                 "Failed to update system wide time sync ", e.Command.UserId.ToString());
                         }
                         else
@@ -2465,14 +2462,14 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             newCommand.SenderName = "server";
                             BroadCastCommand(newCommand, false);
 
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.CLIENTSERVER, 2,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.CLIENTSERVER, 2,
                                 "Sucessfully to update system wide time sync ", e.Command.UserId.ToString());
                         }
                         return;
                     }
                     catch (Exception ex)
                     {
-                        LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                        LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                         "TCPClientServer.CommandReceived: DeleteEntity " + ex.ToString());
                     }
                     return;
@@ -2504,7 +2501,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         catch (Exception x)
                         {
                             okayFlag = false;
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                             "TCPClientServer.RevertConfig: unable to read panel entity uid in payload " +
                             x.ToString(), e.Command.UserId.ToString());
                         }
@@ -2514,7 +2511,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             newCommand.SenderName = "server";
                             SendCommandToTarget(newCommand);
 
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 2,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 2,
                                 "Failed to revert configuration for panel installation ID: " + panel.InstallationID, e.Command.UserId.ToString());
                         }
                         else
@@ -2532,14 +2529,14 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             newCommand.SenderName = "server";
                             BroadCastCommand(newCommand, false);
 
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.CLIENTSERVER, 2,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.CLIENTSERVER, 2,
                                 "Sucessfull Update on Configuration. Reverted for panel installation ID : " + panel.InstallationID, e.Command.UserId.ToString());
                         }
                         return;
                     }
                     catch (Exception ex)
                     {
-                        LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                        LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                         "TCPClientServer.CommandReceived: RevertConfig " + ex.ToString());
                     }
                     return;
@@ -2598,7 +2595,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 
                                             //Pausing quickly between exports to allow client to process
                                             Thread.Sleep(_interExportWait);
-                                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.CLIENTSERVER, 2,
+                                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.CLIENTSERVER, 2,
                                                 "Good Send of installation as part of exportall for panel installation id : " + panel.CurrentConfigurationID +
                                                 " and panel Installation ID: " + panel.InstallationID, e.Command.UserId.ToString());
                                         }
@@ -2610,7 +2607,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         catch (Exception x)
                         {
                             okayFlag = false;
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                             "TCPClientServer.CommandReceived: DeleteEntity unable to read entity uid in payload " +
                             x.ToString(), e.Command.UserId.ToString());
                         }
@@ -2623,7 +2620,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             newCommand.SenderName = "server";
                             SendCommandToTarget(newCommand);
 
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 2,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 2,
                                 "Failed to export all configurations ", e.Command.UserId.ToString());
                         }
                         else
@@ -2634,7 +2631,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             newCommand.SenderName = "server";
                             SendCommandToTarget(newCommand);
 
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.CLIENTSERVER, 2,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.CLIENTSERVER, 2,
                                 "Sucessfully exported all configurations ", e.Command.UserId.ToString());
                         }
 
@@ -2642,7 +2639,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                     }
                     catch (Exception ex)
                     {
-                        LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                        LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                         "TCPClientServer.CommandReceived: ExportAllConfigs " + ex.ToString());
                     }
                     return;
@@ -2670,7 +2667,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         catch (Exception x)
                         {
                             okayFlag = false;
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                             "TCPClientServer.CommandReceived: DeleteEntity unable to read entity uid in payload " +
                             x.ToString(), e.Command.UserId.ToString());
                         }
@@ -2679,7 +2676,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             Command newCommand = new Command(CommandType.ResetSerialNumber, e.Command.SenderIP, "false", e.Command.SenderIP,e.Command.SenderPort, 0);
                             newCommand.SenderName = "server";
                             SendCommandToTarget(newCommand);
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 2,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 2,
                                 "Failed to reset password for panel Uid: " + panelUid, e.Command.UserId.ToString());
                         }
                         else
@@ -2687,14 +2684,14 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             Command newCommand = new Command(CommandType.ResetSerialNumber, e.Command.SenderIP, "true", e.Command.SenderIP,e.Command.SenderPort, 0);
                             newCommand.SenderName = "server";
                             SendCommandToTarget(newCommand);
-                            LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.CLIENTSERVER, 2,
+                            LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.CLIENTSERVER, 2,
                                 "Sucessfully Reset password for panel Uid: " + panelUid, e.Command.UserId.ToString());
                         }
                         return;
                     }
                     catch (Exception ex)
                     {
-                        LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.DATABASE, 1,
+                        LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                         "TCPClientServer.CommandReceived: Reset Password for panel Uid: " + panelUid + ex.ToString());
                     }
                     return;
@@ -2703,7 +2700,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
             }
             catch (Exception ex)
             {
-                LogManager.LogManager.Instance.log(LogManager.LogManager.typeLog.CLIENTSERVER, 2,
+                LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.CLIENTSERVER, 2,
                     "TCPClientServer.CommandReceived: " + ex.ToString(), e.Command.UserId.ToString());
             }
         }

@@ -8,10 +8,7 @@ using System.Xml.Serialization;
 using System.Security.Cryptography;
 using Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms;
 using Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms;
-using Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Logic;
 using Elnevex.SigNETPro.Business.Entity;
-using Elnevex.SigNETPro.TechnicalServices.Utils;
-using Elnevex.SigNETPro.TechnicalServices.XmlDiffPatch;
 using Elnevex.SigNETPro.TechnicalServices.Encrypt;
 using Elnevex.SigNETPro.TechnicalServices.XmlParsing;
 using Elnevex.SigNETPro.TechnicalServices.LogManager;
@@ -325,7 +322,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
             }
         }
 
-        DateTime ConvertPanelTimetoDateTime(String panelTime)
+        static DateTime ConvertPanelTimetoDateTime(String panelTime)
         {
 
             try

@@ -10,7 +10,6 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 	using Elnevex.SigNETPro.TechnicalServices.LogManager;
 	using Elnevex.SigNETPro.TechnicalServices.XmlParsing;
 	using Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms;
-	using Elnevex.SigNETPro.TechnicalServices.Enums;
 	using Elnevex.SigNETPro.TechnicalServices.UserManagement;
 
 

@@ -1,5 +1,4 @@
 using System;
-using Elnevex.SigNETPro.Core;
 
 namespace Elnevex.SigNETPro.Business.Entity
 {

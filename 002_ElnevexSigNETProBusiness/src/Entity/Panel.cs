@@ -1,5 +1,4 @@
 using System;
-using Elnevex.SigNETPro.Core;
 using System.Xml.Serialization;
 
 namespace Elnevex.SigNETPro.Business.Entity

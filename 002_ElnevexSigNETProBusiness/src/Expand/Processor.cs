@@ -1,5 +1,4 @@
 using System;
-using Elnevex.SigNETPro.Core;
 using System.Text.RegularExpressions;
 using System.Collections.Generic;
 

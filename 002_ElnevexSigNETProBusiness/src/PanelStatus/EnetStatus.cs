@@ -1,7 +1,4 @@
 using Elnevex.SigNETPro.Business.ClientServerComms;
-using Elnevex.SigNETPro.TechnicalServices.Databases;
-using Elnevex.SigNETPro.TechnicalServices.Databases.DataObjects;
-using Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Events;
 
 namespace Elnevex.SigNETPro.Business.PanelStatus
 {
