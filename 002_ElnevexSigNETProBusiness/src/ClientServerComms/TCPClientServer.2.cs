@@ -351,8 +351,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         SendCommandToTarget(newCommand);
 
                         LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 2,
-                        "Update entity failed for " + e_t.ID +
-                        " (Uid : " + e_t.Uid + ") ", e.Command.UserId.ToString());
+                        "Update entity failed for " + e.Command.MetaData, e.Command.UserId.ToString());
 
                     }
 
@@ -461,12 +460,12 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             exx.ToString());
                         }
 
-                        // Attemp to delete it
+                        // Attemp to delete it; the entity is fetched first, as deleting removes it
+                        Entity.Entity entity = EntityManager.Instance.GetEntity(uid);
                         if (uid == -1 || !EntityManager.Instance.DeleteEntity(uid))
                         {
                             // if we fail then we send an error status back
                             Command newCommand = new Command(CommandType.DeleteEntity, e.Command.SenderIP, "false", e.Command.SenderPort);
-                            Entity.Entity entity = EntityManager.Instance.GetEntity(uid);
                             newCommand.SenderName = "server";
                             SendCommandToTarget(newCommand);
 
@@ -480,8 +479,6 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                                              e.Command.SenderPort, 0);
                             newCommand.SenderName = "server";
                             SendCommandToTarget(newCommand);
-
-                            Entity.Entity entity = EntityManager.Instance.GetEntity(uid);
 
                             newCommand = new Command(CommandType.DeletedEntity, e.Command.SenderIP, e.Command.MetaData, e.Command.SenderIP,
                                                  e.Command.SenderPort, 0);
@@ -607,7 +604,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                     {
                         string[] useruids = e.Command.MetaData.Split(':');
 
-                        if (useruids == null && useruids.Length != 2)
+                        if (useruids == null || useruids.Length != 2)
                             return;
 
                         Int32.Parse(useruids[0]);
@@ -1296,7 +1293,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             return;
                         }
 
-                        byte[] oldConfig = EntityManager.Instance.GetPreviousInstallation(panelUid);
+                        byte[] oldConfig = EntityManager.Instance.GetInstallation(sec.PreviousConfigurationUid);
                         if (oldConfig == null || oldConfig.Length == 0)
                         {
                             LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
@@ -1662,6 +1659,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
     "</th><th>" + FormatDateTimeValue(compare.DiffTime) + "</th></tr><tr><td colspan=2><hr size=1></td></tr>");
                         tw1.WriteLine("<tr><td colspan='2' align='middle'>Files compare.</td></tr>");
 
+                        LoadSmartComparison();
                         diffView.Load( inputOne, inputTwo );
                         diffView.GetHtml( tw1 );
                         tw1.WriteLine("</table></table></body></html>");
@@ -2662,7 +2660,6 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                 Panel panel = (Panel)EntityManager.Instance.GetEntity(panelUid);
                                 panel.SerialNumber = "";
                             }
-                            okayFlag = true;
                         }
                         catch (Exception x)
                         {

@@ -389,6 +389,10 @@ namespace Elnevex.SigNETPro.Business.Entity
                                         panelEntity.Notes = string.Empty;
                                         _logManager.log(abLogger.typeLog.Exception, 1, "EntityManager.LoadEntities default panel.Notes to 0 for uid " + entity.Uid + " " + e.ToString());
                                     }
+                                    // A NULL date leaves the panel's default, which UpdateEntity writes back as NULL.
+                                    try { panelEntity.LastEventLogEntry = (DateTime)dataReader2[20]; } catch (Exception) { }
+                                    try { panelEntity.StartWindow = (DateTime)dataReader2[21]; } catch (Exception) { }
+                                    try { panelEntity.EndWindow = (DateTime)dataReader2[22]; } catch (Exception) { }
                                     try
                                     {
                                         panelEntity.EntityUid = (int)dataReader2[23];
@@ -826,12 +830,8 @@ namespace Elnevex.SigNETPro.Business.Entity
                     dbMgr = new DatabaseManager();
                     dbMgr.BeginTransaction();
 
-                    entity.ID = entity.ID.Replace("'", "''");
-                    entity.Description = entity.Description.Replace("'", "''");
-
-
                     if (dbMgr.ExecuteTransactionNonQuery("INSERT INTO entity (ParentUid,ID,Description, Icon, Background, IconX, IconY, IconWidth, IconHeight, Type, Deleted) values (" +
-                        entity.ParentID + ",'" + entity.ID + "','" + entity.Description + "','" + EscapeSql(entity.Icon) + "','" + EscapeSql(entity.Background) + "'," + entity.IconX + "," + entity.IconY + "," + entity.IconWidth +
+                        entity.ParentID + ",'" + EscapeSql(entity.ID) + "','" + EscapeSql(entity.Description) + "','" + EscapeSql(entity.Icon) + "','" + EscapeSql(entity.Background) + "'," + entity.IconX + "," + entity.IconY + "," + entity.IconWidth +
                         "," + entity.IconHeight + "," + (int)entity.Type + "," + 0 + ")") == 1)
                     {
                         uid = (int)dbMgr.ExecuteTransactionScalar("SELECT TOP (1) Uid FROM Entity ORDER BY Uid DESC");
@@ -857,23 +857,11 @@ namespace Elnevex.SigNETPro.Business.Entity
                             if (panel.TimeSync) timeSync = 1;
                             else timeSync = 0;
 
-                            panel.PhoneNumber1 = panel.PhoneNumber1.Replace("'", "''");
-                            panel.PhoneNumber2 = panel.PhoneNumber2.Replace("'", "''");
-                            panel.Name = panel.Name.Replace("'", "''");
-                            panel.Address1 = panel.Address1.Replace("'", "''");
-                            panel.Address2 = panel.Address2.Replace("'", "''");
-                            panel.Address3 = panel.Address3.Replace("'", "''");
-                            panel.Town = panel.Town.Replace("'", "''");
-                            panel.PostCode = panel.PostCode.Replace("'", "''");
-                            panel.Country = panel.Country.Replace("'", "''");
-                            panel.OnSiteLocation = panel.OnSiteLocation.Replace("'", "''");
-                            panel.Notes = panel.Notes.Replace("'", "''");
-                            panel.Password = panel.Password.Replace("'", "''");
 
                             theQuery = "INSERT INTO Panel (InstallationID, ClientID, Type, FirmwareVersion, IPAddress, Port, PhoneNumber1, PhoneNumber2, Name, Address1, Address2, Address3, Town, PostCode, Country, OnSiteLocation, CurrentConfigurationID, TimeZone, Notes, EntityUid, LastEventLogEntry, StartWindow, EndWindow,Password, InSyncWithPanel, TimeSync, ServiceCompanyID) values (" + panel.InstallationID + "," + panel.ClientID +
                         ",'" + panel.PanelType + "','" + panel.FirmwareVersion + "','" + EscapeSql(panel.IPAddress) + "'," + panel.Port +
-                    ",'" + panel.PhoneNumber1 + "','" + panel.PhoneNumber2 + "','" + panel.Name + "','" + panel.Address1 + "','" + panel.Address2 + "','" + panel.Address3 + "','" + panel.Town + "','" + panel.PostCode + "','" + panel.Country +
-                    "','" + panel.OnSiteLocation + "'," + panel.CurrentConfigurationID + "," + panel.TimeZone + ",'" + panel.Notes + "'," + panel.Uid + ", @LastEventLogEntry, @StartWindow, @EndWindow,'" + panel.Password + "'," + "0," + timeSync + "," + panel.ServiceCompanyID + ")";
+                    ",'" + EscapeSql(panel.PhoneNumber1) + "','" + EscapeSql(panel.PhoneNumber2) + "','" + EscapeSql(panel.Name) + "','" + EscapeSql(panel.Address1) + "','" + EscapeSql(panel.Address2) + "','" + EscapeSql(panel.Address3) + "','" + EscapeSql(panel.Town) + "','" + EscapeSql(panel.PostCode) + "','" + EscapeSql(panel.Country) +
+                    "','" + EscapeSql(panel.OnSiteLocation) + "'," + panel.CurrentConfigurationID + "," + panel.TimeZone + ",'" + EscapeSql(panel.Notes) + "'," + panel.Uid + ", @LastEventLogEntry, @StartWindow, @EndWindow,'" + EscapeSql(panel.Password) + "'," + "0," + timeSync + "," + panel.ServiceCompanyID + ")";
 
                             theCommand = new SqlCommand(theQuery);
 
@@ -924,23 +912,9 @@ namespace Elnevex.SigNETPro.Business.Entity
                             Client client = (Client)entity;
                             client.EntityUid = uid;
 
-                            client.Name = client.Name.Replace("'", "''");
-                            client.Address1 = client.Address1.Replace("'", "''");
-                            client.Address2 = client.Address2.Replace("'", "''");
-                            client.Address3 = client.Address3.Replace("'", "''");
-                            client.Town = client.Town.Replace("'", "''");
-                            client.PostCode = client.PostCode.Replace("'", "''");
-                            client.Country = client.Country.Replace("'", "''");
-                            client.Fax = client.Fax.Replace("'", "''");
-                            client.Email = client.Email.Replace("'", "''");
-                            client.ContactName = client.ContactName.Replace("'", "''");
-                            client.ContactPhoneNumber1 = client.ContactPhoneNumber1.Replace("'", "''");
-                            client.ContactPhoneNumber2 = client.ContactPhoneNumber2.Replace("'", "''");
-                            client.ContactEmail = client.ContactEmail.Replace("'", "''");
-                            client.Notes = client.Notes.Replace("'", "''");
 
                             if (dbMgr.ExecuteTransactionNonQuery("INSERT INTO Client (AccountNumber, Name, Address1, Address2, Address3, Town, PostCode, Country, Fax, Email, ContactName, ContactPhoneNumber1, ContactPhoneNumber2, ContactEmail, Notes, EntityUid) values (" + client.AccountNumber +
-                                ",'" + client.Name + "','" + client.Address1 + "','" + client.Address2 + "','" + client.Address3 + "','" + client.Town + "','" + client.PostCode + "','" + client.Country + "','" + client.Fax + "','" + client.Email + "','" + client.ContactName + "','" + client.ContactPhoneNumber1 + "','" + client.ContactPhoneNumber2 + "','" + client.ContactEmail + "','" + client.Notes + "'," + client.Uid + ")") == 1)
+                                ",'" + EscapeSql(client.Name) + "','" + EscapeSql(client.Address1) + "','" + EscapeSql(client.Address2) + "','" + EscapeSql(client.Address3) + "','" + EscapeSql(client.Town) + "','" + EscapeSql(client.PostCode) + "','" + EscapeSql(client.Country) + "','" + EscapeSql(client.Fax) + "','" + EscapeSql(client.Email) + "','" + EscapeSql(client.ContactName) + "','" + EscapeSql(client.ContactPhoneNumber1) + "','" + EscapeSql(client.ContactPhoneNumber2) + "','" + EscapeSql(client.ContactEmail) + "','" + EscapeSql(client.Notes) + "'," + client.Uid + ")") == 1)
                             {
                                 succesful = true;
                                 uid = (int)dbMgr.ExecuteTransactionScalar("SELECT TOP (1) Uid FROM Client ORDER BY Uid DESC");
@@ -952,20 +926,9 @@ namespace Elnevex.SigNETPro.Business.Entity
                         case Entity.entityType.SERVICECOMPANY:
                             ServiceCompany service = (ServiceCompany)entity;
                             service.EntityUid = uid;
-                            service.CompanyName = service.CompanyName.Replace("'", "''");
-                            service.Address1 = service.Address1.Replace("'", "''");
-                            service.Address2 = service.Address2.Replace("'", "''");
-                            service.Address3 = service.Address3.Replace("'", "''");
-                            service.Town = service.Town.Replace("'", "''");
-                            service.PostCode = service.PostCode.Replace("'", "''");
-                            service.Country = service.Country.Replace("'", "''");
-                            service.Phone = service.Phone.Replace("'", "''");
-                            service.Fax = service.Fax.Replace("'", "''");
-                            service.Email = service.Email.Replace("'", "''");
-                            service.Notes = service.Notes.Replace("'", "''");
 
                             if (dbMgr.ExecuteTransactionNonQuery("INSERT INTO ServiceCompany (CompanyID, CompanyLogo, CompanyName, Address1, Address2,Address3,Town, PostCode, Country, Phone, Fax, Email,Notes, EntityUid) values (" + service.CompanyID + ",'" + EscapeSql(service.CompanyLogo) +
-                                "','" + service.CompanyName + "','" + service.Address1 + "','" + service.Address2 + "','" + service.Address3 + "','" + service.Town + "','" + service.PostCode + "','" + service.Country + "','" + service.Phone + "','" + service.Fax + "','" + service.Email + "','" + service.Notes +
+                                "','" + EscapeSql(service.CompanyName) + "','" + EscapeSql(service.Address1) + "','" + EscapeSql(service.Address2) + "','" + EscapeSql(service.Address3) + "','" + EscapeSql(service.Town) + "','" + EscapeSql(service.PostCode) + "','" + EscapeSql(service.Country) + "','" + EscapeSql(service.Phone) + "','" + EscapeSql(service.Fax) + "','" + EscapeSql(service.Email) + "','" + EscapeSql(service.Notes) +
                                 "'," + service.Uid + ")") == 1)
                             {
                                 succesful = true;
@@ -1490,15 +1453,14 @@ namespace Elnevex.SigNETPro.Business.Entity
             {
                 lock (this)
                 {
-                    SaveNewInstallation(panelUid, configFile, status, DateTime.MaxValue);
+                    return SaveNewInstallation(panelUid, configFile, status, DateTime.MaxValue);
                 }
-                return true;
 
             }
             catch (Exception e)
             {
                 _logManager.log(abLogger.typeLog.Exception, 1, "EntityManager.SaveNewInstallation failed for uid " + panelUid + " " + e.ToString());
-                return true;
+                return false;
             }
         }
 
