@@ -1,12 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Elnevex.SigNETPro.Business.Entity;
-using Elnevex.SigNETPro.TechnicalServices.Installation;
-using Elnevex.SigNETPro.TechnicalServices.PanelConfiguration;
 using Elnevex.SigNETPro.TechnicalServices.LogManager;
 using Elnevex.SigNETPro.TechnicalServices.UserManagement;
-using Elnevex.SigNETPro.TechnicalServices.Database;
-using Elnevex.SigNETPro.TechnicalServices.ClientServerTransfer;
 using Elnevex.SigNETPro.TechnicalServices.Utility;
 using LogManager = Elnevex.SigNETPro.TechnicalServices.LogManager;
 

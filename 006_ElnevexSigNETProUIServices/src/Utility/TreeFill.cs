@@ -79,7 +79,7 @@ namespace Elnevex.SigNETPro.UIServices.Utility
                 {
                     Entity entity = children[i];
 
-                    if (entity.Type == Entity.entityType.Panel && ((Panel)entity).InSyncWithPanel)
+                    if (entity.Type == Entity.entityType.PANEL && ((Elnevex.SigNETPro.Business.Entity.Panel)entity).InSyncWithPanel)
                         newNode = new TreeNode(entity.ID, (int)entity.Type + 4, (int)entity.Type + 4);
                     else
                         newNode = new TreeNode(entity.ID, (int)entity.Type + 1, (int)entity.Type + 1);
