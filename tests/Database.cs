@@ -22,7 +22,7 @@ namespace Tests
                 string file = Path.Combine(Path.GetTempPath(), "signet-tests-" + Guid.NewGuid() + ".db");
                 _server = new SqlServerStandIn.Server(14330, file, Path.Combine(TechnicalServicesTests.BinFolder, "schema.sql"));
                 _server.Start();
-                AppDomain.CurrentDomain.DomainUnload += (sender, e) => { _server.Stop(); File.Delete(file); };
+                AppDomain.CurrentDomain.ProcessExit += (sender, e) => { _server.Stop(); File.Delete(file); };
             }
         }
     }
