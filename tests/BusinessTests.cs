@@ -16,11 +16,6 @@ namespace Tests
 {
     public class BusinessTests
     {
-        public BusinessTests()
-        {
-            Database.Ensure();
-        }
-
         internal static Panel NewPanel(string id, int installationId, int firmware)
         {
             Panel panel = new Panel();

@@ -39,7 +39,6 @@ namespace Tests
             {
                 if (_server == null)
                 {
-                    Database.Ensure();
                     new XMLFileManager(Path.Combine(TechnicalServicesTests.BinFolder, "Business.xml")).UpdateAttribute("SERVER", "port", ServerPort.ToString());
                     EntityManager.Instance.LoadEntities();
                     EntityManager.Instance.LoadPanelTypes();

@@ -75,12 +75,6 @@ namespace Tests
     {
         private static readonly Encoding Latin1 = Encoding.GetEncoding("iso-8859-1");
 
-        public PanelCommsTests()
-        {
-            // the YMODEM code logs every step, and the log goes to the database
-            Database.Ensure();
-        }
-
         [Fact]
         public void ConfigurationFileRoundTripsAndACorruptOneIsRefused()
         {

@@ -9,11 +9,6 @@ namespace Tests
 {
     public class UserAndLogTests
     {
-        public UserAndLogTests()
-        {
-            Database.Ensure();
-        }
-
         [Fact]
         public void UsersAreCreatedSavedLoggedInAndDeletedThroughTheDatabase()
         {

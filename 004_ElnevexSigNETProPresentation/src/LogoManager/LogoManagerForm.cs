@@ -321,6 +321,8 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
                         dataGridView1.Rows[i].Cells[j].Style.BackColor = _lcdMatrix[j,i];
                     }
                 }
+                // Mono repaints no cell when only its style changes.
+                dataGridView1.Invalidate();
                 // Clears the highlight on the current cell so it shows its pixel colour. If there
                 // is no current cell, the exception is logged.
                 dataGridView1.CurrentCell.Selected = false;
@@ -363,7 +365,7 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
                 form.LogoPath = _logoPath;
                 if (form.ShowDialog() == DialogResult.OK)
                 {
-                    if (form.FileName() != null || form.FileName().Length > 0)
+                    if (form.FileName() != null && form.FileName().Length > 0)
                     {
                         SaveFile(form.FileName());
                     }
@@ -744,11 +746,10 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
         {
             try
             {
+                _installationId = val;
                 // before opening the logo need to create the file if it does not exist.
                 FileInfo fiLogo = new FileInfo(_logoPath + "\\" + val + "\\logo.raw");
-                // This uses _logoPath as it stands and leaves _installationId unchanged, so the
-                // preview's logo.bin path still follows the last SetLanguageAndInstallationID
-                // call.
+                // This uses _logoPath as it stands.
                 if (fiLogo.Exists == false)
                 {
                     FileInfo currentRawLogo = new FileInfo(_logoPath + "\\default.raw");
@@ -1042,8 +1043,8 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
                 int bByteToSendUCcount = 0;
                 int iDecompRes;
 
-                // The decompressed logo goes to logo.bin in the folder of _installationId, which
-                // only SetLanguageAndInstallationID sets. The keypad preview reads that file.
+                // The decompressed logo goes to logo.bin in the folder of _installationId. The
+                // keypad preview reads that file.
                 _currentRawPath = _logoPath + "\\" + _installationId + "\\logo.bin";
 
                 FileInfo fi = new FileInfo( _currentFilename );
@@ -1129,7 +1130,7 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
 
             if (save.ShowDialog() == DialogResult.OK && save.CheckPathExists)
             {
-                bitmap.Save(save.FileNames[0]);
+                bitmap.Save(save.FileNames[0], ImageFormat.Bmp);
             }
         }
 
@@ -1228,6 +1229,7 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
                         _cellMouseDown = null;
                     }
                     dataGridView1.ClearSelection();
+                    dataGridView1.Invalidate();
                 }
             }
             catch
