@@ -650,7 +650,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
                 {
                     return null;
                 }
-                StringReader objStringReader = new StringReader(xml.Substring(a, xml.Length - 2 ));
+                StringReader objStringReader = new StringReader(xml.Substring(a, xml.Length - a - 2 ));
                 XmlReader reader = XmlReader.Create(objStringReader);
 
                 while (reader.Read())
