@@ -12,6 +12,7 @@ using Elnevex.SigNETPro.Business.ClientServerComms;
 using Elnevex.SigNETPro.Business.Entity;
 using Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms;
 using Elnevex.SigNETPro.TechnicalServices.XmlParsing;
+using Elnevex.SigNETPro.UIServices.ClientEntityManager;
 using Elnevex.SigNETPro.UIServices.Utility;
 using Xunit;
 using ClientXmlParser = Elnevex.SigNETPro.UIServices.ClientEntityManager.XmlParser;
@@ -180,7 +181,8 @@ namespace Tests
             Assert.Equal(CommandType.EntityLoadComplete, replies[replies.Count - 2].CommandType);
             Assert.Contains(replies, c => c.CommandType == CommandType.PanelType && c.MetaData.Contains("PANEL_4000"));
             TreeView tree = new TreeView();
-            Assert.True(new TreeFill().FillTree(tree, -1));
+            tree.Nodes.Add(new TreeNode("Top"));
+            new TreeFill().FindChildren(tree, tree.Nodes[0], ClientEntityManager.Instance.GetEntity(root), -1);
             TreeNode site = All(tree.Nodes).First(n => n.Text == "Site");
             Assert.Equal("Cust", site.Parent.Text);
             client.Close();

@@ -17,7 +17,17 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
         private int _dataWait;
         private object _sendLock = new object();
 
-        public event CommandReceivedEventHandler CommandReceived;
+        private CommandReceivedEventHandler _commandReceived;
+        private ManualResetEvent _handled = new ManualResetEvent(false);
+
+        /// <summary>
+        /// Commands that arrive before the first handler is attached wait for it.
+        /// </summary>
+        public event CommandReceivedEventHandler CommandReceived
+        {
+            add { _commandReceived += value; _handled.Set(); }
+            remove { _commandReceived -= value; }
+        }
         public event RemoteClientDisconnectedEventHandler Disconnected;
 
         public IPAddress IP { get; private set; }
@@ -96,10 +106,8 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                     cmd.SenderName = senderName;
                     int binaryLength = reader.ReadInt32();
                     cmd.BinaryMetaData = binaryLength < 0 ? null : reader.ReadBytes(binaryLength);
-                    if (CommandReceived != null)
-                    {
-                        CommandReceived(this, new CommandEventArgs(cmd));
-                    }
+                    _handled.WaitOne();
+                    _commandReceived(this, new CommandEventArgs(cmd));
                 }
             }
             catch (Exception)

@@ -612,7 +612,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 
                         installation = e.Command.BinaryMetaData;
 
-                        if (EntityManager.Instance.SaveNewInstallation(panelUid, installation, 0))
+                        if (EntityManager.Instance.SaveInstallation(panelUid, Int32.Parse(useruids[0]), installation))
                         {
 
                             // STORE config upgrade to history
@@ -1744,6 +1744,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                     Panel panel = null;
                     ModemConnection mc = null;
                     string response = null;
+                    string file = null;
                     DateTime panelUploadTime = DateTime.MaxValue;
                     bool uploadValid = false;
                     string destinationDir = null;
@@ -1774,7 +1775,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                         "TCPClientServer.DownloadConfiguration - failed to connect to panel installation id : " + panel.InstallationID);
                                     errorCode = 7;
                                 }
-                                ec.pathAndFile = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + @"\Configurations\download" + panel.InstallationID + DateTime.Now.Ticks + ".cfg";
+                                file = ec.pathAndFile = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + @"\Configurations\download" + panel.InstallationID + DateTime.Now.Ticks + ".cfg";
                                 if (okayFlag)
                                 {
                                     errorCode = CheckSerialNumber(ec, panel);
@@ -1849,7 +1850,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                     {
                                         if (mc.modemStat == ModemTag.modemStatus.modemNone)
                                         {
-                                            mc.PathAndFileM = "download" + threadId.ToString() + ".cfg";
+                                            file = mc.PathAndFileM = "download" + threadId.ToString() + ".cfg";
                                             if (panel.PhoneNumber1.Length != 0)
                                             {
                                                 if (!mc.connectModemSP(panel.PhoneNumber1))
@@ -1972,10 +1973,10 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                 panelUploadTime = DateTime.MaxValue;
                                 panelUploadTime = ConvertPanelTimetoDateTime(response);
 
-                                //have to read the file from ethernet client
-                                FileInfo f1 = new FileInfo(ec.pathAndFile);
+                                //have to read the file from ethernet client or modem
+                                FileInfo f1 = new FileInfo(file);
                                 installation = new byte[f1.Length];
-                                FileStream f = new FileStream(ec.pathAndFile, FileMode.Open, FileAccess.Read);
+                                FileStream f = new FileStream(file, FileMode.Open, FileAccess.Read);
                                 f.Read(installation, 0, installation.Length);
                                 f.Close();
 
@@ -1983,13 +1984,13 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                 {
                                     LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                                             "TCPClientServer.DownloadConfiguration - failed to save new config to d/b: for panel installation ID: " + panel.InstallationID, e.Command.UserId.ToString());
-                                    ec.SocketSendReceive_PSComplete(2, 3, "0");
+                                    ec?.SocketSendReceive_PSComplete(2, 3, "0");
                                     okayFlag = false;
                                 }
                                 else
                                 {
                                     ulong currentPanelTime = ConvertDateTimeToSecsSince2000(panelUploadTime);
-                                    ec.SocketSendReceive_PSComplete(2, 0, currentPanelTime.ToString());
+                                    ec?.SocketSendReceive_PSComplete(2, 0, currentPanelTime.ToString());
                                 }
                             }
                             else
@@ -2050,7 +2051,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                 "Failed download of configuration to panel, installation ID : " + panel.InstallationID + " Name: " + panel.ID
                                 , e.Command.UserId.ToString());
                         }//end failed
-                        DeleteFileIfExists(ec.pathAndFile);
+                        DeleteFileIfExists(file);
                         FileCleanUp(destinationDir, threadId);
                         return;
                     }
@@ -2062,7 +2063,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                                  e.Command.SenderPort, 0);
                         failedCommand.SenderName = "server";
                         SendCommandToTarget(failedCommand);
-                        DeleteFileIfExists(ec.pathAndFile);
+                        DeleteFileIfExists(file);
                         return;
                     }
                 }//end command
@@ -2207,7 +2208,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                     {
                                         if (mc.modemStat == ModemTag.modemStatus.modemNone)
                                         {
-                                            mc.PathAndFileM = "upload" + threadId.ToString() + ".cfg";
+                                            mc.PathAndFileM = dirFileAndPath;
 
                                             if (panel.PhoneNumber1.Length != 0)
                                             {
@@ -2331,7 +2332,8 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         }
 
                         //If the upload was successful, then lets get the configuration back from the panel and store it into the database.
-                        if (okayFlag)
+                        // (over the IP connection; the modem route has none to read it back through)
+                        if (okayFlag && ec != null)
                         {
                             if (!DownloadConfiguration(id, e.Command.UserId, e.Command, ec))
                             {

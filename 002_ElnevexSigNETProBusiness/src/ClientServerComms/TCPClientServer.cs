@@ -166,16 +166,17 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 				// The data wait value goes to each new manager, so changing the config affects
 				// only sessions created after Init.
 				ClientManager mngr				= new ClientManager( socket , _dataAvailibleWait);				 
-				//subscibe to command received for this manager
-				mngr.CommandReceived			+= new CommandReceivedEventHandler( CommandReceived );
-				//subscribe to disconnected event
-				mngr.Disconnected				+= new RemoteClientDisconnectedEventHandler( ClientDisconnected );
 				// A reconnect from the same IP and port as an existing entry means the old session
 				// ended without a Disconnected event, so the stale manager is dropped before the
 				// new one is added, which keeps at most one entry per endpoint.
 				CheckForAbnormalDC ( mngr );
-				//plug the new client manager into the list of managers
+				//plug the new client manager into the list of managers, before its first command
+				//can arrive, so that the reply finds it
 				_clients.Add( mngr );
+				//subscibe to command received for this manager
+				mngr.CommandReceived			+= new CommandReceivedEventHandler( CommandReceived );
+				//subscribe to disconnected event
+				mngr.Disconnected				+= new RemoteClientDisconnectedEventHandler( ClientDisconnected );
 
 				LogManager.Instance.log( abLogger.typeLog.TRACE, 1, "TCPClientServer.Connected." + mngr.IP.ToString() + ":" + mngr.Port.ToString());
 			}
