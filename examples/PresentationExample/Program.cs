@@ -1,12 +1,14 @@
 using System;
 using System.Windows.Forms;
+using Elnevex.SigNETPro.Presentation.AudioManager;
 using Elnevex.SigNETPro.Presentation.LogoManager;
 
 namespace PresentationExample
 {
     /// <summary>
-    /// Opens the logo manager for an installation:
+    /// Opens the logo manager, or the audio manager in a language, for an installation:
     ///     PresentationExample &lt;installationId&gt;
+    ///     PresentationExample &lt;installationId&gt; &lt;language&gt;
     /// </summary>
     static class Program
     {
@@ -21,8 +23,14 @@ namespace PresentationExample
                 Application.Run(form);
                 return 0;
             }
-            // PresentationExample <installationId> <language>: the audio manager (AudioForm) goes here.
-            Console.Error.WriteLine("usage: PresentationExample <installationId>");
+            if (args.Length == 2 && int.TryParse(args[0], out installationId))
+            {
+                AudioForm form = new AudioForm();
+                form.SetLanguageAndInstallationID(args[1], installationId);
+                Application.Run(form);
+                return 0;
+            }
+            Console.Error.WriteLine("usage: PresentationExample <installationId> [<language>]");
             return 1;
         }
     }

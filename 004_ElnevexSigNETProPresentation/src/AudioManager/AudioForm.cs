@@ -320,7 +320,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
                 {
                     speexDecD = new System.Diagnostics.Process();
                     speexDecD.StartInfo.WorkingDirectory = _speexDir;
-                    speexDecD.StartInfo.FileName = "SpeexDecD.exe";
+                    speexDecD.StartInfo.FileName = Path.Combine(_speexDir, "SpeexDecD.exe");
                     speexDecD.StartInfo.Arguments = "\"" + playFile + "\"";
                     speexDecD.StartInfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
                     speexDecD.Start();
@@ -487,7 +487,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
 
 				string str, message, sectionStr;
 
-				sr = new StreamReader(_saveDir + "\\Installations\\" + _installationID.ToString() + @"\" + _fileInfo);
+				sr = new StreamReader(_saveDir + "\\Installations\\" + _installationID.ToString() + @"\" + _fileInfo.Name);
 				str = sr.ReadLine();
 
 				while (str != null)
@@ -1110,7 +1110,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
 			{
 				System.Diagnostics.Process wavResample = new System.Diagnostics.Process();
 				wavResample.StartInfo.WorkingDirectory = _speexDir;
-				wavResample.StartInfo.FileName = "wavResample.exe";
+				wavResample.StartInfo.FileName = Path.Combine(_speexDir, "wavResample.exe");
 				wavResample.StartInfo.Arguments = "--rate 8000 \"" + inputFile + "\" \"" + outputFile + "\"";
 				wavResample.StartInfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
 				wavResample.Start();
@@ -1177,7 +1177,8 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
                 // The messages file is written before the bundle is built, so text edits are kept
                 // even if building fails.
                 SaveTextMessages();
-                CloseAndGenerateAudioBundleFile();
+                if (!CloseAndGenerateAudioBundleFile())
+                    return;
 
                 Form frm = new Form();
                 frm.TopMost = true;
@@ -1199,7 +1200,8 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
             try
             {
                 SaveTextMessages();
-                CloseAndGenerateAudioBundleFile();
+                if (!CloseAndGenerateAudioBundleFile())
+                    return;
 
                 Form frm = new Form();
                 frm.TopMost = true;
@@ -1220,7 +1222,8 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
             try
             {
                 SaveTextMessages();
-                CloseAndGenerateAudioBundleFile();
+                if (!CloseAndGenerateAudioBundleFile())
+                    return;
 
                 Form frm = new Form();
                 frm.TopMost = true;
@@ -1236,7 +1239,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
             }
         }
 
-        private void CloseAndGenerateAudioBundleFile()
+        private bool CloseAndGenerateAudioBundleFile()
         {
             try
             {
@@ -1272,12 +1275,13 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
                         MessageBox.Show(frm, _resourceManager.GetString("AudioManager_SaveError"));
                         break;
                 }
+                return errorCode == 0;
             }
             catch (Exception exc)
             {
                 Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.Error, 1,
 				"AudioForm.CloseAndGenerateAudioBundleFile " + exc.Message.ToString());
-
+                return false;
             }
         }
 
@@ -1524,7 +1528,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
 			{
 				string sectionStr;
 
-				sw = new StreamWriter(_saveDir + @"\Installations\" + _installationID.ToString() + @"\" + _fileInfo,false);
+				sw = new StreamWriter(_saveDir + @"\Installations\" + _installationID.ToString() + @"\" + _fileInfo.Name,false);
 				//write in convenient messages file
 				foreach (KeyValuePair<string, string> entry in _messageCollection)
 				{
@@ -1864,7 +1868,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
              dirInfo = new DirectoryInfo(pathTxt);
              files = dirInfo.GetFiles("messages_*.txt");
 
-             sr = new StreamReader( pathTxt + files[0]);
+             sr = new StreamReader( pathTxt + files[0].Name);
              string strTemp = "";
              while (!sr.EndOfStream)
 			 {

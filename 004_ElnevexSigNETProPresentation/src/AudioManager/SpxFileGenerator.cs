@@ -53,10 +53,10 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
                 // incase length of file goes wrong
                 // If the new file is too long, the .bak file is copied back to the .rec file
                 fiPrev = new FileInfo(path + "spc_audio.rec");
-                // The backup is taken before the .rec file is truncated by FileMode.Create; if no
-                // .rec file exists yet, CopyTo throws and the method returns 1 without writing
-                // anything.
-                fiPrev.CopyTo(path + "spc_audio.bak", true);
+                // The backup is taken before the .rec file is truncated by FileMode.Create; when
+                // no .rec file exists yet there is nothing to back up.
+                if (fiPrev.Exists)
+                    fiPrev.CopyTo(path + "spc_audio.bak", true);
 
                 // Opening the output stream in write mode to write into the new 
                 _bWriter = new BinaryWriter(File.Open(path + "spc_audio.rec", FileMode.Create));
@@ -127,7 +127,10 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
                 {
                     //re-generate spc_audio.rec file from spc_audio.bak for use on Labview
                     fiPrev = new FileInfo(path + "spc_audio.bak");
-                    fiPrev.CopyTo(path + "spc_audio.rec", true);
+                    if (fiPrev.Exists)
+                        fiPrev.CopyTo(path + "spc_audio.rec", true);
+                    else
+                        File.Delete(path + "spc_audio.rec");
                     //then delete the .bak file
                     fiPrev = new FileInfo(path + "spc_audio.bak");
                     fiPrev.Delete();
@@ -163,7 +166,8 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
                 // incase length of file goes wrong
                 // If the new file is too long, the .bak file is copied back to the .rec file
                 fiPrev = new FileInfo(path + "spc_audio.rec");
-                fiPrev.CopyTo(path + "spc_audio.bak", true);
+                if (fiPrev.Exists)
+                    fiPrev.CopyTo(path + "spc_audio.bak", true);
 
                 // Opening the output stream in write mode to write into the new 
                 _bWriter = new BinaryWriter(File.Open(path + "spc_audio.rec", FileMode.Create));
@@ -229,7 +233,10 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
                 {
                     //re-generate spc_audio.rec file from spc_audio.bak for use on Labview
                     fiPrev = new FileInfo(path + "spc_audio.bak");
-                    fiPrev.CopyTo(path + "spc_audio.rec", true);
+                    if (fiPrev.Exists)
+                        fiPrev.CopyTo(path + "spc_audio.rec", true);
+                    else
+                        File.Delete(path + "spc_audio.rec");
                     //then delete the .bak file
                     fiPrev = new FileInfo(path + "spc_audio.bak");
                     fiPrev.Delete();
