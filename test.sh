@@ -10,6 +10,7 @@ mono stubs/SqlServerStandIn/bin/Release/net48/SqlServerStandIn.exe 14330 "$db/si
   005_ElnevexSigNETProTechnicalService/src/DatabaseManager/schema.sql > "$db/standin.log" 2>&1 &
 standin=$!
 trap 'kill $standin 2>/dev/null; rm -rf "$db"' EXIT
-until grep -q listening "$db/standin.log"; do sleep 0.2; done
+for i in $(seq 150); do grep -q listening "$db/standin.log" && break; sleep 0.2; done
+grep -q listening "$db/standin.log" || { cat "$db/standin.log"; exit 1; }
 xvfb-run -a mono "${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" \
   tests/bin/Release/net48/Tests.dll -parallel none -noshadow -noappdomain "$@"
