@@ -227,7 +227,7 @@ namespace Tests
             client.Reply(CommandType.DeleteEntity, "424242");
             List<Command> rows = client.Send(CommandType.LogEntry, DateTime.Now.AddHours(-1).Ticks + ":" + DateTime.Now.AddHours(1).Ticks + ":L2");
             Assert.Equal("true", rows.Last().MetaData);
-            Assert.Contains(rows, r => r.MetaData.Contains("Failed to Delete entity") || r.MetaData.Contains("DeleteEntity"));
+            Assert.Contains(rows, r => r.MetaData.Contains("Delete entity failed for 424242"));
             Assert.All(rows.Where(r => r.CommandType == CommandType.LogEntry), r => Assert.True(int.Parse(r.MetaData.Split('|')[2]) <= 2));
             Assert.Equal(CommandType.EndLogQuery, client.Send(CommandType.LogEntry, "bad").Single().CommandType);
             client.Close();

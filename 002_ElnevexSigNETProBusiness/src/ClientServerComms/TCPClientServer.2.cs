@@ -470,7 +470,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             SendCommandToTarget(newCommand);
 
                             LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 2,
-                            "Delete entity failed for " + entity.ID + " (Uid : " + entity.Uid + ") ", e.Command.UserId.ToString());
+                            "Delete entity failed for " + e.Command.MetaData, e.Command.UserId.ToString());
                         }
                         else
                         {
@@ -617,10 +617,9 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 
                             // STORE config upgrade to history
                             okayFlag = true;
-                            // pause for 1 second to allow the config number to be updated.
                             Thread.Sleep(1000);
 
-                            // get the new config number
+                            // read the panel back; its config number is unchanged, as the configuration is rewritten in place
                             panel = (Panel)EntityManager.Instance.GetEntity(panelUid);
                             if (panel == null)
                             {
@@ -1984,13 +1983,19 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                 {
                                     LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                                             "TCPClientServer.DownloadConfiguration - failed to save new config to d/b: for panel installation ID: " + panel.InstallationID, e.Command.UserId.ToString());
-                                    ec?.SocketSendReceive_PSComplete(2, 3, "0");
+                                    if (ec != null)
+                                    {
+                                        ec.SocketSendReceive_PSComplete(2, 3, "0");
+                                    }
                                     okayFlag = false;
                                 }
                                 else
                                 {
                                     ulong currentPanelTime = ConvertDateTimeToSecsSince2000(panelUploadTime);
-                                    ec?.SocketSendReceive_PSComplete(2, 0, currentPanelTime.ToString());
+                                    if (ec != null)
+                                    {
+                                        ec.SocketSendReceive_PSComplete(2, 0, currentPanelTime.ToString());
+                                    }
                                 }
                             }
                             else

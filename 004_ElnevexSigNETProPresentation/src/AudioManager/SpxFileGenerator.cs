@@ -122,7 +122,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
                 fiPrev = new FileInfo(path + "spc_audio.rec");
                 // The size check runs only after the writer is closed, so the length seen includes
                 // every header and payload byte; a bundle over the limit is replaced by the
-                // backup, and the result is 2.
+                // backup, or deleted when there is none, and the result is 2.
                 if (fiPrev.Length > _maxBundleSize)
                 {
                     //re-generate spc_audio.rec file from spc_audio.bak for use on Labview
