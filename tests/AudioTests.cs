@@ -238,6 +238,14 @@ namespace Tests
             Assert.True(IsSpeex(Path.Combine(panel, "4.spx")));
             Assert.True(form.Enabled);
 
+            // Empty text is no speech: the message's WAV starts empty, so the speech before is not
+            // encoded again.
+            DateTime written = new DateTime(2000, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+            File.SetLastWriteTimeUtc(Path.Combine(panel, "4.spx"), written);
+            Field<TextBox>(form, "tbSpeech").Text = "";
+            ClosingModals(() => Click(form, "SaveAuto_Click"));
+            Assert.Equal(written, File.GetLastWriteTimeUtc(Path.Combine(panel, "4.spx")));
+
             // A SAPI 4 voice: written in the background, then encoded on a thread of its own.
             voices.SelectedIndex = voices.Items.IndexOf("English (America)");
             Select(form, "cmbTTSMessages", 2);
@@ -252,14 +260,29 @@ namespace Tests
         }
 
         [Fact]
-        public void PlayingAMessageRunsTheSpeexPlayer()
+        public void PlayingAMessageRunsTheSpeexPlayerOnIt()
         {
             AudioForm form = OpenForm(9105);
-            Select(form, "cmbRecMessages", 0);
+            Select(form, "cmbRecMessages", 3);
             string file = Field<string>(form, "_file");
-            Click(form, "btnPlay_Click");
-            // A player that failed to start would have reset the form.
-            Assert.Equal(file, Field<string>(form, "_file"));
+            Assert.EndsWith("3.spx", file);
+            // The player hands on to speexdec; one earlier on the PATH notes the file it decodes.
+            string bin = Path.Combine(Dir, "bin-9105"), noted = Path.Combine(bin, "decoded");
+            Directory.CreateDirectory(bin);
+            File.Delete(noted);
+            File.WriteAllText(Path.Combine(bin, "speexdec"), "#!/bin/sh\necho \"$1\" > " + noted + "\nexec /usr/bin/speexdec \"$@\"\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(bin, "speexdec")).WaitForExit();
+            string path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", bin + ":" + path);
+            try
+            {
+                Click(form, "btnPlay_Click");
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
+            }
+            Assert.Equal(file.Replace('\\', '/'), File.ReadAllText(noted).Trim());
             Assert.True(Field<Button>(form, "btnPlay").Enabled);
             form.Close();
         }

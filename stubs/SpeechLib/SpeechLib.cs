@@ -6,6 +6,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
 using System.Runtime.InteropServices;
 
 namespace SpeechLib
@@ -57,7 +58,7 @@ namespace SpeechLib
     }
 
     /// <summary>
-    /// A WAV file that speech is written to; espeak-ng writes and closes it.
+    /// A WAV file that speech is written to; Open starts it empty, espeak-ng writes and closes it.
     /// </summary>
     public class SpFileStream
     {
@@ -66,6 +67,7 @@ namespace SpeechLib
         public void Open(string fileName, SpeechStreamFileMode fileMode, bool doEvents)
         {
             FileName = fileName.Replace('\\', '/');
+            File.Create(FileName).Close();
         }
 
         public void Close()
