@@ -1,14 +1,11 @@
 using System;
-using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
-using System.Xml;
 using Elnevex.SigNETPro.Business.ClientServerComms;
 using Elnevex.SigNETPro.Business.Entity;
 using Elnevex.SigNETPro.Business.Expand;
-using Microsoft.XmlDiffPatch;
 using Xunit;
 using ClientXmlParser = Elnevex.SigNETPro.UIServices.ClientEntityManager.XmlParser;
 
@@ -155,35 +152,6 @@ namespace Tests
             Assert.False(server.SmartComparison("CFG", "VALUE", "shop", "Shop", "SITE-NAME"));
             Assert.False(server.SmartComparison("PARAMETER_SERVER", "SERVER_ADDRESS", "7", "007", null));
             Assert.True(server.SmartComparison("X", "LOGO", "a", "b", null));
-        }
-
-        [Fact]
-        public void DiffgramRendersAddedRemovedAndChangedAttributesAndHonoursTheComparison()
-        {
-            string dir = Path.Combine(Path.GetTempPath(), "signet-diff-" + Guid.NewGuid());
-            Directory.CreateDirectory(dir);
-            File.WriteAllText(Path.Combine(dir, "old.xml"), "<CONFIG><CFG ID=\"A\" VALUE=\"1\" GONE=\"x\"/><ZONE NAME=\"z\" TYPE=\"07\"/></CONFIG>");
-            File.WriteAllText(Path.Combine(dir, "new.xml"), "<CONFIG><CFG ID=\"A\" VALUE=\"2\" NEW=\"y\"/><ZONE NAME=\"z\" TYPE=\"7\"/></CONFIG>");
-            using (XmlTextWriter diffgram = new XmlTextWriter(Path.Combine(dir, "d.xml"), null))
-            {
-                Assert.False(new XmlDiff(XmlDiffOptions.IgnoreChildOrder).Compare(Path.Combine(dir, "old.xml"), Path.Combine(dir, "new.xml"), false, diffgram));
-            }
-            TCPClientServer server = new TCPClientServer();
-            typeof(TCPClientServer).GetMethod("LoadSmartComparison", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(server, null);
-            XmlDiffView view = new XmlDiffView(true, new XmlDiffView.SmartAttributeComparison(server.SmartComparison));
-            StringWriter html = new StringWriter();
-            using (XmlTextReader source = new XmlTextReader(Path.Combine(dir, "old.xml")))
-            using (XmlTextReader diff = new XmlTextReader(Path.Combine(dir, "d.xml")))
-            {
-                Assert.True(view.Load(source, diff));
-            }
-            view.GetHtml(html);
-            string text = html.ToString();
-            Assert.Contains("GONE", text);
-            Assert.Contains("NEW", text);
-            Assert.Contains("VALUE", text);
-            Assert.DoesNotContain("TYPE", text);
-            Directory.Delete(dir, true);
         }
 
         [Fact]

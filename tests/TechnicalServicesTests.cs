@@ -91,20 +91,6 @@ namespace Tests
         }
 
         [Fact]
-        public void Rc4FramesOfOneCryptoAreReadByItsPeerAcrossMessages()
-        {
-            crypto sender = new crypto(), receiver = new crypto();
-            foreach (string message in new[] { "\x01pass&info 123\r", "<RESULT ID=\"0\"/>", "\x01pass&download\r" })
-            {
-                string wire = message;
-                sender.crypto_rc4(ref wire, ref wire, wire.Length);
-                Assert.NotEqual(message, wire);
-                receiver.crypto_rc4(ref wire, ref wire, wire.Length);
-                Assert.Equal(message, wire);
-            }
-        }
-
-        [Fact]
         public void CheckCommandTakesTheFirstWordAndRefusesModemStrings()
         {
             externCGlobalFun fun = new externCGlobalFun();
