@@ -16,6 +16,8 @@ using Elnevex.SigNETPro.UIServices.ClientEntityManager;
 using Elnevex.SigNETPro.UIServices.Utility;
 using Xunit;
 using ClientXmlParser = Elnevex.SigNETPro.UIServices.ClientEntityManager.XmlParser;
+using ClientUserManager = Elnevex.SigNETPro.UIServices.ClientUserManager.ClientUserManager;
+using ClientUserXmlParser = Elnevex.SigNETPro.UIServices.ClientUserManager.XmlParser;
 
 namespace Tests
 {
@@ -133,7 +135,7 @@ namespace Tests
         }
 
         [Fact]
-        public void UserChangesAreBroadcastToALoggedInClient()
+        public void UserChangesAreBroadcastToALoggedInClientAndFillItsUserStore()
         {
             TestClient admin = new TestClient(), other = new TestClient();
             admin.Reply(CommandType.AddUser, UserXml("boss", "boss1", 1));
@@ -141,14 +143,17 @@ namespace Tests
 
             string added = admin.Reply(CommandType.AddUser, UserXml("carol", "carol1", 0));
             int id = int.Parse(added.Split(':')[1]);
-            Assert.Contains("UserName = \"carol\"", other.Gather(1000).Single(c => c.CommandType == CommandType.AddedUser).MetaData);
+            Assert.True(ClientUserXmlParser.Instance.GetUserFromXml(other.Gather(1000).Single(c => c.CommandType == CommandType.AddedUser).MetaData, true));
+            Assert.Equal("carol N", ClientUserManager.Instance.GetUser(id).FullName);
 
             Assert.Equal("true", admin.Reply(CommandType.UpdateUser, UserXml("carol", "carol2", 0, id)));
-            Assert.Contains("carol2", other.Gather(1000).Single(c => c.CommandType == CommandType.UpdatedUser).MetaData);
+            Assert.True(ClientUserXmlParser.Instance.GetUserFromXml(other.Gather(1000).Single(c => c.CommandType == CommandType.UpdatedUser).MetaData, false));
+            Assert.Equal("carol2", ClientUserManager.Instance.GetUser(id).Password);
             Assert.Contains(admin.Send(CommandType.LoadUsers, ""), c => c.MetaData.Contains("Password = \"carol2\""));
 
             Assert.Equal("true", admin.Reply(CommandType.DeleteUser, id.ToString()));
-            Assert.Equal(id.ToString(), other.Gather(1000).Single(c => c.CommandType == CommandType.DeletedUser).MetaData);
+            ClientUserManager.Instance.deleteUser(int.Parse(other.Gather(1000).Single(c => c.CommandType == CommandType.DeletedUser).MetaData), false);
+            Assert.Null(ClientUserManager.Instance.GetUser(id));
             Assert.Equal("false", admin.Reply(CommandType.DeleteUser, "x"));
             admin.Close();
             other.Close();

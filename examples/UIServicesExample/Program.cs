@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -7,11 +8,15 @@ using System.Windows.Forms;
 using Elnevex.SigNETPro.Business.ClientServerComms;
 using Elnevex.SigNETPro.UIServices.ClientEntityManager;
 using Elnevex.SigNETPro.UIServices.Utility;
+using Elnevex.SigNETPro.TechnicalServices.UserManagement;
+using ClientUserManager = Elnevex.SigNETPro.UIServices.ClientUserManager.ClientUserManager;
+using ClientUserXmlParser = Elnevex.SigNETPro.UIServices.ClientUserManager.XmlParser;
 
 /// <summary>
 /// Drives the parameter server the way the client program does: sends one command and prints every
 /// reply until none has come for the wait time. For Entities the replies fill UIServices'
-/// ClientEntityManager and the tree is printed through TreeFill.
+/// ClientEntityManager and the tree is printed through TreeFill; user replies (LoadUsers, AddedUser,
+/// UpdatedUser, DeletedUser) fill UIServices' ClientUserManager, which is printed once they stop.
 ///   UIServicesExample [--server host:port] [--login user:password] [--binary file] [--out file]
 ///                     [--wait seconds] CommandType [metadata]
 /// --login sends IsNameExists first; --binary sends the file as the binary metadata; --out writes
@@ -46,6 +51,7 @@ public static class Program
         socket.Connect(server.Split(':')[0], int.Parse(server.Split(':')[1]));
         ClientManager connection = new ClientManager(socket, 100);
         AutoResetEvent replied = new AutoResetEvent(false);
+        bool users = false;
         connection.CommandReceived += (sender, e) =>
         {
             Command reply = e.Command;
@@ -58,6 +64,7 @@ public static class Program
             {
                 Show(reply);
             }
+            users |= Store(reply);
             replied.Set();
         };
 
@@ -75,6 +82,13 @@ public static class Program
         connection.SendCommand(command);
         while (replied.WaitOne(wait * 1000))
         {
+        }
+        if (users)
+        {
+            foreach (KeyValuePair<int, User> pair in ClientUserManager.Instance.GetReadOnlyUserDict())
+            {
+                Console.WriteLine("user " + pair.Key + ": " + pair.Value.UserName + " (" + pair.Value.FullName + "), type " + (int)pair.Value.Type + (pair.Value.Active ? ", active" : ", inactive"));
+            }
         }
         connection.Disconnect();
         return 0;
@@ -103,6 +117,22 @@ public static class Program
                 Print(tree.Nodes, "");
                 break;
         }
+    }
+
+    /// <summary>
+    /// Feeds a user reply to UIServices' ClientUserManager; false for any other reply.
+    /// </summary>
+    private static bool Store(Command reply)
+    {
+        switch (reply.CommandType)
+        {
+            case CommandType.LoadUsers:
+            case CommandType.AddedUser: ClientUserXmlParser.Instance.GetUserFromXml(reply.MetaData, true); break;
+            case CommandType.UpdatedUser: ClientUserXmlParser.Instance.GetUserFromXml(reply.MetaData, false); break;
+            case CommandType.DeletedUser: ClientUserManager.Instance.deleteUser(Int32.Parse(reply.MetaData), false); break;
+            default: return false;
+        }
+        return true;
     }
 
     private static void Print(TreeNodeCollection nodes, string indent)
