@@ -213,6 +213,7 @@ namespace Tests
             Assert.Equal("true", client.Reply(CommandType.UpdateEntity, GenericXml("B2", a).Replace("EntityUid=\"0\"", "EntityUid=\"" + b + "\"")));
             Assert.Equal("false", client.Reply(CommandType.UpdateEntity, "<Entity/>"));
             Assert.Equal("true", client.Reply(CommandType.MoveEntity, b + ":" + c));
+            Assert.Equal("false", client.Reply(CommandType.MoveEntity, "999999:" + b));
             Assert.Equal("true", client.Reply(CommandType.DeleteEntity, c.ToString()));
             Assert.Equal("false", client.Reply(CommandType.DeleteEntity, "99999"));
             Assert.Equal("false", client.Reply(CommandType.DeleteEntity, "x"));
@@ -230,9 +231,11 @@ namespace Tests
         {
             TestClient client = new TestClient();
             client.Reply(CommandType.DeleteEntity, "424242");
+            client.Reply(CommandType.MoveEntity, "424242:1");
             List<Command> rows = client.Send(CommandType.LogEntry, DateTime.Now.AddHours(-1).Ticks + ":" + DateTime.Now.AddHours(1).Ticks + ":L2");
             Assert.Equal("true", rows.Last().MetaData);
             Assert.Contains(rows, r => r.MetaData.Contains("Delete entity failed for 424242"));
+            Assert.Contains(rows, r => r.MetaData.Contains("Move entity failed for 424242:1"));
             Assert.All(rows.Where(r => r.CommandType == CommandType.LogEntry), r => Assert.True(int.Parse(r.MetaData.Split('|')[2]) <= 2));
             Assert.Equal(CommandType.EndLogQuery, client.Send(CommandType.LogEntry, "bad").Single().CommandType);
             client.Close();

@@ -1,5 +1,7 @@
 // Stands in for Microsoft SQL Server (TDS) for the project's database layer: listens on 127.0.0.1
 // and serves each connection on its own thread with its own SQLite connection (Mono.Data.Sqlite).
+// A transaction takes the whole file (BEGIN IMMEDIATE), where SQL Server locks rows; so [Log] lives in
+// a file of its own beside it (<file>-log), and a log entry never waits for another connection's transaction.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -30,11 +32,24 @@ namespace SqlServerStandIn
         {
             if (!File.Exists(_dbFile))
             {
+                File.Delete(_dbFile + "-log");   // a log kept from an earlier database goes with it
                 using (SqliteConnection connection = OpenDatabase())
                 using (SqliteCommand command = connection.CreateCommand())
                 {
                     command.CommandText = "PRAGMA journal_mode=WAL;" + (_schemaFile != null ? File.ReadAllText(_schemaFile) : "");
                     command.ExecuteNonQuery();
+                }
+            }
+            if (!File.Exists(_dbFile + "-log"))
+            {
+                using (SqliteConnection connection = OpenDatabase())
+                using (SqliteCommand command = connection.CreateCommand())
+                using (SqliteConnection log = OpenLog())
+                using (SqliteCommand create = log.CreateCommand())
+                {
+                    command.CommandText = "SELECT sql FROM sqlite_master WHERE name = 'Log'";
+                    create.CommandText = "PRAGMA journal_mode=WAL;" + command.ExecuteScalar();
+                    create.ExecuteNonQuery();
                 }
             }
             _listener = new TcpListener(IPAddress.Loopback, _port);
@@ -58,7 +73,17 @@ namespace SqlServerStandIn
 
         internal SqliteConnection OpenDatabase()
         {
-            SqliteConnection connection = new SqliteConnection("Data Source=" + _dbFile + ";Version=3");
+            return Open(_dbFile);
+        }
+
+        internal SqliteConnection OpenLog()
+        {
+            return Open(_dbFile + "-log");
+        }
+
+        private static SqliteConnection Open(string file)
+        {
+            SqliteConnection connection = new SqliteConnection("Data Source=" + file + ";Version=3");
             connection.Open();
             using (SqliteCommand command = connection.CreateCommand())
             {

@@ -1,6 +1,7 @@
 // Stands in for Microsoft SQL Server (TDS) for the project's database layer: one client connection
 // speaking TDS 7.4 (PRELOGIN without encryption, LOGIN7, SQL batches, RPC sp_executesql, transaction
-// manager requests), each statement run on SQLite after rewriting the T-SQL the project's SQL uses.
+// manager requests), each statement run on SQLite after rewriting the T-SQL the project's SQL uses;
+// a statement that names [Log] runs on the session's log connection, outside its transaction.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -15,11 +16,13 @@ namespace SqlServerStandIn
     {
         private static readonly byte[] Collation = { 0x09, 0x04, 0xD0, 0x00, 0x34 };   // Latin1_General_CI_AS
         private static readonly DateTime Epoch1900 = new DateTime(1900, 1, 1);
+        private static readonly Regex LogTable = new Regex(@"\[Log\]", RegexOptions.IgnoreCase);
         private static long _lastTransactionId;
 
         private readonly Server _server;
         private readonly Stream _stream;
         private SqliteConnection _db;
+        private SqliteConnection _log;
         private int _packetSize = 4096;
         private long _transactionId;
 
@@ -66,6 +69,7 @@ namespace SqlServerStandIn
                 if (_db != null)
                 {
                     _db.Dispose();   // SQLite rolls back a transaction left open
+                    _log.Dispose();
                 }
             }
         }
@@ -159,6 +163,7 @@ namespace SqlServerStandIn
             int packetSize = BitConverter.ToInt32(message, 8);
             string database = Encoding.Unicode.GetString(message, BitConverter.ToUInt16(message, 68), BitConverter.ToUInt16(message, 70) * 2);
             _db = _server.OpenDatabase();
+            _log = _server.OpenLog();
 
             EnvChange(w, 1, BVarChar(database.Length > 0 ? database : "master"), BVarChar("master"));
             byte[] collation = new byte[6];
@@ -286,7 +291,7 @@ namespace SqlServerStandIn
             BinaryWriter r = new BinaryWriter(results);
             try
             {
-                using (SqliteCommand command = _db.CreateCommand())
+                using (SqliteCommand command = (LogTable.IsMatch(sql) ? _log : _db).CreateCommand())
                 {
                     command.CommandText = Rewrite(sql);
                     foreach (SqliteParameter parameter in parameters)

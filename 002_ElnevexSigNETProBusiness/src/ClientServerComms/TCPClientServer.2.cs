@@ -379,12 +379,10 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                     {// send back an error status.
                         Command newCommand = new Command(CommandType.UpdatedEntity, e.Command.SenderIP, "false", e.Command.SenderIP,
                                                          e.Command.SenderPort, 0);
-                        Entity.Entity entity = EntityManager.Instance.GetEntity(curParentUid);
                         newCommand.SenderName = "server";
                         SendCommandToTarget(newCommand);
                         LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 2,
-                        "Move entity failed for " + entity.ID +
-                        " (Uid : " + entity.Uid + ") ", e.Command.UserId.ToString());
+                        "Move entity failed for " + e.Command.MetaData, e.Command.UserId.ToString());
                     }
                     else
                     {
