@@ -245,11 +245,12 @@ namespace Tests
         public void TimeSyncIsSwitchedAndBroadcast()
         {
             TestClient client = new TestClient(), other = new TestClient();
+            // a first reply to the other client shows the server holds it before the broadcast
+            Assert.StartsWith("false", other.Reply(CommandType.AdjustTimeSync, "x"));
             Assert.Equal("true:0", client.Reply(CommandType.AdjustTimeSync, "0"));
             Assert.Equal("0", other.Gather(1000).Single(c => c.CommandType == CommandType.AdjustedTimeSync).MetaData);
             Assert.Equal("true:1", client.Reply(CommandType.AdjustTimeSync, "1"));
             Assert.Equal("1", new XMLFileManager(Path.Combine(TechnicalServicesTests.BinFolder, "Business.xml")).XMLFileReader("SYSTEMWIDE_TIMESYNC", "enable", 0));
-            Assert.StartsWith("false", client.Reply(CommandType.AdjustTimeSync, "x"));
             client.Close();
             other.Close();
         }
