@@ -190,6 +190,11 @@ namespace Tests
             new TreeFill().FindChildren(tree, tree.Nodes[0], ClientEntityManager.Instance.GetEntity(root), -1);
             TreeNode site = All(tree.Nodes).First(n => n.Text == "Site");
             Assert.Equal("Cust", site.Parent.Text);
+
+            // a refresh that moves a top-level entity under another one is taken
+            Assert.True(ClientXmlParser.Instance.GetEntityFromXml("<Entity Uid=\"900001\" Type=\"0\" ParentUID=\"0\" ID=\"Loose\"/>", false));
+            Assert.True(ClientXmlParser.Instance.GetEntityFromXml("<Entity Uid=\"900001\" Type=\"0\" ParentUID=\"" + root + "\" ID=\"Loose\"/>", true));
+            Assert.Equal(root, ClientEntityManager.Instance.GetEntity(900001).ParentID);
             client.Close();
         }
 

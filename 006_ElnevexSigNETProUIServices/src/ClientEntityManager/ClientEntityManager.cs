@@ -133,8 +133,8 @@ namespace Elnevex.SigNETPro.UIServices.ClientEntityManager
                 else if (entity.Type == Entity.entityType.SERVICECOMPANY)
                 {
                     // A service company is stored twice: as an entity, and its ID string under the
-                    // same Uid in _serviceCompanies.
-                    _serviceCompanies.Add(entity.Uid, entity.ID);
+                    // same Uid in _serviceCompanies, replacing one that addServiceCompany stored.
+                    _serviceCompanies[entity.Uid] = entity.ID;
                     return true;
                 }// if entity.Type
                 return true;

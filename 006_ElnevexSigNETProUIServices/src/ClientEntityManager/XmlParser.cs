@@ -174,16 +174,13 @@ namespace Elnevex.SigNETPro.UIServices.ClientEntityManager
                   Entity oldEnt = ClientEntityManager.Instance.GetEntity(_entity.Uid);
                   if (oldEnt != null)
                   {
-                    List<Entity> newChildren;
+                    List<Entity> newChildren = oldEnt.GetChildList();
 
                     Entity oldParent = ClientEntityManager.Instance.GetEntity(oldEnt.ParentID);
                     if (oldParent != null)
                     {
-                      newChildren = oldEnt.GetChildList();
+                      oldParent.RemoveChild(oldEnt);
                     }
-                    else
-                      newChildren = null;
-                    oldParent.RemoveChild(oldEnt);
                     _entity.UnsetParent(oldParent);
 
                     // retrieve children of the one being updated and set them in the new entity

@@ -73,7 +73,9 @@ namespace Elnevex.SigNETPro.UIServices.Localization
                 // The DLL is loaded from the folder of the running module, not from the probing
                 // path, so UIServices.dll must sit beside the executable.
                 _resourceManager = new ResourceManager("UIServices.UIServices", Assembly.LoadFile(executablePath + "\\UIServices.dll"));
-                xmlReader = XmlReader.Create(File.OpenRead(executablePath + "\\Languages.xml"));
+                XmlReaderSettings settings = new XmlReaderSettings();
+                settings.CloseInput = true;
+                xmlReader = XmlReader.Create(File.OpenRead(executablePath + "\\Languages.xml"), settings);
                 while (xmlReader.Read())
                 {
                     // Only the first attribute of each Language element is read, so the culture
