@@ -44,6 +44,21 @@ namespace Tests
         }
 
         [Fact]
+        public void ALevelThatIsNotANumberLeavesLoggingSilent()
+        {
+            try
+            {
+                SetLogger("1", "high", @"logs\SigNETPro.log");
+                LogManager.Instance.log(abLogger.typeLog.ERROR, 1, "no logger");
+                LogManager.Instance.CleanUp();
+            }
+            finally
+            {
+                SetLogger("0", "5", @"logs\SigNETPro.log");
+            }
+        }
+
+        [Fact]
         public void XmlFileManagerReadsAndUpdatesAFile()
         {
             string file = Path.GetTempFileName();

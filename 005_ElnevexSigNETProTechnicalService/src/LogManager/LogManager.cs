@@ -50,7 +50,8 @@ namespace Elnevex.SigNETPro.TechnicalServices.LogManager
 
         public void CleanUp()
         {
-            _logger.CleanUp();
+            if (_logger != null)
+                _logger.CleanUp();
 
             if (_instance != null)
             {
@@ -69,7 +70,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.LogManager
         private void Initialize()
         {
             // Any failure here is swallowed; if it happens before a logger is chosen, _logger
-            // stays unset and the log calls have nothing to write to.
+            // stays unset and the log calls write nothing.
             try
             {
                 _xfm = new XMLFileManager(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + "\\" + "TechnicalServices.xml");
@@ -181,13 +182,15 @@ namespace Elnevex.SigNETPro.TechnicalServices.LogManager
         // register a log message nothing to do with users
         public void log(abLogger.typeLog type, uint level, string message)
         {
-            this._logger.log((uint)type, level, message);
+            if (this._logger != null)
+                this._logger.log((uint)type, level, message);
         }
 
         // register a log message also some-one user
         public void log(abLogger.typeLog type, uint level, string message, String user)
         {
-            this._logger.log((uint)type, level, message, user);
+            if (this._logger != null)
+                this._logger.log((uint)type, level, message, user);
         }
 
         #endregion
