@@ -333,10 +333,12 @@ namespace Elnevex.SigNETPro.TechnicalServices.UserManagement
 				// ExecuteNonQuery returns the number of affected records...
 				if (_databaseManager.ExecuteNonQuery(command) == 1)
 				{
-					//Now do another database access to get the UID of the last record in the Database (ie. the one we just inserted)
+					//Now do another database access to get the UID of the newest record with this user name (ie. the one we just inserted,
+					//whatever other users are inserted meanwhile); the command keeps its connection and its @UserName parameter
 
 					// user table is used by TS and Server, table schema can be found in the Database project documentation
-					newUid = (int)_databaseManager.ExecuteScalar("SELECT TOP (1) Uid FROM [User] ORDER BY Uid DESC");
+					command.CommandText = "SELECT TOP (1) Uid FROM [User] WHERE UserName = @UserName ORDER BY Uid DESC";
+					newUid = (int)command.ExecuteScalar();
 					if (newUid > 0)
 					{
 						user.UserID = newUid;
