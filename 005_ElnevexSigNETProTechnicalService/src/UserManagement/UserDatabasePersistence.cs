@@ -155,7 +155,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.UserManagement
             {
                 if (reader != null) reader.Close();
 
-                return tempDict;
+                throw;
             }
 
         }
