@@ -1,8 +1,11 @@
 using System;
 using System.Data.Common;
+using System.IO;
+using System.Reflection;
 using Elnevex.SigNETPro.TechnicalServices.DatabaseManager;
 using Elnevex.SigNETPro.TechnicalServices.LogManager;
 using Elnevex.SigNETPro.TechnicalServices.UserManagement;
+using Elnevex.SigNETPro.TechnicalServices.XmlParsing;
 using Xunit;
 
 namespace Tests
@@ -32,6 +35,26 @@ namespace Tests
             Assert.True(users.DeleteUser(alice.UserID));
             Assert.True(users.loadUsers());
             Assert.Null(users.CheckUser("alice", "secret1"));
+        }
+
+        [Fact]
+        public void TheSourceGivenToTheDatabaseManagerChoosesItsDatabase()
+        {
+            // as in a process whose first database manager is given its source: the shared type is still 0 (Access)
+            FieldInfo shared = typeof(DatabaseManager).GetField("_databaseSource", BindingFlags.NonPublic | BindingFlags.Static);
+            object type = shared.GetValue(null);
+            shared.SetValue(null, 0u);
+            try
+            {
+                string connect = new XMLFileManager(Path.Combine(TechnicalServicesTests.BinFolder, "TechnicalServices.xml")).XMLFileReader("DATABASESOURCE", "connectString", 0);
+                DatabaseManager db = new DatabaseManager(1, connect);
+                Assert.True(db.TestDatabase());
+                db.Close();
+            }
+            finally
+            {
+                shared.SetValue(null, type);
+            }
         }
 
         [Fact]

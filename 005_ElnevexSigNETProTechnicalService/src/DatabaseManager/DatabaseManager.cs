@@ -91,8 +91,8 @@ namespace Elnevex.SigNETPro.TechnicalServices.DatabaseManager
                 // current working directory.
                 _xfm = new XMLFileManager(p + @"\TechnicalServices.xml");
 
-                // Only the connection string is per instance; type and log destination stay in
-                // statics shared by every instance.
+                // The connection string and the type are per instance; the log destination stays in
+                // a static shared by every instance.
                 _databaseConnectString2 = connectionString;
 
 
@@ -125,7 +125,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.DatabaseManager
 
                 // we use what is left as a settings here because there are two databases ( the other is for the dbase thick client )
                 //   and the connection string can be changed quite often.
-                switch (_databaseSource)
+                switch (databaseSource)
                 {
                     case 0:
                         {
@@ -219,11 +219,11 @@ namespace Elnevex.SigNETPro.TechnicalServices.DatabaseManager
                 if (_databaseConnectString == null)
                 {
                     // put them in class, will only be a problem with threading
-                    _databaseConnectString = _xfm.XMLFileReader("DATABASESOURCE", "connectString", 0);
-                    // If this parse throws, the connect string is already set, so later instances
-                    // skip this block and keep the current type and destination. The catch below
-                    // then logs only if destination is already 1 or -1.
+                    // If this parse throws, the connect string is still null, so later instances
+                    // read the settings again. The catch below then logs only if destination is
+                    // already 1 or -1.
                     _databaseSource = uint.Parse(_xfm.XMLFileReader("DATABASESOURCE", "type", 0));
+                    _databaseConnectString = _xfm.XMLFileReader("DATABASESOURCE", "connectString", 0);
 
                     // we have to use one of the static files here in order that the logger works how it should
                     string destinationString = _xfm.XMLFileReader("LOGGER", "destination", 0);
