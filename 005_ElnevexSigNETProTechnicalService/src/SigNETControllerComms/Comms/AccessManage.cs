@@ -87,7 +87,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
                     // Doubling single quotes keeps a quote in the password from ending the SQL
                     // string literal.
                     string safePwd = pwd == null ? null : pwd.Replace("'", "''");
-                    object o = _databaseManager.ExecuteReader("select * from tblInstallations where Password ='" + safePwd + "' and InstallationID=" + ridValue);
+                    object o = _databaseManager.ExecuteScalar("select * from tblInstallations where Password ='" + safePwd + "' and InstallationID=" + ridValue);
 
                     if (o != null)
                     {
@@ -500,8 +500,9 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
 				insertCommand.Parameters[1].Value = DateTime.Now;
 				insertCommand.Parameters[2].Value = reportBlob;
 				insertCommand.Parameters[3].Value = reportStatus;
-				// A null errCod here is not converted to DBNull.
-				insertCommand.Parameters[4].Value = errCod;
+				// A null error code is sent as DBNull, because a parameter whose Value is null is
+				// not sent as SQL NULL.
+				insertCommand.Parameters[4].Value = (object)errCod ?? DBNull.Value;
                 
                 result = _databaseManager.ExecuteNonQuery(insertCommand);
 				
@@ -545,9 +546,9 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
 			return result;
 		}
 		/// <summary>
-		/// Returns the uncompress result, or 0 when reportID is not an integer. The output buffer
-		/// is sized at ten times the compressed length, so data that compresses by more than that
-		/// does not fit.
+		/// Returns the uncompress result, 0 when reportID is not an integer, or -1 when the report
+		/// does not exist or has no data. The output buffer is sized at ten times the compressed
+		/// length, so data that compresses by more than that does not fit.
 		/// </summary>
 		public int selectReport(string reportID, ref string reportValue)
 		{
@@ -559,7 +560,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
 				if (int.TryParse(reportID, out reportIDValue))
 				{
 					// A missing report makes this cast or the Length access throw a non-OleDb
-					// exception, which this method does not catch.
+					// exception, caught below.
 					byte[] reportBlob = (byte[])_databaseManager.ExecuteScalar("select reportData from tblServiceReports where ReportID=" + reportIDValue);
 					result = uncompress(reportBlob, ref sReportValue,(uint)reportBlob.Length*10);
 					
@@ -570,6 +571,11 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
 			catch( OleDbException e)
 			{
 				System.Console.WriteLine(e.Message);
+			}
+			catch(Exception ex)
+			{
+				result = -1;
+				System.Console.WriteLine(ex.Message);
 			}
 			finally
 			{
