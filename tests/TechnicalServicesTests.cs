@@ -116,6 +116,13 @@ namespace Tests
         }
 
         [Fact]
+        public void AModemFailureCaughtAsAnExceptionKeepsItsText()
+        {
+            Exception e = new ModemConnException(System.IO.Ports.SerialError.Frame);
+            Assert.Equal("The hardware detected a framing error.", e.Message);
+        }
+
+        [Fact]
         public void YmodemTransfersAFileBetweenTwoPeersWithItsCrc()
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);

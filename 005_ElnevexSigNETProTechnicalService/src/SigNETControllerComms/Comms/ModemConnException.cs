@@ -12,10 +12,9 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
         public string message;
 
         /// <summary>
-        /// Hides Exception.Message instead of overriding it, so callers holding this as Exception
-        /// read the base text, not this field.
+        /// Overrides Exception.Message, so callers holding this as Exception read this field too.
         /// </summary>
-        public string Message
+        public override string Message
         {
             get { return this.message; }
         }
@@ -59,8 +58,8 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
         }
 
         /// <summary>
-        /// The base message stays the default here. A SerialError value not listed below leaves
-        /// message null and the code as general.
+        /// A SerialError value not listed below leaves message, and so Message, null and the code
+        /// as general.
         /// </summary>
         public ModemConnException(SerialError e)
         {
