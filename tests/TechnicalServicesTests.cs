@@ -123,6 +123,24 @@ namespace Tests
         }
 
         [Fact]
+        public void ModemConnectionsTakeAFreeModemEachAndTheEventCount()
+        {
+            string config = Path.GetTempFileName();
+            File.WriteAllText(config, "<CONFIG><SERVER_CONFIG no_events_report=\"12\"/><MODEM port=\"97\" pre_listen_string=\"\" " +
+                "post_listen_string=\"\" pre_dial_string=\"\" in_enabled=\"1\" out_enabled=\"1\"/></CONFIG>");
+            ModemConnection first = new ModemConnection(config, "1234", true, false);
+            ModemConnection second = new ModemConnection(config, "1234", false, false);
+            Assert.Equal("12", second.nEventsReport);
+            Assert.Equal((int)ModemConnection.modemComm.IN_USE, second.responseStatus);
+            first.TagUsed.status = ModemTag.modemStatus.inConnected;
+            Assert.False(first.connectModemSP("123"));
+            Assert.Equal(ModemTag.modemStatus.inConnected, first.modemStat);
+            first.freePort();
+            Assert.False(new ModemConnection("97", "1234").connectModemSP("123"));
+            File.Delete(config);
+        }
+
+        [Fact]
         public void YmodemTransfersAFileBetweenTwoPeersWithItsCrc()
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);

@@ -21,7 +21,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
         string _responseM = "";
         string _passwordM = "";
         bool _ymodemFree = true;
-        string _nEventsReport = "";
+        static string _nEventsReport = "";
         string _pathAndFileM = "";
 
         /// <summary>
@@ -113,7 +113,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
 
             if (_tagUsed != null)
             {
-
+                _tagUsed.busy = true;
                 inizialize(_tagUsed.port);
 
             }
@@ -310,7 +310,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
         public bool connectModemSP(string number)
         {
             LogManager.LogManager.Instance.log(abLogger.typeLog.INFORMATION, 5, "ModemConn:connectModemSP\n");
-            return connectModemSP(_tagUsed.preDialStr, number);
+            return connectModemSP(_tagUsed != null ? _tagUsed.preDialStr : "", number);
         }
 
         public bool connectModemSP(string preDial, string number)
@@ -321,20 +321,23 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
 
                 if ((_tagUsed != null) && (_tagUsed.inE) && (_tagUsed.status == ModemTag.modemStatus.inConnected))
                 {
-                    throw new ModemConnException("incoming call connected");
+                    LogManager.LogManager.Instance.log(abLogger.typeLog.ERROR, 1, "ModemConn.connectModemSP:incoming call connected");
+                    return false;
                 }
-                stopListening();
+                if ((_tagUsed != null) && (_tagUsed.status == ModemTag.modemStatus.listening))
+                    stopListening();
 
 
                 if (!_modemPort.IsOpen)
                 {
-                    _tagUsed.busy = true;
+                    if (_tagUsed != null) _tagUsed.busy = true;
 
+                    _modError = 0;
                     _modemPort.Open();
 
                     _modemPort.Write("AT" + "\r\n");
                     Thread.Sleep(1000);
-                    _modemPort.Write(_tagUsed.postListenString + "\r\n");
+                    _modemPort.Write((_tagUsed != null ? _tagUsed.postListenString : "") + "\r\n");
                     Thread.Sleep(1000);
                     _modemPort.DataReceived += new SerialDataReceivedEventHandler(port_DataReceived);
 
@@ -370,7 +373,8 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
                 }
                 else
                 {
-                    throw new ModemConnException("The connection has already been opened.");
+                    LogManager.LogManager.Instance.log(abLogger.typeLog.ERROR, 1, "ModemConn.connectModemSP:The connection has already been opened.");
+                    return false;
                 }
 
                 return true;
@@ -684,7 +688,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
 
             LogManager.LogManager.Instance.log(abLogger.typeLog.INFORMATION, 5, "ModemConn:port_DataReceived");
             _lastDataTime = DateTime.Now;
-            if (_modemPort.CDHolding)
+            if ((_tagUsed != null) && _modemPort.CDHolding)
             {
                 _tagUsed.status = ModemTag.modemStatus.outConnected;
             }
@@ -707,7 +711,9 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
             {
                 _tagUsed.busy = true;
                 _lastDataTime = DateTime.Now;
-                _tagUsed.serverReceiveMode = ServerReceiveMode.pending;
+                // a call starts in pending mode; its later data keeps the mode its first data chose
+                if (_tagUsed.status != ModemTag.modemStatus.inConnected)
+                    _tagUsed.serverReceiveMode = ServerReceiveMode.pending;
 
                 if ((_modemPort.CDHolding) && _modemPort.IsOpen)
                 {
