@@ -44,6 +44,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
             installID = -1;
 			try
 			{
+                _databaseManager.Open();
                 _dataReader = _databaseManager.ExecuteReader("select * from tblReportRequest");
                 if (_dataReader.Read())
                 {
@@ -81,6 +82,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
             int result = -1;
 			try
 			{
+                _databaseManager.Open();
                 int ridValue;
                 if (int.TryParse(rid, out ridValue))
                 {
@@ -120,6 +122,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
 			int result = 0;
 			try
 			{
+				_databaseManager.Open();
                 
 				result = _databaseManager.ExecuteNonQuery("DELETE FROM tblReportRequest WHERE InstallationID= " + key.ToString());
 				
@@ -148,6 +151,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
             int lastReportID = -1;
             try
             {
+                _databaseManager.Open();
 
                 object o = _databaseManager.ExecuteScalar("(SELECT MAX([ReportID]) FROM tblServiceReports WHERE InstallationID=" + instalID + ")");
                 // MAX over no rows gives DBNull, whose string form is empty, so lastReportID stays
@@ -183,6 +187,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
             int lastReportID = -1;
             try
             {
+                _databaseManager.Open();
 
                 object o = _databaseManager.ExecuteScalar("(SELECT MAX([ReportID]) FROM tblServiceReports WHERE InstallationID=" + instalID + ")");
                 if (o.ToString() != "")
@@ -224,6 +229,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
             int result=0 ;
 			try
 			{
+				_databaseManager.Open();
 				_dataReader = _databaseManager.ExecuteTransactionReader("select * from tblInstallations where LastServiceReportStatus <> 3 and RMEnable=1 and ServiceReportDueDate < DateAdd(\"h\",3,Now)");
 				
 				while (_dataReader.Read())
@@ -271,6 +277,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
 			int result = 0;
 			try
 			{
+                _databaseManager.Open();
                 string safeDate = dateNxR == null ? null : dateNxR.Replace("'", "''");
                 result = _databaseManager.ExecuteNonQuery("UPDATE tblInstallations set ServiceReportDueDate = '" + safeDate + "' WHERE InstallationID=" + InstId);
 			}
@@ -291,6 +298,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
 			int result = 0;
 			try
 			{
+                _databaseManager.Open();
                 result = _databaseManager.ExecuteNonQuery("UPDATE tblInstallations set LastServiceReportStatus=" + status + " WHERE InstallationID=" + instID);
 			}
 			catch( OleDbException e)
@@ -312,6 +320,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
 		{
 			try
 			{
+                _databaseManager.Open();
                 _dataReader = _databaseManager.ExecuteReader("select * from tblInstallations where InstallationID=" + installID);
 				
 				if (_dataReader.Read())
@@ -381,6 +390,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
 			
 			try
 			{
+                _databaseManager.Open();
                 object o = _databaseManager.ExecuteTransactionScalar("(SELECT MAX([ReportID]) FROM tblServiceReports WHERE InstallationID=" + installationID + ")");
 				if (o.ToString() != "")
 					lastReportID = (Int32)o;
@@ -428,6 +438,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
 			
             try
             {
+                _databaseManager.Open();
                 // The Parse result depends on the current culture. The int cast overflows after
                 // about 68 years.
                 string time = " " + ((int)((System.TimeSpan)(DateTime.Now - DateTime.Parse("1/1/2000"))).TotalSeconds).ToString();
@@ -471,6 +482,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
 			int result = 0;
 			try
 			{
+                _databaseManager.Open();
                 byte[] reportBlob = System.Text.Encoding.GetEncoding("iso-8859-1").GetBytes("");
 				int err;
 				if (5 == reportStatus)
@@ -530,6 +542,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
 			
 			try
 			{
+                _databaseManager.Open();
                 result = _databaseManager.ExecuteNonQuery("INSERT INTO tblReportRequest (InstallationID,RequestType) values (" + installationID + "," + requestType+ ")");
 				
 			}
@@ -556,6 +569,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
 			int result = 0;
 			try
 			{
+				_databaseManager.Open();
 				int reportIDValue;
 				if (int.TryParse(reportID, out reportIDValue))
 				{
