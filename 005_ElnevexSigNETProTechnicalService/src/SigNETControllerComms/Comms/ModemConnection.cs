@@ -324,7 +324,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
                     LogManager.LogManager.Instance.log(abLogger.typeLog.ERROR, 1, "ModemConn.connectModemSP:incoming call connected");
                     return false;
                 }
-                if ((_tagUsed != null) && (_tagUsed.status == ModemTag.modemStatus.listening))
+                if (modemStat != ModemTag.modemStatus.outConnected)
                     stopListening();
 
 
