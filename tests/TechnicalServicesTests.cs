@@ -44,6 +44,21 @@ namespace Tests
         }
 
         [Fact]
+        public void ALevelThatIsNotANumberLeavesLoggingSilent()
+        {
+            try
+            {
+                SetLogger("1", "high", @"logs\SigNETPro.log");
+                LogManager.Instance.log(abLogger.typeLog.ERROR, 1, "no logger");
+                LogManager.Instance.CleanUp();
+            }
+            finally
+            {
+                SetLogger("0", "5", @"logs\SigNETPro.log");
+            }
+        }
+
+        [Fact]
         public void XmlFileManagerReadsAndUpdatesAFile()
         {
             string file = Path.GetTempFileName();
@@ -98,6 +113,31 @@ namespace Tests
             Assert.Equal((int)externCGlobalFun.commandGroup.ps_complete, fun.checkCommand("ps_complete 1 0 0"));
             Assert.Equal((int)externCGlobalFun.commandGroup.upload, fun.checkCommand("upload signet.cfg"));
             Assert.True(fun.checkCommand("AT+CSQ") < 0);
+        }
+
+        [Fact]
+        public void AModemFailureCaughtAsAnExceptionKeepsItsText()
+        {
+            Exception e = new ModemConnException(System.IO.Ports.SerialError.Frame);
+            Assert.Equal("The hardware detected a framing error.", e.Message);
+        }
+
+        [Fact]
+        public void ModemConnectionsTakeAFreeModemEachAndTheEventCount()
+        {
+            string config = Path.GetTempFileName();
+            File.WriteAllText(config, "<CONFIG><SERVER_CONFIG no_events_report=\"12\"/><MODEM port=\"97\" pre_listen_string=\"\" " +
+                "post_listen_string=\"\" pre_dial_string=\"\" in_enabled=\"1\" out_enabled=\"1\"/></CONFIG>");
+            ModemConnection first = new ModemConnection(config, "1234", true, false);
+            ModemConnection second = new ModemConnection(config, "1234", false, false);
+            Assert.Equal("12", second.nEventsReport);
+            Assert.Equal((int)ModemConnection.modemComm.IN_USE, second.responseStatus);
+            first.TagUsed.status = ModemTag.modemStatus.inConnected;
+            Assert.False(first.connectModemSP("123"));
+            Assert.Equal(ModemTag.modemStatus.inConnected, first.modemStat);
+            first.freePort();
+            Assert.False(new ModemConnection("97", "1234").connectModemSP("123"));
+            File.Delete(config);
         }
 
         [Fact]
