@@ -1,5 +1,8 @@
 using System;
+using System.Data.SqlClient;
+using System.Linq;
 using System.Net;
+using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
@@ -28,6 +31,12 @@ namespace Tests
             panel.Name = "O'Brien site";
             panel.Password = "1111";
             return panel;
+        }
+
+        /// <summary>Connections open to the database stand-in (TechnicalServices.xml's port).</summary>
+        private static int DatabaseConnections()
+        {
+            return IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpConnections().Count(c => c.RemoteEndPoint.Port == 14330 && c.State == TcpState.Established);
         }
 
         [Fact]
@@ -104,6 +113,8 @@ namespace Tests
         {
             EntityManager manager = EntityManager.Instance;
             Assert.True(manager.LoadEntities());
+            SqlConnection.ClearAllPools();
+            int connections = DatabaseConnections();
             Generic folder = new Generic();
             folder.ID = "Folder's";
             folder.Description = "";
@@ -121,8 +132,13 @@ namespace Tests
             other.Description = "";
             Assert.True(manager.AddEntity(other));
             Assert.True(manager.MoveEntity(panel.Uid, other.Uid, 0, 0, panel.PanelUid));
+            Assert.Equal("", manager.GetTop20DiffHistory(panel.Uid));
+            Assert.Equal("", manager.GetDiffHistory(DateTime.Now.AddHours(-1).Ticks, DateTime.Now.Ticks, panel.Uid));
+            // each call closed its connection, so the pool handed the same one on
+            Assert.InRange(DatabaseConnections(), 0, connections + 1);
 
             Assert.True(manager.SaveNewInstallation(panel.Uid, new byte[] { 1, 1 }, 0));
+            Assert.False(manager.SaveNewInstallation(0, new byte[] { 1, 1 }, 0));
             int first = panel.CurrentConfigurationID;
             Assert.True(manager.SaveNewInstallation(panel.Uid, new byte[] { 2, 2 }, 0));
             Assert.Equal(new byte[] { 2, 2 }, manager.GetInstallation(panel.CurrentConfigurationID));

@@ -963,6 +963,10 @@ namespace Elnevex.SigNETPro.Business.Entity
                 _logManager.log(abLogger.typeLog.Exception, 1, "EntityManager.Error adding entity " + entity.Uid + " " + e.ToString());
                 return false;
             }
+            finally
+            {
+                if (dbMgr != null) dbMgr.Close();
+            }
         }
 
 
@@ -1148,6 +1152,10 @@ namespace Elnevex.SigNETPro.Business.Entity
                 _logManager.log(abLogger.typeLog.Exception, 1, "EntityManager.Error updating entity " + entity.Uid + " " + e.ToString());
                 return false;
             }
+            finally
+            {
+                if (dbMgr != null) dbMgr.Close();
+            }
         }
 
         /// <summary>
@@ -1213,6 +1221,10 @@ namespace Elnevex.SigNETPro.Business.Entity
                 dbMgr.Rollback();
                 _logManager.log(abLogger.typeLog.Exception, 1, "EntityManager.Error moving entity " + uid + " " + e.ToString());
                 return false;
+            }
+            finally
+            {
+                if (dbMgr != null) dbMgr.Close();
             }
         }
 
@@ -2323,6 +2335,7 @@ namespace Elnevex.SigNETPro.Business.Entity
             finally
             {
                 if (dataReader != null) dataReader.Close();
+                if (dbMgr != null) dbMgr.Close();
             }
 
         }
@@ -2402,6 +2415,7 @@ namespace Elnevex.SigNETPro.Business.Entity
             finally
             {
                 if (dataReader != null) dataReader.Close();
+                if (dbMgr != null) dbMgr.Close();
             }
 
         }
