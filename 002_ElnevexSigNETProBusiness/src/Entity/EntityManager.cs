@@ -945,7 +945,7 @@ namespace Elnevex.SigNETPro.Business.Entity
                     if (succesful)
                     {
                         dbMgr.Commit();
-                        _entityDict.Add(entity.Uid, entity);
+                        lock (_entityDict) _entityDict.Add(entity.Uid, entity);
                     }
                     else
                     {
@@ -1135,7 +1135,7 @@ namespace Elnevex.SigNETPro.Business.Entity
                     if (succesful)
                     {
                         dbMgr.Commit();
-                        _entityDict[entity.Uid] = entity;
+                        lock (_entityDict) _entityDict[entity.Uid] = entity;
                     }
                     else
                     {
@@ -1250,7 +1250,7 @@ namespace Elnevex.SigNETPro.Business.Entity
                     }
                     else
                     {
-                        _entityDict.Remove(entityUid);
+                        lock (_entityDict) _entityDict.Remove(entityUid);
                         dbMgr.Close();
                         return true;
                     }
@@ -1275,7 +1275,7 @@ namespace Elnevex.SigNETPro.Business.Entity
         {
             try
             {
-                return _entityDict[entityUid];
+                lock (_entityDict) return _entityDict[entityUid];
             }
             catch (Exception e)
             {
@@ -1286,12 +1286,12 @@ namespace Elnevex.SigNETPro.Business.Entity
 
 
         /// <summary>
-        /// returns a read only version of the entity list
+        /// returns a read only copy of the entity list, taken under its lock
         /// </summary>
         /// <returns></returns>
         public ReadOnlyDictionary<int, Entity> GetReadOnlyEntityList()
         {
-            return new ReadOnlyDictionary<int, Entity>(_entityDict);
+            lock (_entityDict) return new ReadOnlyDictionary<int, Entity>(new Dictionary<int, Entity>(_entityDict));
         }
 
         
