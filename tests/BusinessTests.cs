@@ -78,6 +78,10 @@ namespace Tests
             Assert.Equal("P1", panel.ID);
             Assert.Equal(4711, panel.InstallationID);
             Assert.Equal("O'Brien site", panel.Name);
+            Panel built = new Panel(1, 0, "P", "", "", "", 0, 0, 0, 0, Entity.entityType.PANEL, false, 0, 1, "4713", 305419896, 0, 2, 13, "127.0.0.1", 50100,
+                "", "", "", "", "", "", "", "", "", "", 0, 0, "", DateTime.MinValue, DateTime.MinValue, DateTime.MinValue, 1, "1234");
+            Assert.Equal(4713, built.InstallationID);
+            Assert.Equal("305419896", built.SerialNumber);
 
             Client customer = new Client();
             customer.ID = "C1";
@@ -106,6 +110,13 @@ namespace Tests
             Assert.Equal(Entity.entityType.GENERIC, readFolder.Type);
             Assert.Equal(3, readFolder.ParentID);
             Assert.Null(server.GetEntityFromXml("<Entity/>"));
+
+            // detached with null, a folder can be put back under its old parent
+            readFolder.UnsetParent(folder);
+            readFolder.UnsetParent(null);
+            Assert.Null(readFolder.Parent);
+            readFolder.UnsetParent(folder);
+            Assert.Contains(readFolder, folder.GetChildList());
         }
 
         [Fact]

@@ -293,9 +293,8 @@ namespace Elnevex.SigNETPro.Business.Entity
                 {
                     _parent.RemoveChild(this);
                 }
-                // With null or this, the entity ends up detached from its old parent's child list,
-                // but _parent still points at that old parent.
-                if (parent == null || parent == this) { return; }
+                // With null or this, the entity ends up detached, with no parent.
+                if (parent == null || parent == this) { _parent = null; return; }
                 _parent = parent;
                 if (_parent != null)
                 {

@@ -205,6 +205,8 @@ namespace Elnevex.SigNETPro.Business.Entity
             // Each remaining field is copied from its argument; anything not assigned here keeps
             // its default of 0 or null.
             _panelUid = panelUid;
+            _installationID = Convert.ToInt32(installationID);
+            _serialNumber = serialNumber.ToString();
             _clientID = clientID;
             _panelType = panelType;
             _firmwareVersion = firmwareVersion;
