@@ -278,6 +278,7 @@ namespace Tests
                 standIn.SerialNumber = Serial + 1;
                 Assert.Equal("3 2 0", standIn.CallIn("127.0.0.1", CallInPort, 3, 7301, 0));
                 Assert.Equal("true", client.Reply(CommandType.ResetSerialNumber, uid.ToString()));
+                Assert.Equal("false", client.Reply(CommandType.ResetSerialNumber, "0"));
                 Assert.Equal("3 0 0", standIn.CallIn("127.0.0.1", CallInPort, 3, 7301, 0));
                 Assert.Equal((Serial + 1).ToString(), Entity(uid).SerialNumber);
 
