@@ -327,11 +327,13 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
             }
             finally
             {
-                // updatedCfgPath stays null when the panel is not found or an exception occurs
-                // before it is set.
+                // updatedCfgPath, set together with installationDataPath, stays null when the panel
+                // is not found or an exception occurs before it is set.
                 if (updatedCfgPath != null)
                 {
                     FileInfo info = new FileInfo(updatedCfgPath);
+                    info.Delete();
+                    info = new FileInfo(installationDataPath);
                     info.Delete();
                 }
             }

@@ -1950,7 +1950,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 
                                     if (connectionToSwitch)
                                     {
-                                        if ((mc.modemStat != ModemTag.modemStatus.modemListening) || (mc.modemStat != ModemTag.modemStatus.modemCallinProgress))
+                                        if ((mc.modemStat != ModemTag.modemStatus.modemListening) && (mc.modemStat != ModemTag.modemStatus.modemCallinProgress))
                                         {
                                             mc.listening();
                                         }
@@ -2313,7 +2313,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 
                                     if (connectionToSwitch)
                                     {
-                                        if ((mc.modemStat != ModemTag.modemStatus.modemListening) || (mc.modemStat != ModemTag.modemStatus.modemCallinProgress))
+                                        if ((mc.modemStat != ModemTag.modemStatus.modemListening) && (mc.modemStat != ModemTag.modemStatus.modemCallinProgress))
                                         {
                                             mc.listening();
                                         }

@@ -96,6 +96,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms {
     /// twice, because Dictionary.Add throws on duplicates.
     /// </summary>
     private bool LoadSmartComparison() {
+      System.Xml.XmlReader xmlReader = null;
       try {
         elementDic = new Dictionary<string, string>();
         var settings = new System.Xml.XmlReaderSettings();
@@ -104,7 +105,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms {
 
         string path = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName);
 
-        System.Xml.XmlReader xmlReader = System.Xml.XmlReader.Create(path + "\\SmartComparison.xml", settings);
+        xmlReader = System.Xml.XmlReader.Create(path + "\\SmartComparison.xml", settings);
         xmlReader.MoveToContent();
         do {
           string key;
@@ -137,6 +138,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms {
         return true;
       }
       catch (Exception ex) {
+        if (xmlReader != null) xmlReader.Close();
         LogManager.Instance.log(abLogger.typeLog.Error, (uint)LogCode.UI_Unexpected_Error,
           "TCPClientServer.LoadSmartComparison: SmartComparison.xml\t Exception: " + ex);
         return false;
@@ -404,12 +406,10 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms {
         foreach (KeyValuePair<int, string> kvp in panelTypeList) {
           // parse
           data = string.Empty;
-          // The name is inserted without XML escaping, so a quote or "<" in a panel type name
-          // would produce invalid XML.
           data += "<PanelType Uid = \"";
           data += kvp.Key.ToString();
           data += "\" Name = \"";
-          data += kvp.Value.ToString();
+          data += System.Security.SecurityElement.Escape(kvp.Value.ToString());
           data += "\"/>";
           // send 
           cmd = new Command(CommandType.PanelType, targetIP, data, _serverIP, port, 0) { SenderName = "Server" };

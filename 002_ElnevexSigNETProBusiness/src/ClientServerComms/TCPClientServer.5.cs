@@ -504,7 +504,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 
         bool DownloadConfiguration(Panel panel, String outputFilename, Socket socket)
         {
-            EthernetClient client;
+            EthernetClient client = null;
             bool result = true;
             String reply = null;
             bool configSent = false;
@@ -574,6 +574,11 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
             {
                 LogManager.Instance.log(abLogger.typeLog.ERROR, 1, "TCPClientServer.MergeConfigFiles: exception : " + ex.ToString());
                 return false;
+            }
+            finally
+            {
+                // a connection opened here is closed here; a socket handed in stays with its owner
+                if (socket == null && client != null) client.closeSocket();
             }
         }
 
