@@ -945,7 +945,7 @@ namespace Elnevex.SigNETPro.Business.Entity
                     if (succesful)
                     {
                         dbMgr.Commit();
-                        _entityDict.Add(entity.Uid, entity);
+                        lock (_entityDict) _entityDict.Add(entity.Uid, entity);
                     }
                     else
                     {
@@ -962,6 +962,10 @@ namespace Elnevex.SigNETPro.Business.Entity
                 dbMgr.Rollback();
                 _logManager.log(abLogger.typeLog.Exception, 1, "EntityManager.Error adding entity " + entity.Uid + " " + e.ToString());
                 return false;
+            }
+            finally
+            {
+                if (dbMgr != null) dbMgr.Close();
             }
         }
 
@@ -1131,7 +1135,7 @@ namespace Elnevex.SigNETPro.Business.Entity
                     if (succesful)
                     {
                         dbMgr.Commit();
-                        _entityDict[entity.Uid] = entity;
+                        lock (_entityDict) _entityDict[entity.Uid] = entity;
                     }
                     else
                     {
@@ -1147,6 +1151,10 @@ namespace Elnevex.SigNETPro.Business.Entity
                 dbMgr.Rollback();
                 _logManager.log(abLogger.typeLog.Exception, 1, "EntityManager.Error updating entity " + entity.Uid + " " + e.ToString());
                 return false;
+            }
+            finally
+            {
+                if (dbMgr != null) dbMgr.Close();
             }
         }
 
@@ -1214,6 +1222,10 @@ namespace Elnevex.SigNETPro.Business.Entity
                 _logManager.log(abLogger.typeLog.Exception, 1, "EntityManager.Error moving entity " + uid + " " + e.ToString());
                 return false;
             }
+            finally
+            {
+                if (dbMgr != null) dbMgr.Close();
+            }
         }
 
         /// <summary>
@@ -1238,7 +1250,7 @@ namespace Elnevex.SigNETPro.Business.Entity
                     }
                     else
                     {
-                        _entityDict.Remove(entityUid);
+                        lock (_entityDict) _entityDict.Remove(entityUid);
                         dbMgr.Close();
                         return true;
                     }
@@ -1263,7 +1275,7 @@ namespace Elnevex.SigNETPro.Business.Entity
         {
             try
             {
-                return _entityDict[entityUid];
+                lock (_entityDict) return _entityDict[entityUid];
             }
             catch (Exception e)
             {
@@ -1274,12 +1286,12 @@ namespace Elnevex.SigNETPro.Business.Entity
 
 
         /// <summary>
-        /// returns a read only version of the entity list
+        /// returns a read only copy of the entity list, taken under its lock
         /// </summary>
         /// <returns></returns>
         public ReadOnlyDictionary<int, Entity> GetReadOnlyEntityList()
         {
-            return new ReadOnlyDictionary<int, Entity>(_entityDict);
+            lock (_entityDict) return new ReadOnlyDictionary<int, Entity>(new Dictionary<int, Entity>(_entityDict));
         }
 
         
@@ -2323,6 +2335,7 @@ namespace Elnevex.SigNETPro.Business.Entity
             finally
             {
                 if (dataReader != null) dataReader.Close();
+                if (dbMgr != null) dbMgr.Close();
             }
 
         }
@@ -2402,6 +2415,7 @@ namespace Elnevex.SigNETPro.Business.Entity
             finally
             {
                 if (dataReader != null) dataReader.Close();
+                if (dbMgr != null) dbMgr.Close();
             }
 
         }
