@@ -110,19 +110,25 @@ namespace Tests
             Socket b = listener.AcceptSocket();
             listener.Stop();
             a.ReceiveTimeout = b.ReceiveTimeout = 10000;
-            string payload = new string('x', 3000) + "\u00e9<END/>";
             crypto aw = new crypto(), ar = new crypto(), bw = new crypto(), br = new crypto();
-            ymodem tx = new ymodem(a, ref aw, ref ar, payload, "signet.cfg", 0);
-            ymodem rx = new ymodem(b, ref bw, ref br);
-            Task<int> sending = Task.Run(() => { int r = 0; while (r == 0) r = tx.ymodemTask(); return r; });
-            rx.ymodem_send_c();
-            int received = 0;
-            while (received == 0) received = rx.ymodemTask();
-            Assert.Equal(1, received);
-            Assert.Equal(1, sending.Result);
-            Assert.Equal(payload, rx.getData().Substring(0, rx.getLengData()));
+            // the second file takes more than 255 blocks of 1024
+            foreach (string payload in new[] { new string('x', 3000) + "\u00e9<END/>", new string('y', 300 * 1024) })
+            {
+                ymodem tx = new ymodem(a, ref aw, ref ar, payload, "signet.cfg", 0);
+                ymodem rx = new ymodem(b, ref bw, ref br);
+                Task<int> sending = Task.Run(() => { int r = 0; while (r == 0) r = tx.ymodemTask(); return r; });
+                rx.ymodem_send_c();
+                int received = 0;
+                while (received == 0) received = rx.ymodemTask();
+                Assert.Equal(1, received);
+                Assert.Equal(1, sending.Result);
+                Assert.Equal(payload, rx.getData().Substring(0, rx.getLengData()));
+            }
             a.Close();
             b.Close();
+            // a receiver polled before its sender answers waits, sending C once a second
+            ymodem waiting = new ymodem(new System.IO.Ports.SerialPort(), "");
+            for (int i = 0; i < 20; i++) Assert.Equal(0, waiting.ymodemTask());
         }
     }
 }

@@ -518,7 +518,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
                                     }
                                 else
                                     {
-                                    seq = (char)(seq + 1);
+                                    seq = (char)(byte)(seq + 1);
                                     data_inx += 1024;
                                     ymodem_send_block();
                                     timer = DateTime.Now;
@@ -669,12 +669,12 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
                                         }
                                     data_inx += max_packet_size;
                                     }
-                                seq = (char)(seq + 1);
+                                seq = (char)(byte)(seq + 1);
                                 ymodem_send_ack();
                                 }
                             else
                                 {
-                                if (index == (seq - 1))
+                                if (index == (char)(byte)(seq - 1))
                                     {
                                     ymodem_send_ack();
                                     }
@@ -793,7 +793,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
                         }
                     if ((state == ymodem_stateRX_TX.YMODEM_STATE_RX_INIT) || (state == ymodem_stateRX_TX.YMODEM_STATE_RX_DATA_INIT))
                         {
-                        if (tmpTime.Seconds >= 0)
+                        if (tmpTime.Seconds >= 1)
                             {
                             retry_count++;
                             if (retry_count > 10)
