@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using Elnevex.SigNETPro.Business.ClientServerComms;
@@ -257,6 +258,41 @@ namespace Tests
             client.Close();
         }
 
+        /// <summary>Calls in to the server as panel 7301 answering each command with its reply in
+        /// answers (RESULT 0 for the others) and returns the ps_complete it got.</summary>
+        private static string CallInAnswering(int operation, int serial, Dictionary<string, string> answers)
+        {
+            Encoding latin1 = Encoding.GetEncoding("iso-8859-1");
+            using (Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp))
+            {
+                socket.Connect("127.0.0.1", CallInPort);
+                socket.ReceiveTimeout = 30000;
+                crypto rx = new crypto(), tx = new crypto();
+                string reply = "<PARAMETER_SERVER_REQUEST OPERATION=\"" + operation + "\" INSTALLATION_ID=\"7301\" SN=\"" + serial + "\" KEEP=\"0\"/>", psComplete = null;
+                byte[] one = new byte[1];
+                while (reply != null)
+                {
+                    reply += "\r\n";
+                    tx.crypto_rc4(ref reply, ref reply, reply.Length);
+                    socket.Send(latin1.GetBytes(reply));
+                    string command = "", c = "";
+                    while (c != "\r" && socket.Receive(one) == 1)
+                    {
+                        command += c;
+                        c = latin1.GetString(one);
+                        rx.crypto_rc4(ref c, ref c, 1);
+                    }
+                    string[] words = command.Substring(command.IndexOf('&') + 1).Split(' ');
+                    if (words[0] == "ps_complete")
+                    {
+                        psComplete = string.Join(" ", words, 1, words.Length - 1);
+                    }
+                    reply = command == "" ? null : answers.ContainsKey(words[0]) ? answers[words[0]] : "<RESULT ID=\"0\"/>";
+                }
+                return psComplete;
+            }
+        }
+
         [Fact]
         public void PanelsCallingInAreServed()
         {
@@ -301,6 +337,18 @@ namespace Tests
                 Assert.StartsWith("1 0 ", standIn.CallIn("127.0.0.1", CallInPort, 1, 7301, 0));
                 Assert.Contains("<CFG ID=\"ETHER-IP\" VALUE=\"0.0.0.0\"", Encoding.UTF8.GetString(standIn.Configuration));
                 Assert.Contains("VALUE=\"plain\"", Stored(uid));
+
+                // a panel whose configuration cannot be read back is told the operation failed
+                Dictionary<string, string> failing = new Dictionary<string, string> { { "upload", "<RESULT ID=\"2001\"/>" },
+                    { "download", "<RESULT ID=\"2032\"/>" }, { "info", "<RESULT ID=\"0\"><INFO CFGTIME=\"12000001012020\"/></RESULT>" } };
+                Assert.Equal("1 3 0", CallInAnswering(1, standIn.SerialNumber, failing));
+                failing["info"] = "<RESULT ID=\"1008\"/>";
+                Assert.Equal("2 3 0", CallInAnswering(2, standIn.SerialNumber, failing));
+
+                // the server stops listening and listens again
+                Assert.True(panels.endListening());
+                Assert.True(panels.startListening());
+                Assert.Equal("3 0 0", standIn.CallIn("127.0.0.1", CallInPort, 3, 7301, 0));
             }
             finally
             {

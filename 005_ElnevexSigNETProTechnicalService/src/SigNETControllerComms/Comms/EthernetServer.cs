@@ -978,10 +978,17 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
                                                         break;
                                                     }
                                                 }
+                                                else
+                                                {
+                                                    sendDataPS_Complete("ps_complete", theSockId, 2, 3, "0");
+                                                    break;
+                                                }
                                             }
                                             else
                                             {
                                                 Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.ERROR, 5u, "EthernetServer.OnDataReceived Download failed, error code" + pResultResp);
+                                                sendDataPS_Complete("ps_complete", theSockId, 2, 3, "0");
+                                                break;
                                             }
                                             //send command ps_complete
                                             sendDataPS_Complete("ps_complete", theSockId, 2, 0, theSockId.configTime);
@@ -1091,10 +1098,17 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
                                                     break;
                                                 }
                                             }
+                                            else
+                                            {
+                                                sendDataPS_Complete("ps_complete", theSockId, 1, 3, "0");
+                                                break;
+                                            }
                                         }
                                         else
                                         {
                                             Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.ERROR, 5u, "EthernetServer.OnDataReceived Download failed, error code" + pResultResp);
+                                            sendDataPS_Complete("ps_complete", theSockId, 1, 3, "0");
+                                            break;
 
                                         }
                                         //send command ps_complete
@@ -1244,10 +1258,17 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
                                                     break;
                                                 }
                                             }
+                                            else
+                                            {
+                                                sendDataPS_Complete("ps_complete", theSockId, 1, 3, "0");
+                                                break;
+                                            }
                                         }
                                         else
                                         {
                                             Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.ERROR, 5u, "EthernetServer.OnDataReceived Download failed, error code" + pResultResp);
+                                            sendDataPS_Complete("ps_complete", theSockId, 1, 3, "0");
+                                            break;
 
                                         }
                                         //send command ps_complete
@@ -1358,6 +1379,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
                         server.Shutdown(SocketShutdown.Both);
                     }
                     server.Close();
+                    server = null;
                     listeningOn_ = false;
                     return (server == null);
                 }
