@@ -8,6 +8,7 @@ using System.IO;
 using System.Xml;
 using System.Threading;
 using Elnevex.SigNETPro.TechnicalServices.LogManager;
+using Elnevex.SigNETPro.TechnicalServices.XmlParsing;
 
 
 
@@ -48,8 +49,8 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
             
             connected = true;
             client = clSocket;
-            pathAndFile = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + "\\Configurations\\data_" + clSocket.LocalEndPoint.ToString() + DateTime.Now.Ticks + "cfg";
-            conElemCl = new ConnectElement("127.0.0.1", 8005, "siemens");
+            pathAndFile = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + "\\Configurations\\data_" + clSocket.LocalEndPoint.ToString().Replace(':', '_') + DateTime.Now.Ticks + ".cfg";
+            conElemCl = new ConnectElement("127.0.0.1", 8005, new XMLFileManager(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName), ".\\config.xml")).XMLFileReader("IP", "password", 0));
         }
 
         public bool ConnectIP()
@@ -627,6 +628,8 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
 						client.Shutdown(SocketShutdown.Both);
 					}
 					client.Close();
+					client = null;
+					connected = false;
 					return client == null;
 				}
 				else {
