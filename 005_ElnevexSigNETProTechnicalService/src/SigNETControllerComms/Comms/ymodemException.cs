@@ -7,6 +7,11 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
         public string message;
         public int code;
 
+        public override string Message
+        {
+            get { return message; }
+        }
+
         public ymodemException()
         {
             message = "1 ymodemException occurred.";
