@@ -372,6 +372,27 @@ namespace Tests
         }
 
         [Fact]
+        public void AFailedBuildLeavesTheEarlierBundle()
+        {
+            string panel = Path.Combine(Dir, "bundle9110") + Path.DirectorySeparatorChar;
+            Directory.CreateDirectory(panel);
+            File.Delete(panel + "1.spx");
+            File.WriteAllBytes(panel + "0.spx", new byte[100]);
+            SpxFileGenerator generator = new SpxFileGenerator(2000000);
+            Assert.Equal(0, generator.BuildAudioFile(new[] { "0" }, panel));
+            byte[] bundle = File.ReadAllBytes(panel + "spc_audio.rec");
+
+            // 1.spx is missing; then it is too long for a message's 16-bit length field.
+            Assert.Equal(1, generator.BuildAudioFile(new[] { "0", "1" }, panel));
+            Assert.Equal(bundle, File.ReadAllBytes(panel + "spc_audio.rec"));
+            Assert.Equal(1, generator.BuildAudioFile(2, panel));
+            Assert.Equal(bundle, File.ReadAllBytes(panel + "spc_audio.rec"));
+            File.WriteAllBytes(panel + "1.spx", new byte[40000]);
+            Assert.Equal(2, generator.BuildAudioFile(new[] { "0", "1" }, panel));
+            Assert.Equal(bundle, File.ReadAllBytes(panel + "spc_audio.rec"));
+        }
+
+        [Fact]
         public void TheAudioProfileIsExportedAndImportedBack()
         {
             string profile = Path.Combine(Audio, "My Audio Profile");

@@ -43,9 +43,10 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
         /// <returns></returns>
         public int BuildAudioFile(int messageCount, string path)
         {
-            System.IO.BinaryReader br;
+            System.IO.BinaryReader br = null;
             byte[] buffer = null;
             System.IO.FileInfo fiPrev = null;
+            _bWriter = null;
 
             try
             {
@@ -81,9 +82,9 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
 
                     // File Length
                     if (_type == 1)
-                        sTemp = System.Net.IPAddress.HostToNetworkOrder((short)fiPrev.Length);
+                        sTemp = System.Net.IPAddress.HostToNetworkOrder(checked((short)fiPrev.Length));
                     else
-                        sTemp = System.Net.IPAddress.HostToNetworkOrder((short)(fiPrev.Length - 44));
+                        sTemp = System.Net.IPAddress.HostToNetworkOrder(checked((short)(fiPrev.Length - 44)));
 
                     _bWriter.Write(sTemp);
 
@@ -106,9 +107,8 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
 
                     if (br.Read(buffer, 0, (int)fiPrev.Length) != fiPrev.Length)
                     {
-                        // Returning here leaves the writer and reader open and the .rec file
-                        // partly written; the backup is not copied back.
-                        return 1;
+                        // A short read fails like a missing file, in the catch below.
+                        throw new EndOfStreamException();
                     }
                     if (_type == 1)
                         _bWriter.Write(buffer, 0, buffer.Length);
@@ -140,11 +140,24 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
                 //if OK just return 0
                 return 0;
             }
-            catch (Exception)
+            catch (Exception e)
             {
-                // Any exception, including a missing .spx or .wav file, yields 1; a writer opened
-                // before the failure stays open.
-                return 1;
+                // A message too long for its 16-bit length field yields 2, like a bundle over the
+                // limit; any other exception, including a missing .spx or .wav file, yields 1. The
+                // streams are closed and a bundle begun is replaced by the backup, or deleted when
+                // there is none.
+                if (br != null)
+                    br.Close();
+                if (_bWriter != null)
+                {
+                    _bWriter.Close();
+                    fiPrev = new FileInfo(path + "spc_audio.bak");
+                    if (fiPrev.Exists)
+                        fiPrev.CopyTo(path + "spc_audio.rec", true);
+                    else
+                        File.Delete(path + "spc_audio.rec");
+                }
+                return e is OverflowException ? 2 : 1;
             }
         }
 
@@ -156,9 +169,10 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
         /// <returns></returns>
         public int BuildAudioFile(string[] indexesArray, string path)
         {
-            System.IO.BinaryReader br;
+            System.IO.BinaryReader br = null;
             byte[] buffer = null;
             System.IO.FileInfo fiPrev = null;
+            _bWriter = null;
 
             try
             {
@@ -189,9 +203,9 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
 
                     // File Length
                     if (_type == 1)
-                        sTemp = System.Net.IPAddress.HostToNetworkOrder((short)fiPrev.Length);
+                        sTemp = System.Net.IPAddress.HostToNetworkOrder(checked((short)fiPrev.Length));
                     else
-                        sTemp = System.Net.IPAddress.HostToNetworkOrder((short)(fiPrev.Length - 44));
+                        sTemp = System.Net.IPAddress.HostToNetworkOrder(checked((short)(fiPrev.Length - 44)));
 
                     _bWriter.Write(sTemp);
 
@@ -215,7 +229,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
 
                     if (br.Read(buffer, 0, (int)fiPrev.Length) != fiPrev.Length)
                     {
-                        return 1;
+                        throw new EndOfStreamException();
                     }
                     if (_type == 1)
                         _bWriter.Write(buffer, 0, buffer.Length);
@@ -246,11 +260,23 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
                 //if OK just return 0
                 return 0;
             }
-            catch
+            catch (Exception e)
             {
-                // Any failure yields 1; a bundle that is partly written is not restored from the
-                // backup here.
-                return 1;
+                // As in the count-based overload: 2 for a message too long for its length field,
+                // else 1; the streams are closed and the backup is put back in place of a bundle
+                // partly written.
+                if (br != null)
+                    br.Close();
+                if (_bWriter != null)
+                {
+                    _bWriter.Close();
+                    fiPrev = new FileInfo(path + "spc_audio.bak");
+                    if (fiPrev.Exists)
+                        fiPrev.CopyTo(path + "spc_audio.rec", true);
+                    else
+                        File.Delete(path + "spc_audio.rec");
+                }
+                return e is OverflowException ? 2 : 1;
             }
         }
 
