@@ -178,6 +178,11 @@ namespace Tests
             Assert.True(IsSpeex(Path.Combine(panel, "1.spx")));
             Assert.NotEqual(File.ReadAllBytes(Path.Combine(Audio, "en-GB", "1.spx")), File.ReadAllBytes(Path.Combine(panel, "1.spx")));
 
+            // Importing again replaces the message's wav of the first import.
+            Browse(form, Wav("import2.wav", 22050, 2));
+            Click(form, "SaveImport_Click");
+            Assert.InRange(WavInfo(Path.Combine(panel, "1.wav"))[1], 1900, 2100);
+
             Select(form, "cmbImportMessages", 3);
             string spx = Path.Combine(Dir, "import.spx");
             File.Copy(Path.Combine(Audio, "en-GB", "0.spx"), spx, true);
@@ -197,6 +202,13 @@ namespace Tests
             Select(form, "cmbImportMessages", 1);
 
             Browse(form, Wav("long.wav", 8000, 7.6));
+            Assert.Equal(new[] { "The selected file is too long for a message." }, ClosingModals(() => Click(form, "SaveImport_Click")));
+            // Also while another program reads the file, and for data of over 4.29 MB.
+            using (new FileStream(Path.Combine(Dir, "long.wav"), FileMode.Open, FileAccess.Read, FileShare.Read))
+            {
+                Assert.Equal(new[] { "The selected file is too long for a message." }, ClosingModals(() => Click(form, "SaveImport_Click")));
+            }
+            Browse(form, Wav("verylong.wav", 8000, 270));
             Assert.Equal(new[] { "The selected file is too long for a message." }, ClosingModals(() => Click(form, "SaveImport_Click")));
 
             string text = Path.Combine(Dir, "text.wav");

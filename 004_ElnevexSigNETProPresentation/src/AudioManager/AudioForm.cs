@@ -416,10 +416,10 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
                 if (_extension.ToLower() == ".wav")
                 {
                     // Recorded and TTS files already sit at <index>.wav, so only an imported file
-                    // is copied. File.Copy here does not overwrite.
+                    // is copied. File.Copy here overwrites the wav of an earlier save.
                     if (!_inputFile.Equals(_panelDir + _messageIndex + ".wav"))
                     {
-                        File.Copy(_inputFile, _panelDir + _messageIndex + ".wav");
+                        File.Copy(_inputFile, _panelDir + _messageIndex + ".wav", true);
                     }
                     //Re-sampling to 8000 the new wav
                     
@@ -1947,7 +1947,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
 
             try
             {
-                r = new BinaryReader(File.Open(filename, FileMode.Open));
+                r = new BinaryReader(File.Open(filename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite));
 
                 int byteIndex;
                 // Skips the 12-byte RIFF header and the 4-byte "fmt " tag, so the next read is the
@@ -2002,7 +2002,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
                 // samples per second). Example: 120000 data bytes at 8000 Hz, 16-bit mono
                 // (blockAlign 2), give 120000000 / 16000 = 7500 ms, the longest .wav that save()
                 // accepts.
-                duration = (uint)(1000 * subChunk2) / (uint)(blockAlign * sampleRate);
+                duration = 1000L * (uint)subChunk2 / (uint)(blockAlign * sampleRate);
                 return (long)duration;
             }
             catch (Exception exc)
