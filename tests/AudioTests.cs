@@ -405,6 +405,24 @@ namespace Tests
         }
 
         [Fact]
+        public void EveryRecordOfTheMessagesFileIsKept()
+        {
+            AudioForm form = OpenForm(9111);
+            string messages = Path.Combine(Panel(9111), "messages_en-GB.txt");
+            // Section 2 after section 12.
+            File.WriteAllText(messages, "//12\nWelcome\nHello.\n//2\nSystem set\nSet.\n");
+            form.SetLanguageAndInstallationID("en-GB", 9111);
+            Assert.Equal(new[] { "12", "2" }, Field<string[]>(form, "_messagesIdx"));
+
+            // A name given twice: the records after it stay in the file when it is written back.
+            File.WriteAllText(messages, "//0\nWelcome\nHello.\n//1\nWelcome\nAgain.\n//2\nSystem set\nSet.\n");
+            form.SetLanguageAndInstallationID("en-GB", 9111);
+            Assert.Equal(new[] { "The audio bundle has been saved." }, ClosingModals(() => Click(form, "TTSClose_Click")));
+            Assert.Contains("System set", File.ReadAllText(messages));
+            form.Close();
+        }
+
+        [Fact]
         public void TheAudioProfileIsExportedAndImportedBack()
         {
             string profile = Path.Combine(Audio, "My Audio Profile");

@@ -478,7 +478,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
         {
 			// Reads the installation's messages file as three-line records: a "//<section>" line,
 			// the message name, then its text. It fills name → text and name → section. Names are
-			// dictionary keys, so each must be unique in the file.
+			// dictionary keys, so a repeated name is skipped.
 			StreamReader sr=null;
             try
             {
@@ -493,19 +493,18 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
 				while (str != null)
 				{
 					// The third '/'-separated field of "//<section>" is the section number. A line
-					// with fewer than two '/' throws, which ends the load and keeps only the
-					// records read so far.
-					sectionStr = str.Split('/')[2];
+					// with fewer than two '/' gives none, and its record is skipped.
+					string[] fields = str.Split('/');
+					sectionStr = fields.Length > 2 ? fields[2] : null;
 					message = sr.ReadLine();
 					// This read takes the text line. The read at the end of the loop takes the
 					// next record's section line.
 					str = sr.ReadLine();
 
-					// A trailing record that has no text line is dropped.
-					if (str != null && sectionStr != null && message != null)
+					// A trailing record that has no text line is dropped, as is a record with no
+					// section or with a name already read; the records after it still load.
+					if (str != null && sectionStr != null && message != null && !_messageCollection.ContainsKey(message))
 					{ 
-					    // A duplicate name throws from Add and ends the load. Only the records
-					    // before it are kept.
 					    _messageCollectionCode.Add(message, sectionStr);
 						_messageCollection.Add(message, str);
 					}
@@ -1876,8 +1875,9 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
                 {
                     //add the first section of each split - that is the "Section" number
                     int i = Int32.Parse(sr.ReadLine().Split('/')[2]);
-                    // Repeats are filtered by searching the '|'-joined string built so far.
-                    if (strTemp.IndexOf(i.ToString()) == -1)
+                    // Repeats are filtered by searching the '|'-joined string built so far for the
+                    // whole number, so 2 is not taken for part of 12.
+                    if ((strTemp + "|").IndexOf("|" + i + "|") == -1)
                     {
                         strTemp = strTemp + "|" + i.ToString();
 
