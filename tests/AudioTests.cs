@@ -143,14 +143,18 @@ namespace Tests
         [Fact]
         public void RecordingFromTheMicrophoneIsSavedAsTheMessage()
         {
+            // As under a debugger: a control touched off the form's thread throws.
+            Control.CheckForIllegalCrossThreadCalls = true;
             AudioForm form = OpenForm(9101);
             string panel = Panel(9101);
+            Field<TabControl>(form, "tabControl1").SelectedTab = Field<TabPage>(form, "AudioMictab");
             Select(form, "cmbRecMessages", 2);
             Click(form, "btnRecord_Click");
             Assert.Equal("Stop", Field<Button>(form, "btnRecord").Text);
             DateTime stop = DateTime.Now.AddSeconds(1.5);
             Pump(() => DateTime.Now > stop);
             Click(form, "btnRecord_Click");
+            Pump(() => !Field<BackgroundWorker>(form, "backgroundWorker1").IsBusy);
             // The device recorded 1.5 s and the 1 s the form waits before saving.
             int[] recorded = WavInfo(Path.Combine(panel, "2.wav"));
             Assert.Equal(11025, recorded[0]);
@@ -162,6 +166,7 @@ namespace Tests
             Assert.NotEqual(File.ReadAllBytes(Path.Combine(Audio, "en-GB", "2.spx")), File.ReadAllBytes(Path.Combine(panel, "2.spx")));
             Assert.True(form.Enabled);
             form.Close();
+            Control.CheckForIllegalCrossThreadCalls = false;
         }
 
         [Fact]
@@ -302,6 +307,7 @@ namespace Tests
         [Fact]
         public void ReplayPlaysTheStoredMessagesWithPauseStopPreviousAndNext()
         {
+            Control.CheckForIllegalCrossThreadCalls = true;
             AudioForm form = OpenForm(9106);
             Button play = Field<Button>(form, "btnPlayTest");
             BackgroundWorker worker = Field<BackgroundWorker>(form, "testBackgroundWorker");
@@ -337,6 +343,7 @@ namespace Tests
             Assert.Equal(0, Field<int>(form, "_messageNum"));
             Assert.Equal("Play", play.Text);
             form.Close();
+            Control.CheckForIllegalCrossThreadCalls = false;
         }
 
         [Fact]

@@ -315,7 +315,8 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
             try
             {
                 _computer = new Microsoft.VisualBasic.Devices.Computer();
-                ProgressBar1.Value = 0;
+                // Replay calls this on its worker, so the bar is reset on the form's thread.
+                Invoke((MethodInvoker)delegate { ProgressBar1.Value = 0; });
                 if (extension.ToLower() == ".spx") //if at play mode
                 {
                     speexDecD = new System.Diagnostics.Process();
@@ -723,7 +724,8 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
 							break;
                         if (btnPlay.Enabled)
 						{
-                            ProgressBar1.Value = 0;
+                            // The bar belongs to the form's thread.
+                            BeginInvoke((MethodInvoker)delegate { ProgressBar1.Value = 0; });
 							break;
 						}
 						
@@ -1626,7 +1628,8 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
                         )
                 {
                     string messPlayPath = _panelDir + _messagesIdx[_messageNum] + ".spx";
-                    btnPlayTest.Text = (_messageNum + 1) + " of " + _messageCollection.Count;
+                    // Controls are changed on the form's thread only.
+                    Invoke((MethodInvoker)delegate { btnPlayTest.Text = (_messageNum + 1) + " of " + _messageCollection.Count; });
                     play(".spx", messPlayPath);
                     _messageNum++;
                 }
@@ -1665,20 +1668,19 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
                 {
                     _testPause = 3;
                     _messageNum = 0;
-                    btnPlayTest.Text = _resourceManager.GetString("AudioManager_btnPlayTest");
-                    btnPlayTest.Enabled = (_testPause != 0);
+                    // The button is changed on the form's thread, which owns it.
+                    Invoke((MethodInvoker)delegate { btnPlayTest.Text = _resourceManager.GetString("AudioManager_btnPlayTest"); btnPlayTest.Enabled = (_testPause != 0); });
                 }
                 else
                     if (_testPause == 1) //Stop
                     {
                         _messageNum = 0;
-                        btnPlayTest.Text = _resourceManager.GetString("AudioManager_btnPlayTest");
-                        btnPlayTest.Enabled = (_testPause != 0);
+                        Invoke((MethodInvoker)delegate { btnPlayTest.Text = _resourceManager.GetString("AudioManager_btnPlayTest"); btnPlayTest.Enabled = (_testPause != 0); });
                     }
                     else
                         if (_testPause == 2)//Pause
                         {
-                            btnPlayTest.Enabled = (_testPause != 0);
+                            Invoke((MethodInvoker)delegate { btnPlayTest.Enabled = (_testPause != 0); });
                         }
             }
             catch
