@@ -202,6 +202,23 @@ namespace Tests
             reopened.SetLanguageAndInstallationID("en-GB", 8004);
             Assert.Equal(On, Cell(reopened, 10, 2));
             reopened.Close();
+
+            // A detailed logo compresses to 720 bytes or more, and opens all the same.
+            byte[] detail = new byte[720];
+            new Random(5).NextBytes(detail);
+            File.WriteAllBytes(Path.Combine(Dir, "logo-detail.bin"), detail);
+            string detailed = Path.Combine(Dir, "Logos", "8009", "logo.raw");
+            LogoManagerForm busy = OpenForm(8009);
+            Load(busy, Path.Combine(Dir, "logo-detail.bin"));
+            SetField(busy, "_currentFilename", detailed);
+            Call(busy, "buttonSave_Click", busy, EventArgs.Empty);
+            busy.Close();
+            Assert.True(new FileInfo(detailed).Length >= 720);
+            reopened = new LogoManagerForm();
+            reopened.SetLanguageAndInstallationID("en-GB", 8009);
+            Assert.Equal(Enumerable.Range(0, 128).Select(x => (detail[x / 8] & (0x80 >> (x % 8))) != 0),
+                Enumerable.Range(0, 128).Select(x => Cell(reopened, x, 0) == On));
+            reopened.Close();
         }
 
         [Fact]

@@ -35,7 +35,8 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
         private string _currentFilename;
         private string _logoPath;
         /// <summary>
-        /// Used as the size of the compression output buffer in SaveFile.
+        /// Used as the size of the compression output buffer in SaveFile, and so as the longest
+        /// logo file that LogoOpen decompresses.
         /// </summary>
         private const int PixelCount        = 1024;
         private const int PixelWidth        = 128;
@@ -795,9 +796,10 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
                     //close the file
                     brReader.Close();
 
-                    // A compressed logo is expected to be shorter than the raw 720 bytes. A file
-                    // of 720 bytes or more is not decompressed and counts as a failure.
-                    if( fileData.Length < TotalByteCount )
+                    // A compressed logo can be longer than the raw 720 bytes, up to the PixelCount
+                    // bytes of SaveFile's output buffer. A longer file is not decompressed and
+                    // counts as a failure.
+                    if( fileData.Length <= PixelCount )
                     {
                         _decomressResult = _externCGlobalFun.lzoDecompress( fileData , fileData.Length , bByteToSendUC , ref decompressedCount );
                     }
