@@ -99,9 +99,9 @@ namespace Elnevex.SigNETPro.Presentation.VirtualKeypad
 		{
 			try
 			{
-				// DrawEllipse takes (x0, y0) as the top-left of the bounding box and radius as
-				// both width and height, so a radius of 10 gives a circle 10 pixels across.
-				_graphics.DrawEllipse(System.Drawing.Pens.Black, x0, y0, radius, radius);
+				// DrawEllipse takes (x0, y0) as the top-left of the bounding box and twice the
+				// radius as both width and height, so a radius of 10 gives a circle 20 pixels across.
+				_graphics.DrawEllipse(System.Drawing.Pens.Black, x0, y0, radius * 2, radius * 2);
 			}
 			catch(Exception ex)
 			{
@@ -125,9 +125,9 @@ namespace Elnevex.SigNETPro.Presentation.VirtualKeypad
 
 		public void ClearCursor()
 		{
-			// Erases a fixed span of UpperCaseCharWidth - 1 = 8 pixels rather than _cursorWidth,
-			// so the default underline of 6 pixels is fully covered.
-			LcdDrawLineClear(_cursorX, _cursorY, _cursorX + UpperCaseCharWidth - 1, _cursorY);
+			// Erases at least UpperCaseCharWidth - 1 = 8 pixels, so the default underline of 6
+			// pixels is fully covered, and the whole of a wider one.
+			LcdDrawLineClear(_cursorX, _cursorY, _cursorX + Math.Max(UpperCaseCharWidth - 1, _cursorWidth), _cursorY);
 
 			_cursorX=-1;
 			_cursorY=-1;
