@@ -420,6 +420,10 @@ namespace Tests
             File.WriteAllText(messages, "//12\nWelcome\nHello.\n//2\nSystem set\nSet.\n");
             form.SetLanguageAndInstallationID("en-GB", 9111);
             Assert.Equal(new[] { "12", "2" }, Field<string[]>(form, "_messagesIdx"));
+            // A text with two '/' names no section.
+            File.WriteAllText(messages, "//0\nWelcome\nCall 0800/123/456\n//1\nFault\nA fault.\n");
+            form.SetLanguageAndInstallationID("en-GB", 9111);
+            Assert.Equal(new[] { "0", "1" }, Field<string[]>(form, "_messagesIdx"));
 
             // A name given twice: the records after it stay in the file when it is written back.
             File.WriteAllText(messages, "//0\nWelcome\nHello.\n//1\nWelcome\nAgain.\n//2\nSystem set\nSet.\n");

@@ -1876,7 +1876,11 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
                 try
                 {
                     //add the first section of each split - that is the "Section" number
-                    int i = Int32.Parse(sr.ReadLine().Split('/')[2]);
+                    // Only a "//<section>" line names one, not a text such as "0800/123/456".
+                    string line = sr.ReadLine();
+                    if (!line.StartsWith("//"))
+                        continue;
+                    int i = Int32.Parse(line.Split('/')[2]);
                     // Repeats are filtered by searching the '|'-joined string built so far for the
                     // whole number, so 2 is not taken for part of 12.
                     if ((strTemp + "|").IndexOf("|" + i + "|") == -1)
