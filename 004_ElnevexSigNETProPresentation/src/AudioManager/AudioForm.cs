@@ -1855,9 +1855,9 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
         /// <summary>
         /// Builds the list of message section numbers, in file order, from the first messages_*.txt
         /// in pathTxt. pathTxt must end with a backslash, because the file name is appended to it
-        /// directly. A line is used only when its third '/'-separated field is a number. For
-        /// example, the lines "//3" and "//12" split to "", "", "3" and "", "", "12", giving {"3",
-        /// "12"}. Returns null when there is no file or no section line.
+        /// directly. A line is used only when it starts with "//" and its third '/'-separated field
+        /// is a number. For example, the lines "//3" and "//12" split to "", "", "3" and "", "",
+        /// "12", giving {"3", "12"}. Returns null when there is no file or no section line.
         /// </summary>
         private string[] messagesTxtReader(string pathTxt)
         {
