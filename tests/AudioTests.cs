@@ -143,14 +143,18 @@ namespace Tests
         [Fact]
         public void RecordingFromTheMicrophoneIsSavedAsTheMessage()
         {
+            // As under a debugger: a control touched off the form's thread throws.
+            Control.CheckForIllegalCrossThreadCalls = true;
             AudioForm form = OpenForm(9101);
             string panel = Panel(9101);
+            Field<TabControl>(form, "tabControl1").SelectedTab = Field<TabPage>(form, "AudioMictab");
             Select(form, "cmbRecMessages", 2);
             Click(form, "btnRecord_Click");
             Assert.Equal("Stop", Field<Button>(form, "btnRecord").Text);
             DateTime stop = DateTime.Now.AddSeconds(1.5);
             Pump(() => DateTime.Now > stop);
             Click(form, "btnRecord_Click");
+            Pump(() => !Field<BackgroundWorker>(form, "backgroundWorker1").IsBusy);
             // The device recorded 1.5 s and the 1 s the form waits before saving.
             int[] recorded = WavInfo(Path.Combine(panel, "2.wav"));
             Assert.Equal(11025, recorded[0]);
@@ -162,6 +166,7 @@ namespace Tests
             Assert.NotEqual(File.ReadAllBytes(Path.Combine(Audio, "en-GB", "2.spx")), File.ReadAllBytes(Path.Combine(panel, "2.spx")));
             Assert.True(form.Enabled);
             form.Close();
+            Control.CheckForIllegalCrossThreadCalls = false;
         }
 
         [Fact]
@@ -177,6 +182,11 @@ namespace Tests
             Assert.InRange(wav[1], 2900, 3100);
             Assert.True(IsSpeex(Path.Combine(panel, "1.spx")));
             Assert.NotEqual(File.ReadAllBytes(Path.Combine(Audio, "en-GB", "1.spx")), File.ReadAllBytes(Path.Combine(panel, "1.spx")));
+
+            // Importing again replaces the message's wav of the first import.
+            Browse(form, Wav("import2.wav", 22050, 2));
+            Click(form, "SaveImport_Click");
+            Assert.InRange(WavInfo(Path.Combine(panel, "1.wav"))[1], 1900, 2100);
 
             Select(form, "cmbImportMessages", 3);
             string spx = Path.Combine(Dir, "import.spx");
@@ -197,6 +207,13 @@ namespace Tests
             Select(form, "cmbImportMessages", 1);
 
             Browse(form, Wav("long.wav", 8000, 7.6));
+            Assert.Equal(new[] { "The selected file is too long for a message." }, ClosingModals(() => Click(form, "SaveImport_Click")));
+            // Also while another program reads the file, and for data of over 4.29 MB.
+            using (new FileStream(Path.Combine(Dir, "long.wav"), FileMode.Open, FileAccess.Read, FileShare.Read))
+            {
+                Assert.Equal(new[] { "The selected file is too long for a message." }, ClosingModals(() => Click(form, "SaveImport_Click")));
+            }
+            Browse(form, Wav("verylong.wav", 8000, 270));
             Assert.Equal(new[] { "The selected file is too long for a message." }, ClosingModals(() => Click(form, "SaveImport_Click")));
 
             string text = Path.Combine(Dir, "text.wav");
@@ -290,6 +307,7 @@ namespace Tests
         [Fact]
         public void ReplayPlaysTheStoredMessagesWithPauseStopPreviousAndNext()
         {
+            Control.CheckForIllegalCrossThreadCalls = true;
             AudioForm form = OpenForm(9106);
             Button play = Field<Button>(form, "btnPlayTest");
             BackgroundWorker worker = Field<BackgroundWorker>(form, "testBackgroundWorker");
@@ -325,6 +343,7 @@ namespace Tests
             Assert.Equal(0, Field<int>(form, "_messageNum"));
             Assert.Equal("Play", play.Text);
             form.Close();
+            Control.CheckForIllegalCrossThreadCalls = false;
         }
 
         [Fact]
@@ -369,6 +388,49 @@ namespace Tests
             File.WriteAllBytes(panel + "7.spx", new byte[40000]);
             Assert.Equal(2, new SpxFileGenerator(32767).BuildAudioFile(new[] { "7" }, panel));
             Assert.False(File.Exists(panel + "spc_audio.rec"));
+        }
+
+        [Fact]
+        public void AFailedBuildLeavesTheEarlierBundle()
+        {
+            string panel = Path.Combine(Dir, "bundle9110") + Path.DirectorySeparatorChar;
+            Directory.CreateDirectory(panel);
+            File.Delete(panel + "1.spx");
+            File.WriteAllBytes(panel + "0.spx", new byte[100]);
+            SpxFileGenerator generator = new SpxFileGenerator(2000000);
+            Assert.Equal(0, generator.BuildAudioFile(new[] { "0" }, panel));
+            byte[] bundle = File.ReadAllBytes(panel + "spc_audio.rec");
+
+            // 1.spx is missing; then it is too long for a message's 16-bit length field.
+            Assert.Equal(1, generator.BuildAudioFile(new[] { "0", "1" }, panel));
+            Assert.Equal(bundle, File.ReadAllBytes(panel + "spc_audio.rec"));
+            Assert.Equal(1, generator.BuildAudioFile(2, panel));
+            Assert.Equal(bundle, File.ReadAllBytes(panel + "spc_audio.rec"));
+            File.WriteAllBytes(panel + "1.spx", new byte[40000]);
+            Assert.Equal(2, generator.BuildAudioFile(new[] { "0", "1" }, panel));
+            Assert.Equal(bundle, File.ReadAllBytes(panel + "spc_audio.rec"));
+        }
+
+        [Fact]
+        public void EveryRecordOfTheMessagesFileIsKept()
+        {
+            AudioForm form = OpenForm(9111);
+            string messages = Path.Combine(Panel(9111), "messages_en-GB.txt");
+            // Section 2 after section 12.
+            File.WriteAllText(messages, "//12\nWelcome\nHello.\n//2\nSystem set\nSet.\n");
+            form.SetLanguageAndInstallationID("en-GB", 9111);
+            Assert.Equal(new[] { "12", "2" }, Field<string[]>(form, "_messagesIdx"));
+            // A text with two '/' names no section.
+            File.WriteAllText(messages, "//0\nWelcome\nCall 0800/123/456\n//1\nFault\nA fault.\n");
+            form.SetLanguageAndInstallationID("en-GB", 9111);
+            Assert.Equal(new[] { "0", "1" }, Field<string[]>(form, "_messagesIdx"));
+
+            // A name given twice: the records after it stay in the file when it is written back.
+            File.WriteAllText(messages, "//0\nWelcome\nHello.\n//1\nWelcome\nAgain.\n//2\nSystem set\nSet.\n");
+            form.SetLanguageAndInstallationID("en-GB", 9111);
+            Assert.Equal(new[] { "The audio bundle has been saved." }, ClosingModals(() => Click(form, "TTSClose_Click")));
+            Assert.Contains("System set", File.ReadAllText(messages));
+            form.Close();
         }
 
         [Fact]

@@ -315,7 +315,8 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
             try
             {
                 _computer = new Microsoft.VisualBasic.Devices.Computer();
-                ProgressBar1.Value = 0;
+                // Replay calls this on its worker, so the bar is reset on the form's thread.
+                Invoke((MethodInvoker)delegate { ProgressBar1.Value = 0; });
                 if (extension.ToLower() == ".spx") //if at play mode
                 {
                     speexDecD = new System.Diagnostics.Process();
@@ -416,10 +417,10 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
                 if (_extension.ToLower() == ".wav")
                 {
                     // Recorded and TTS files already sit at <index>.wav, so only an imported file
-                    // is copied. File.Copy here does not overwrite.
+                    // is copied. File.Copy here overwrites the wav of an earlier save.
                     if (!_inputFile.Equals(_panelDir + _messageIndex + ".wav"))
                     {
-                        File.Copy(_inputFile, _panelDir + _messageIndex + ".wav");
+                        File.Copy(_inputFile, _panelDir + _messageIndex + ".wav", true);
                     }
                     //Re-sampling to 8000 the new wav
                     
@@ -478,7 +479,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
         {
 			// Reads the installation's messages file as three-line records: a "//<section>" line,
 			// the message name, then its text. It fills name → text and name → section. Names are
-			// dictionary keys, so each must be unique in the file.
+			// dictionary keys, so a repeated name is skipped.
 			StreamReader sr=null;
             try
             {
@@ -493,19 +494,18 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
 				while (str != null)
 				{
 					// The third '/'-separated field of "//<section>" is the section number. A line
-					// with fewer than two '/' throws, which ends the load and keeps only the
-					// records read so far.
-					sectionStr = str.Split('/')[2];
+					// with fewer than two '/' gives none, and its record is skipped.
+					string[] fields = str.Split('/');
+					sectionStr = fields.Length > 2 ? fields[2] : null;
 					message = sr.ReadLine();
 					// This read takes the text line. The read at the end of the loop takes the
 					// next record's section line.
 					str = sr.ReadLine();
 
-					// A trailing record that has no text line is dropped.
-					if (str != null && sectionStr != null && message != null)
+					// A trailing record that has no text line is dropped, as is a record with no
+					// section or with a name already read; the records after it still load.
+					if (str != null && sectionStr != null && message != null && !_messageCollection.ContainsKey(message))
 					{ 
-					    // A duplicate name throws from Add and ends the load. Only the records
-					    // before it are kept.
 					    _messageCollectionCode.Add(message, sectionStr);
 						_messageCollection.Add(message, str);
 					}
@@ -724,7 +724,8 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
 							break;
                         if (btnPlay.Enabled)
 						{
-                            ProgressBar1.Value = 0;
+                            // The bar belongs to the form's thread.
+                            BeginInvoke((MethodInvoker)delegate { ProgressBar1.Value = 0; });
 							break;
 						}
 						
@@ -1246,7 +1247,8 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
                 int errorCode = 0;
                 SpxFileGenerator spxGenerator = new SpxFileGenerator(_maxBundleSize);
                 // The bundle follows the order of _messagesIdx and is limited by _maxBundleSize.
-                // Code 2 is the size limit. Code 1 and unknown codes share the generic save error.
+                // Code 2 is the size limit, of the bundle or of one message. Code 1 and unknown codes
+                // share the generic save error.
                 errorCode = spxGenerator.BuildAudioFile(_messagesIdx, _panelDir);
 
                 switch (errorCode)
@@ -1627,7 +1629,8 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
                         )
                 {
                     string messPlayPath = _panelDir + _messagesIdx[_messageNum] + ".spx";
-                    btnPlayTest.Text = (_messageNum + 1) + " of " + _messageCollection.Count;
+                    // Controls are changed on the form's thread only.
+                    Invoke((MethodInvoker)delegate { btnPlayTest.Text = (_messageNum + 1) + " of " + _messageCollection.Count; });
                     play(".spx", messPlayPath);
                     _messageNum++;
                 }
@@ -1666,20 +1669,19 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
                 {
                     _testPause = 3;
                     _messageNum = 0;
-                    btnPlayTest.Text = _resourceManager.GetString("AudioManager_btnPlayTest");
-                    btnPlayTest.Enabled = (_testPause != 0);
+                    // The button is changed on the form's thread, which owns it.
+                    Invoke((MethodInvoker)delegate { btnPlayTest.Text = _resourceManager.GetString("AudioManager_btnPlayTest"); btnPlayTest.Enabled = (_testPause != 0); });
                 }
                 else
                     if (_testPause == 1) //Stop
                     {
                         _messageNum = 0;
-                        btnPlayTest.Text = _resourceManager.GetString("AudioManager_btnPlayTest");
-                        btnPlayTest.Enabled = (_testPause != 0);
+                        Invoke((MethodInvoker)delegate { btnPlayTest.Text = _resourceManager.GetString("AudioManager_btnPlayTest"); btnPlayTest.Enabled = (_testPause != 0); });
                     }
                     else
                         if (_testPause == 2)//Pause
                         {
-                            btnPlayTest.Enabled = (_testPause != 0);
+                            Invoke((MethodInvoker)delegate { btnPlayTest.Enabled = (_testPause != 0); });
                         }
             }
             catch
@@ -1854,9 +1856,9 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
         /// <summary>
         /// Builds the list of message section numbers, in file order, from the first messages_*.txt
         /// in pathTxt. pathTxt must end with a backslash, because the file name is appended to it
-        /// directly. A line is used only when its third '/'-separated field is a number. For
-        /// example, the lines "//3" and "//12" split to "", "", "3" and "", "", "12", giving {"3",
-        /// "12"}. Returns null when there is no file or no section line.
+        /// directly. A line is used only when it starts with "//" and its third '/'-separated field
+        /// is a number. For example, the lines "//3" and "//12" split to "", "", "3" and "", "",
+        /// "12", giving {"3", "12"}. Returns null when there is no file or no section line.
         /// </summary>
         private string[] messagesTxtReader(string pathTxt)
         {
@@ -1875,9 +1877,14 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
                 try
                 {
                     //add the first section of each split - that is the "Section" number
-                    int i = Int32.Parse(sr.ReadLine().Split('/')[2]);
-                    // Repeats are filtered by searching the '|'-joined string built so far.
-                    if (strTemp.IndexOf(i.ToString()) == -1)
+                    // Only a "//<section>" line names one, not a text such as "0800/123/456".
+                    string line = sr.ReadLine();
+                    if (!line.StartsWith("//"))
+                        continue;
+                    int i = Int32.Parse(line.Split('/')[2]);
+                    // Repeats are filtered by searching the '|'-joined string built so far for the
+                    // whole number, so 2 is not taken for part of 12.
+                    if ((strTemp + "|").IndexOf("|" + i + "|") == -1)
                     {
                         strTemp = strTemp + "|" + i.ToString();
 
@@ -1947,7 +1954,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
 
             try
             {
-                r = new BinaryReader(File.Open(filename, FileMode.Open));
+                r = new BinaryReader(File.Open(filename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite));
 
                 int byteIndex;
                 // Skips the 12-byte RIFF header and the 4-byte "fmt " tag, so the next read is the
@@ -2002,7 +2009,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
                 // samples per second). Example: 120000 data bytes at 8000 Hz, 16-bit mono
                 // (blockAlign 2), give 120000000 / 16000 = 7500 ms, the longest .wav that save()
                 // accepts.
-                duration = (uint)(1000 * subChunk2) / (uint)(blockAlign * sampleRate);
+                duration = 1000L * (uint)subChunk2 / (uint)(blockAlign * sampleRate);
                 return (long)duration;
             }
             catch (Exception exc)
