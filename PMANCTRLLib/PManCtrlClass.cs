@@ -14,8 +14,7 @@ namespace PMANCTRLLib
     public class PManCtrlClass : _DPManCtrl, PManCtrl, _DPManCtrlEvents_Event
     {
         /// <summary>
-        /// DispId 1 is not declared here; the numbering starts at 2, and mixing hex and decimal
-        /// literals below does not change the sequence.
+        /// DispId 1 is not declared here; the numbering starts at 2.
         /// </summary>
         [DispId(2)]
         public virtual extern int ConnectDirect(int Port);
@@ -63,115 +62,115 @@ namespace PMANCTRLLib
         /// DialStringWait is passed unchanged as an int alongside the pre-dial string; its unit is
         /// defined by the control.
         /// </summary>
-        [DispId(0x10)]
+        [DispId(16)]
         public virtual extern int ConnectModem(int Port, [MarshalAs(UnmanagedType.BStr)] string DialNumber, [MarshalAs(UnmanagedType.BStr)] string PreDialString, int DialStringWait);
         /// <summary>
         /// Address travels as a BStr; a null string marshals as a null BSTR rather than an empty
         /// one.
         /// </summary>
-        [DispId(0x11)]
+        [DispId(17)]
         public virtual extern int ConnectIP([MarshalAs(UnmanagedType.BStr)] string Address, int Port);
-        [DispId(0x12)]
+        [DispId(18)]
         public virtual extern int CommandGetRKDDisplay();
-        [DispId(0x13)]
+        [DispId(19)]
         public virtual extern int CommandRKDKeypress([MarshalAs(UnmanagedType.BStr)] string Keys);
         [DispId(20)]
         public virtual extern int CommandRKDEditComplete([MarshalAs(UnmanagedType.BStr)] string Display, [MarshalAs(UnmanagedType.BStr)] string Key);
-        [DispId(0x15)]
+        [DispId(21)]
         public virtual extern int SetDebugLevel(int DebugLevel);
         /// <summary>
         /// Returns a single BStr rather than an array, so any list structure is encoded in the
         /// string by the control.
         /// </summary>
-        [DispId(0x16)]
+        [DispId(22)]
         [return: MarshalAs(UnmanagedType.BStr)]
         public virtual extern string GetActivePortsList();
-        [DispId(0x17)]
+        [DispId(23)]
         public virtual extern int CommandGetZoneStatus();
-        [DispId(0x18)]
+        [DispId(24)]
         public virtual extern int CommandGetZoneLog(int ZoneNo);
         /// <summary>
         /// State comes before the number in every Set...Inhibit, Isolate, Soak and Output command,
         /// so swapping arguments still compiles but targets the wrong item.
         /// </summary>
-        [DispId(0x19)]
+        [DispId(25)]
         public virtual extern int CommandSetZoneInhibit(int State, int ZoneNo);
-        [DispId(0x1a)]
+        [DispId(26)]
         public virtual extern int CommandSetZoneIsolate(int State, int ZoneNo);
-        [DispId(0x1b)]
+        [DispId(27)]
         public virtual extern int CommandSetZoneSoak(int State, int ZoneNo);
-        [DispId(0x1c)]
+        [DispId(28)]
         public virtual extern int CommandFirmwareUpload([MarshalAs(UnmanagedType.BStr)] string PCFilePathName);
-        [DispId(0x1d)]
+        [DispId(29)]
         public virtual extern int CommandSetAreaUnset(int AreaNo);
         [DispId(30)]
         public virtual extern int CommandSetAreaFullset(int AreaNo);
-        [DispId(0x1f)]
+        [DispId(31)]
         public virtual extern int CommandSetAreaPartsetA(int AreaNo);
-        [DispId(0x20)]
+        [DispId(32)]
         public virtual extern int CommandSetAreaPartsetB(int AreaNo);
         /// <summary>
         /// Time crosses as an OLE Automation DATE with no time zone information, so the caller
         /// decides which clock it represents.
         /// </summary>
-        [DispId(0x21)]
+        [DispId(33)]
         public virtual extern int CommandSetTime(DateTime Time);
-        [DispId(0x22)]
+        [DispId(34)]
         public virtual extern int CommandRestoreAllAlarms();
-        [DispId(0x23)]
+        [DispId(35)]
         public virtual extern int CommandSetEngineerMode(int Mode);
-        [DispId(0x24)]
+        [DispId(36)]
         public virtual extern int CommandGetOutputStatus();
-        [DispId(0x25)]
+        [DispId(37)]
         public virtual extern int CommandOutputTest(int State, int Device, int Index);
-        [DispId(0x26)]
+        [DispId(38)]
         public virtual extern int CommandSetX10_Output(int State, [MarshalAs(UnmanagedType.BStr)] string X10Id);
-        [DispId(0x27)]
+        [DispId(39)]
         public virtual extern int CommandGetWirelessUnenrolledList();
         [DispId(40)]
         public virtual extern int CommandGetWirelessLog(int SensorID);
-        [DispId(0x29)]
+        [DispId(41)]
         public virtual extern int CommandGetModemLog(int ModemNo);
-        [DispId(0x2a)]
+        [DispId(42)]
         public virtual extern int CommandModemSMSTest(int ModemNo, [MarshalAs(UnmanagedType.BStr)] string PhoneNo, [MarshalAs(UnmanagedType.BStr)] string Msg);
-        [DispId(0x2b)]
+        [DispId(43)]
         public virtual extern int CommandModemArcTest(int Index, int Modem_No);
-        [DispId(0x2c)]
+        [DispId(44)]
         public virtual extern int CommandGetAccessState();
-        [DispId(0x2d)]
+        [DispId(45)]
         public virtual extern int CommandSetSysAlertInhibit(int State, int AlertID);
-        [DispId(0x2e)]
+        [DispId(46)]
         public virtual extern int CommandSetSysAlertIsolate(int State, int AlertID);
         /// <summary>
         /// Enet alerts are addressed by AlertID plus GroupID and NodeID, while system alerts use
         /// AlertID alone.
         /// </summary>
-        [DispId(0x2f)]
+        [DispId(47)]
         public virtual extern int CommandSetEnetAlertInhibit(int State, int AlertID, int GroupID, int NodeID);
-        [DispId(0x30)]
+        [DispId(48)]
         public virtual extern int CommandSetEnetAlertIsolate(int State, int AlertID, int GroupID, int NodeID);
-        [DispId(0x31)]
+        [DispId(49)]
         public virtual extern int CommandRestoreAllSystemAlerts();
         [DispId(50)]
         public virtual extern int CommandRestoreAllZoneAlarms();
-        [DispId(0x33)]
+        [DispId(51)]
         public virtual extern int CommandRestoreNodeAlerts(int GroupID, int NodeID);
-        [DispId(0x34)]
+        [DispId(52)]
         public virtual extern int CommandSetSessionLanguage(int Language);
-        [DispId(0x35)]
+        [DispId(53)]
         public virtual extern int CommandGetEnetStatus();
-        [DispId(0x36)]
+        [DispId(54)]
         [return: MarshalAs(UnmanagedType.BStr)]
         public virtual extern string EncryptUserWWWPassword(int UserId, [MarshalAs(UnmanagedType.BStr)] string Password);
-        [DispId(0x37)]
+        [DispId(55)]
         public virtual extern int CommandGetNetStatus();
-        [DispId(0x38)]
+        [DispId(56)]
         public virtual extern int CommandSetUserOutput(int State, int OutputNo);
-        [DispId(0x39)]
+        [DispId(57)]
         public virtual extern int CommandConfigurationUpload([MarshalAs(UnmanagedType.BStr)] string PCFilePathName);
-        [DispId(0x3a)]
+        [DispId(58)]
         public virtual extern int CommandConfigurationDownload([MarshalAs(UnmanagedType.BStr)] string PCFilePathName);
-        [DispId(0x3b)]
+        [DispId(59)]
         public virtual extern int CommandGetRKDLanguageSpecificFont();
         /// <summary>
         /// port_id is an int, while other connection methods take a Port argument; this method
@@ -179,26 +178,26 @@ namespace PMANCTRLLib
         /// </summary>
         [DispId(60)]
         public virtual extern int CommandRecoveryfirmware([MarshalAs(UnmanagedType.BStr)] string PCFilePathName, int port_id);
-        [DispId(0x3d)]
+        [DispId(61)]
         public virtual extern int CommandOcxVersion();
-        [DispId(0x3e)]
+        [DispId(62)]
         public virtual extern int CommandOcxKey(int Key);
-        [DispId(0x3f)]
+        [DispId(63)]
         public virtual extern int CommandOcxKey_Request();
-        [DispId(0x40)]
+        [DispId(64)]
         public virtual extern int CommandGetSDKLicenseLevel();
-        [DispId(0x41)]
+        [DispId(65)]
         public virtual extern int CommandGetArcLog(int Index);
-        [DispId(0x42)]
+        [DispId(66)]
         public virtual extern int CommandGetRKDLanguageSpecificMap();
-        [DispId(0x43)]
+        [DispId(67)]
         public virtual extern int CommandGetRemoteMaintenanceReport(int num_evnets);
-        [DispId(0x44)]
+        [DispId(68)]
         public virtual extern int CommandGetRemoteMaintenanceReportbydate();
         /// <summary>
         /// SIgnature is an int, unlike the other values here, which are strings.
         /// </summary>
-        [DispId(0x45)]
+        [DispId(69)]
         public virtual extern int CommandSetpanel([MarshalAs(UnmanagedType.BStr)] string license, [MarshalAs(UnmanagedType.BStr)] string Serialnum, int SIgnature, [MarshalAs(UnmanagedType.BStr)] string unlockpass);
         public virtual extern event _DPManCtrlEvents_CommandCompleteEventHandler CommandComplete;
         public virtual extern event _DPManCtrlEvents_TraceEventHandler Trace;

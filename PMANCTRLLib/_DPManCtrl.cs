@@ -1,14 +1,13 @@
 namespace PMANCTRLLib {
     /// <summary>
-    /// Calls on this interface are bound by DispId through IDispatch (InterfaceType 2 marks a
-    /// dispinterface), not by vtable slot. Members can be reordered or renamed in C# without
-    /// breaking the binding, but each DispIdAttribute value must stay exactly as the control's type
-    /// library defines it. TypeLibType 4112 is FHidden plus FDispatchable, so type browsers hide
-    /// the interface even though it stays callable.
+    /// Calls on this interface are bound by DispId through IDispatch (a dispinterface), not by
+    /// vtable slot. Members can be reordered or renamed in C# without breaking the binding, but
+    /// each DispIdAttribute value must stay exactly as the control's type library defines it.
+    /// FHidden makes type browsers hide the interface even though it stays callable.
     /// </summary>
     [System.Runtime.InteropServices.ComImportAttribute()]
-    [System.Runtime.InteropServices.TypeLibTypeAttribute(((short)(4112)))]
-    [System.Runtime.InteropServices.InterfaceTypeAttribute(((short)(2)))]
+    [System.Runtime.InteropServices.TypeLibTypeAttribute(System.Runtime.InteropServices.TypeLibTypeFlags.FHidden | System.Runtime.InteropServices.TypeLibTypeFlags.FDispatchable)]
+    [System.Runtime.InteropServices.InterfaceTypeAttribute(System.Runtime.InteropServices.ComInterfaceType.InterfaceIsIDispatch)]
     [System.Runtime.InteropServices.GuidAttribute("105BD9F0-7896-444B-AA50-C34133EA0269")]
     public interface _DPManCtrl {
         
@@ -296,13 +295,12 @@ namespace PMANCTRLLib {
     }
     
     /// <summary>
-    /// This is the source interface the control fires events on, and TypeLibType 4096 marks it as
-    /// dispatchable only. A sink must answer these DispIds: 1 for CommandComplete, 2 for Trace, 3
+    /// This is the source interface the control fires events on, dispatchable only. A sink must answer these DispIds: 1 for CommandComplete, 2 for Trace, 3
     /// for TransferProgress. Changing a DispId stops that event from reaching the handler.
     /// </summary>
     [System.Runtime.InteropServices.ComImportAttribute()]
-    [System.Runtime.InteropServices.TypeLibTypeAttribute(((short)(4096)))]
-    [System.Runtime.InteropServices.InterfaceTypeAttribute(((short)(2)))]
+    [System.Runtime.InteropServices.TypeLibTypeAttribute(System.Runtime.InteropServices.TypeLibTypeFlags.FDispatchable)]
+    [System.Runtime.InteropServices.InterfaceTypeAttribute(System.Runtime.InteropServices.ComInterfaceType.InterfaceIsIDispatch)]
     [System.Runtime.InteropServices.GuidAttribute("C54E638F-3A85-42F5-AE07-C4D68C28CFC1")]
     public interface _DPManCtrlEvents {
         
