@@ -7,7 +7,7 @@ dotnet build SigNETPro.slnx -c Release -nologo -v q
 export MONO_IOMAP=all
 db=$(mktemp -d)
 mono stubs/SqlServerStandIn/bin/Release/net48/SqlServerStandIn.exe 14330 "$db/signetpro.db" \
-  005_ElnevexSigNETProTechnicalService/src/DatabaseManager/schema.sql > "$db/standin.log" 2>&1 &
+  Elnevex.SigNETPro.TechnicalServices/DatabaseManager/schema.sql > "$db/standin.log" 2>&1 &
 standin=$!
 trap 'kill $standin 2>/dev/null; rm -rf "$db"' EXIT
 for i in $(seq 150); do grep -q listening "$db/standin.log" && break; sleep 0.2; done

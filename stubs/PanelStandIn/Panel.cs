@@ -1,5 +1,5 @@
 // Stands in for a SigNET alarm panel on TCP: it listens on 127.0.0.1 for the server's EthernetClient
-// and can call in to the server's EthernetServer, speaking the protocol through part 005's own
+// and can call in to the server's EthernetServer, speaking the protocol through TechnicalServices' own
 // crypto (RC4), ymodem and externCGlobalFun (LZO, .cfg files) classes.
 //
 // Wire, as EthernetClient and EthernetServer speak it (ISO-8859-1, each direction RC4 through its
