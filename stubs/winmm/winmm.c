@@ -1,9 +1,10 @@
-/* Stands in for winmm.dll's mciSendStringA, through which AudioForm in 004 records the
- * microphone: "open new type waveaudio alias <a>", "record <a>", "pause <a>", "stop <a>",
- * "save <a> \"<file>\"", "close <a>". There is no microphone here: the device records the time
- * it runs as silence, in a new waveaudio device's format (11025 Hz, 8-bit, mono), and "save"
- * writes what it has recorded as a WAV file. Returns 0 or an MCI error code. Built by 004's
- * project as libwinmm.so, which Mono loads for DllImport("winmm.dll") from beside the assembly. */
+/* Stands in for winmm.dll's mciSendStringA, through which AudioForm (Elnevex.SigNETPro.Presentation)
+ * records the microphone: "open new type waveaudio alias <a>", "record <a>", "pause <a>",
+ * "stop <a>", "save <a> \"<file>\"", "close <a>". There is no microphone here: the device records
+ * the time it runs as silence, in a new waveaudio device's format (11025 Hz, 8-bit, mono), and
+ * "save" writes what it has recorded as a WAV file. Returns 0 or an MCI error code. Built by
+ * ElnevexSigNETProPresentation.csproj as libwinmm.so, which Mono loads for DllImport("winmm.dll")
+ * from beside the assembly. */
 #define _GNU_SOURCE /* strcasestr */
 #include <stdio.h>
 #include <string.h>
