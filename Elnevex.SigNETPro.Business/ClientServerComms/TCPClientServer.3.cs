@@ -79,7 +79,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms {
         return (oldVal.ToUpper() == newVal.ToUpper());
       }
       catch (Exception ex) {
-        LogManager.Instance.log(abLogger.typeLog.Error, (uint)LogCode.UI_Unexpected_Error,
+        LogManager.Instance.log(abLogger.typeLog.ERROR, (uint)LogCode.UI_Unexpected_Error,
           "TCPClientServer.SmartComparison: " + element.ToString(), attribute.ToString() + "\t Exception: " + ex);
         return false;
       }
@@ -139,7 +139,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms {
       }
       catch (Exception ex) {
         if (xmlReader != null) xmlReader.Close();
-        LogManager.Instance.log(abLogger.typeLog.Error, (uint)LogCode.UI_Unexpected_Error,
+        LogManager.Instance.log(abLogger.typeLog.ERROR, (uint)LogCode.UI_Unexpected_Error,
           "TCPClientServer.LoadSmartComparison: SmartComparison.xml\t Exception: " + ex);
         return false;
       }
@@ -364,7 +364,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms {
 
     private void UpdateConsole(string status, IPAddress IP, int port) {
       LogManager.Instance.log(
-        abLogger.typeLog.Error,
+        abLogger.typeLog.ERROR,
         (uint)LogCode.TCP_Unexpected_Error,
         "TCPClientServer.Client " + IP.ToString() + ":" + port.ToString() + " " + status + DateTime.Now.ToShortDateString() + DateTime.Now.ToLongTimeString());
     }

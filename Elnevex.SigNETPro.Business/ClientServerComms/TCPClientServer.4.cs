@@ -53,11 +53,11 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 					threadId = Thread.CurrentThread.ManagedThreadId;
 					tempFileDir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + @"\Configurations\";
 
-					LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.Error,1,"TCPClientServer.StoreConfigChanges: TRACE creating" + tempFileDir + "vxd" + threadId.ToString() + "_" + fileSuffix + ".out" );
+					LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERROR,1,"TCPClientServer.StoreConfigChanges: TRACE creating" + tempFileDir + "vxd" + threadId.ToString() + "_" + fileSuffix + ".out" );
 					// The diff writer is opened before any early return, so the finally block must
 					// close it and delete the .out file even when no diff was written.
 					w = new XmlTextWriter(new StreamWriter(tempFileDir + "vxd" + threadId.ToString() + "_" + fileSuffix + ".out"));
-					LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.Error,1,"TCPClientServer.StoreConfigChanges: TRACE created" + tempFileDir + "vxd" + threadId.ToString() + "_" + fileSuffix + ".out" );
+					LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERROR,1,"TCPClientServer.StoreConfigChanges: TRACE created" + tempFileDir + "vxd" + threadId.ToString() + "_" + fileSuffix + ".out" );
 					XmlDiffOptions diffGramOptions = new XmlDiffOptions();
 					diffGramOptions |= XmlDiffOptions.IgnoreWhitespace;
 					diffGramOptions |= XmlDiffOptions.IgnoreNamespaces;
@@ -98,9 +98,9 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 							}
 
 						
-							LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.Error,1,"TCPClientServer.StoreConfigChanges: TRACE creating" + tempFileDir + "config_old" + threadId.ToString() + "_" + fileSuffix + ".cfg" );
+							LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERROR,1,"TCPClientServer.StoreConfigChanges: TRACE creating" + tempFileDir + "config_old" + threadId.ToString() + "_" + fileSuffix + ".cfg" );
 							fs = new FileStream(tempFileDir + "config_old" + threadId.ToString() + "_" + fileSuffix + ".cfg", FileMode.Create, FileAccess.Write);
-							LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.Error,1,"TCPClientServer.StoreConfigChanges: TRACE created" + tempFileDir + "config_old" + threadId.ToString() + "_" + fileSuffix + ".cfg" );
+							LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERROR,1,"TCPClientServer.StoreConfigChanges: TRACE created" + tempFileDir + "config_old" + threadId.ToString() + "_" + fileSuffix + ".cfg" );
 							fs.Write(currentInstallation, 0, currentInstallation.Length);
 							// The stream must be closed before decompression reads the file back
 							// by path.
@@ -108,7 +108,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 
 							if (!_sigNETController.DecompressConfigurationFile(tempFileDir + "config_old" + threadId.ToString() + "_" + fileSuffix + ".cfg", tempFileDir + "config_old" + threadId.ToString() + "_" + fileSuffix + ".xml", panelType))
 							{
-								LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.Error,1,"TCPClientServer.StoreConfigChanges: failed to decompress previous config file for panel installation ID " + panel.InstallationID);
+								LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERROR,1,"TCPClientServer.StoreConfigChanges: failed to decompress previous config file for panel installation ID " + panel.InstallationID);
 								// Returning here still runs the finally block, which removes the
 								// temp files created so far.
 								return false;
@@ -116,15 +116,15 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 
 							File.Delete(tempFileDir + "config_old" + threadId.ToString() + "_" + fileSuffix + ".cfg");
 
-							LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.Error,1,"TCPClientServer.StoreConfigChanges: TRACE creating" + tempFileDir + "config_new" + threadId.ToString() + "_" + fileSuffix + ".cfg" );
+							LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERROR,1,"TCPClientServer.StoreConfigChanges: TRACE creating" + tempFileDir + "config_new" + threadId.ToString() + "_" + fileSuffix + ".cfg" );
 							fs = new FileStream(tempFileDir + "config_new" + threadId.ToString() + "_" + fileSuffix + ".cfg", FileMode.Create, FileAccess.Write);
-							LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.Error,1,"TCPClientServer.StoreConfigChanges: TRACE created" + tempFileDir + "config_new" + threadId.ToString() + "_" + fileSuffix + ".cfg" );
+							LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERROR,1,"TCPClientServer.StoreConfigChanges: TRACE created" + tempFileDir + "config_new" + threadId.ToString() + "_" + fileSuffix + ".cfg" );
 							fs.Write(installation, 0, installation.Length);
 							fs.Close();
 
 							if (!_sigNETController.DecompressConfigurationFile(tempFileDir + "config_new" + threadId.ToString() + "_" + fileSuffix + ".cfg", tempFileDir + "config_new" + threadId.ToString() + "_" + fileSuffix + ".xml", panelType))
 							{
-								LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.Error,1,"TCPClientServer.StoreConfigChanges: failed to decompress new config file for panel installation ID " + panel.InstallationID);
+								LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERROR,1,"TCPClientServer.StoreConfigChanges: failed to decompress new config file for panel installation ID " + panel.InstallationID);
 								return false;
 							}
 
@@ -137,8 +137,8 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 							}
 							catch(Exception e)
 							{
-								LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.Error,1,"TCPClientServer.StoreConfigChanges: TRACE deleting" + tempFileDir + "config_new" + threadId.ToString() + "_" + fileSuffix + ".cfg" );
-								LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.Error,1,"TCPClientServer.StoreConfigChanges: TRACE deleting exception" + e.ToString() );
+								LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERROR,1,"TCPClientServer.StoreConfigChanges: TRACE deleting" + tempFileDir + "config_new" + threadId.ToString() + "_" + fileSuffix + ".cfg" );
+								LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERROR,1,"TCPClientServer.StoreConfigChanges: TRACE deleting exception" + e.ToString() );
 							}
 
 							//Difference the new XML file agaisnt the old uncompressed XML file
@@ -154,11 +154,11 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 							// failure rather than as "no changes".
 							if( diffOut.Length == 0 )
 							{
-								LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.Error,1,"TCPClientServer.StoreConfigChanges: DiffGram file length zero for panel installation ID " + panel.InstallationID);
+								LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERROR,1,"TCPClientServer.StoreConfigChanges: DiffGram file length zero for panel installation ID " + panel.InstallationID);
 								return false;
 							}
 
-							LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.Error,1,"TCPClientServer.StoreConfigChanges: TRACE reading" + tempFileDir + "vxd" + threadId.ToString() + "_" + fileSuffix + ".out" );
+							LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERROR,1,"TCPClientServer.StoreConfigChanges: TRACE reading" + tempFileDir + "vxd" + threadId.ToString() + "_" + fileSuffix + ".out" );
 							fs = new FileStream(tempFileDir + "vxd" + threadId.ToString() + "_" + fileSuffix + ".out", FileMode.Open, FileAccess.Read);
 							diffGramBytes = new byte[diffOut.Length];
 							// The byte count comes from the FileInfo taken after the writer
@@ -183,7 +183,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 						}
 						else // no current installation
 						{
-							LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.Error, 1, "TCPClientServer.StoreConfigChanges: previous installation null for panel installation ID " + panel.InstallationID);
+							LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERROR, 1, "TCPClientServer.StoreConfigChanges: previous installation null for panel installation ID " + panel.InstallationID);
 							return false;
 						}
 					}
@@ -195,8 +195,8 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 			}
 			catch(Exception e)
 			{
-				LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.Error, 1, "TCPClientServer.StoreConfigChanges: exception " + e.ToString());
-				LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.Error, 1, "TCPClientServer.StoreConfigChanges: STACK DUMP " + e.StackTrace);
+				LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERROR, 1, "TCPClientServer.StoreConfigChanges: exception " + e.ToString());
+				LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERROR, 1, "TCPClientServer.StoreConfigChanges: STACK DUMP " + e.StackTrace);
 				return false;
 			}
 			finally
@@ -218,44 +218,44 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 
 				if ( tempFileDir != null )
 				{
-					LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.Error,1,"TCPClientServer.StoreConfigChanges: TRACE deleting" + tempFileDir + "config_old" + threadId.ToString() + "_" + fileSuffix + ".xml" );
+					LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERROR,1,"TCPClientServer.StoreConfigChanges: TRACE deleting" + tempFileDir + "config_old" + threadId.ToString() + "_" + fileSuffix + ".xml" );
 					FileInfo oldXML = new FileInfo(@tempFileDir + "config_old" + threadId.ToString() + "_" + fileSuffix + ".xml");
 
 					if( oldXML.Exists )
 					{
 						oldXML.Delete();
-						LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.Error,1,"TCPClientServer.StoreConfigChanges: TRACE deleted" + tempFileDir + "config_old" + threadId.ToString() + "_" + fileSuffix + ".xml" );
+						LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERROR,1,"TCPClientServer.StoreConfigChanges: TRACE deleted" + tempFileDir + "config_old" + threadId.ToString() + "_" + fileSuffix + ".xml" );
 					}
 
-					LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.Error,1,"TCPClientServer.StoreConfigChanges: TRACE deleting" + tempFileDir + "vxd" + threadId.ToString() + "_" + fileSuffix + ".out" );
+					LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERROR,1,"TCPClientServer.StoreConfigChanges: TRACE deleting" + tempFileDir + "vxd" + threadId.ToString() + "_" + fileSuffix + ".out" );
 
 					oldXML = new FileInfo(@tempFileDir + "vxd" + threadId.ToString() + "_" + fileSuffix + ".out");
 
 					if( oldXML.Exists )
 					{
 						oldXML.Delete();
-						LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.Error,1,"TCPClientServer.StoreConfigChanges: TRACE deleted" + tempFileDir + "vxd" + threadId.ToString() + "_" + fileSuffix + ".out" );
+						LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERROR,1,"TCPClientServer.StoreConfigChanges: TRACE deleted" + tempFileDir + "vxd" + threadId.ToString() + "_" + fileSuffix + ".out" );
 					}
 
-					LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.Error,1,"TCPClientServer.StoreConfigChanges: TRACE deleting" + tempFileDir + "config_old" + threadId.ToString() + "_" + fileSuffix + ".cfg" );
+					LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERROR,1,"TCPClientServer.StoreConfigChanges: TRACE deleting" + tempFileDir + "config_old" + threadId.ToString() + "_" + fileSuffix + ".cfg" );
 
 					oldXML = new FileInfo(@tempFileDir + "config_old" + threadId.ToString() + "_" + fileSuffix + ".cfg");
 
 					if( oldXML.Exists )
 					{
 						oldXML.Delete();
-						LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.Error,1,"TCPClientServer.StoreConfigChanges: TRACE deleted" + tempFileDir + "config_old" + threadId.ToString() + "_" + fileSuffix + ".cfg" );
+						LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERROR,1,"TCPClientServer.StoreConfigChanges: TRACE deleted" + tempFileDir + "config_old" + threadId.ToString() + "_" + fileSuffix + ".cfg" );
 					}
 
 
-					LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.Error,1,"TCPClientServer.StoreConfigChanges: TRACE deleting" + tempFileDir + "config_new" + threadId.ToString() + "_" + fileSuffix + ".xml" );
+					LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERROR,1,"TCPClientServer.StoreConfigChanges: TRACE deleting" + tempFileDir + "config_new" + threadId.ToString() + "_" + fileSuffix + ".xml" );
 
 					oldXML = new FileInfo(@tempFileDir + "config_new" + threadId.ToString() + "_" + fileSuffix + ".xml");
 
 					if( oldXML.Exists )
 					{
 						oldXML.Delete();
-						LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.Error,1,"TCPClientServer.StoreConfigChanges: TRACE deleted" + tempFileDir + "config_new" + threadId.ToString() + "_" + fileSuffix + ".xml" );
+						LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERROR,1,"TCPClientServer.StoreConfigChanges: TRACE deleted" + tempFileDir + "config_new" + threadId.ToString() + "_" + fileSuffix + ".xml" );
 					}
 
 
@@ -283,7 +283,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 			}
 			catch(Exception e)
 			{
-				LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.Error, 1, "TCPClientServer.StoreConfigChanges: exception " + e.ToString());
+				LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERROR, 1, "TCPClientServer.StoreConfigChanges: exception " + e.ToString());
 				return false;
 			}
 		}
@@ -307,7 +307,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 			}
 			catch(Exception e)
 			{
-				LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.Error, 1, "TCPClientServer.CheckMedium: exception : " + e.ToString());
+				LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERROR, 1, "TCPClientServer.CheckMedium: exception : " + e.ToString());
 				return MediumType.None;
 			}
 		}
@@ -340,7 +340,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 			}
 			catch(Exception e)
 			{
-				LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.Error, 1, "TCPClientServer.UpdateSystemWideTimeSync: exception : " + e.ToString());
+				LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERROR, 1, "TCPClientServer.UpdateSystemWideTimeSync: exception : " + e.ToString());
 				return false;
 			}
 		}
@@ -359,7 +359,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 			}
 			catch(Exception e)
 			{
-				LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.Error, 1, "TCPClientServer.GetSystemWideTimeSync: exception : " + e.ToString());
+				LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERROR, 1, "TCPClientServer.GetSystemWideTimeSync: exception : " + e.ToString());
 				return "0";
 			}
 		}
@@ -404,7 +404,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 					// the reloaded panel refers to it when StoreConfigChanges runs.
 					if(!EntityManager.Instance.SaveNewInstallation(panelUid, configBytes, 2, dt))
 					{
-						LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.Error, 1, "TCPClientServer.DownloadConfiguration - failed to save new config to d/b: ");
+						LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERROR, 1, "TCPClientServer.DownloadConfiguration - failed to save new config to d/b: ");
 						return false;
 					}
 

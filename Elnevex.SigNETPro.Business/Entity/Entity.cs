@@ -242,7 +242,7 @@ namespace Elnevex.SigNETPro.Business.Entity
             }
             catch (Exception e)
             {
-                LogManager.Instance.log(abLogger.typeLog.info, 1, "Entity.SetChild: exception : " + e.ToString());
+                LogManager.Instance.log(abLogger.typeLog.INFORMATION, 1, "Entity.SetChild: exception : " + e.ToString());
                 return false;
             }
         }
@@ -273,7 +273,7 @@ namespace Elnevex.SigNETPro.Business.Entity
             }
             catch (Exception e)
             {
-                LogManager.Instance.log(abLogger.typeLog.info, 1, "Entity.RemoveChild: exception : " + e.ToString());
+                LogManager.Instance.log(abLogger.typeLog.INFORMATION, 1, "Entity.RemoveChild: exception : " + e.ToString());
                 return;
             }
         }
@@ -306,7 +306,7 @@ namespace Elnevex.SigNETPro.Business.Entity
             }
             catch (Exception e)
             {
-                LogManager.Instance.log(abLogger.typeLog.info, 1, "Entity.UnsetParent: exception : " + e.ToString());
+                LogManager.Instance.log(abLogger.typeLog.INFORMATION, 1, "Entity.UnsetParent: exception : " + e.ToString());
                 return;
             }
         }

@@ -503,7 +503,7 @@ namespace Elnevex.SigNETPro.Business.Entity
                                 client.ClientUid = Int32.Parse(xmlReader.Value);
                                 break;
                             default:
-                                LogManager.Instance.log(abLogger.typeLog.WARNNING, 1u, "XmlParser.GetSuperEntityFromXml:Client - unrecognised field for client " + xmlReader.Name);
+                                LogManager.Instance.log(abLogger.typeLog.WARNING, 1u, "XmlParser.GetSuperEntityFromXml:Client - unrecognised field for client " + xmlReader.Name);
                                 break;
                         }
                     }
@@ -663,7 +663,7 @@ namespace Elnevex.SigNETPro.Business.Entity
                                 panel.ServiceCompanyID = Int32.Parse(xmlReader.Value);
                                 break;
                             default:
-                                LogManager.Instance.log(abLogger.typeLog.WARNNING, 1u, "XmlParser.GetSuperEntityFromXml:Panel - unrecognised field for client " + xmlReader.Name);
+                                LogManager.Instance.log(abLogger.typeLog.WARNING, 1u, "XmlParser.GetSuperEntityFromXml:Panel - unrecognised field for client " + xmlReader.Name);
                                 break;
                         }
                     }
@@ -744,7 +744,7 @@ namespace Elnevex.SigNETPro.Business.Entity
                                 serviceCompany.CompanyLogo = xmlReader.Value;
                                 break;
                             default:
-                                LogManager.Instance.log(abLogger.typeLog.WARNNING, 1u, "XmlParser.GetSuperEntityFromXml:ServiceCompany - unrecognised field for client " + xmlReader.Name);
+                                LogManager.Instance.log(abLogger.typeLog.WARNING, 1u, "XmlParser.GetSuperEntityFromXml:ServiceCompany - unrecognised field for client " + xmlReader.Name);
                                 break;
                         }
                     }

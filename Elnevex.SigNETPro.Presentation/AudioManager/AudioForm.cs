@@ -220,7 +220,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
 			}
 			catch(Exception exc)
 			{
-				_lm.log(abLogger.typeLog.Error, 1, "AudioManager.AudioFormaudioManagerInit: " + exc.Message);
+				_lm.log(abLogger.typeLog.ERROR, 1, "AudioManager.AudioFormaudioManagerInit: " + exc.Message);
 			}
 		}
 
@@ -265,7 +265,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
 			}
 			catch(Exception exc)
 			{
-				_lm.log(abLogger.typeLog.Error, 1, "AudioManager.AudioFormrecord: " + exc.Message);
+				_lm.log(abLogger.typeLog.ERROR, 1, "AudioManager.AudioFormrecord: " + exc.Message);
 				reset();
 			}
 		}
@@ -301,7 +301,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
 			}
 			catch(Exception exc)
 			{
-				_lm.log(abLogger.typeLog.Error, 1, "AudioManager.AudioFormreset: " + exc.Message);
+				_lm.log(abLogger.typeLog.ERROR, 1, "AudioManager.AudioFormreset: " + exc.Message);
 			}
 		}
 
@@ -353,7 +353,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
             }
             catch (Exception exc)
             {
-                _lm.log(abLogger.typeLog.Error, 1, "AudioManager.AudioFormplay: " + exc.Message);
+                _lm.log(abLogger.typeLog.ERROR, 1, "AudioManager.AudioFormplay: " + exc.Message);
                 if (speexDecD != null)
                     speexDecD.Close();
                 reset();
@@ -465,7 +465,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
 
             catch (Exception exc)
             {
-                _lm.log(abLogger.typeLog.Error, 1, "AudioManager.AudioFormsave: " + exc.Message);
+                _lm.log(abLogger.typeLog.ERROR, 1, "AudioManager.AudioFormsave: " + exc.Message);
                 SafeAudioFormAccess(true);
                 reset();
             }
@@ -516,7 +516,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
 
             catch(Exception exc)
             {
-                _lm.log(abLogger.typeLog.Error, 1, "AudioManager.AudioFormloadMessageFiles: " + exc.Message);
+                _lm.log(abLogger.typeLog.ERROR, 1, "AudioManager.AudioFormloadMessageFiles: " + exc.Message);
                 try { sr.Close(); }
                 catch { }
             }
@@ -536,7 +536,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
             }
 			catch (Exception exc)
 			{
-                Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.Error, 1,
+                Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.ERROR, 1,
 							"AudioForm.btnRecord_Click " + exc.Message.ToString());
 					 
 				
@@ -553,7 +553,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
 			}
 			catch (Exception exc)
 			{
-                Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.Error, 1,
+                Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.ERROR, 1,
 						   "AudioForm.btnCancel_Click " + exc.Message.ToString());
 					
 				
@@ -575,7 +575,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
 			}
 			catch (Exception exc)
 			{
-                Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.Error, 1,
+                Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.ERROR, 1,
 							"AudioForm.btnPlay_Click " + exc.Message.ToString());
 					 
 				
@@ -593,7 +593,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
             }
             catch (Exception exc)
             {
-                Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.Error, 1,
+                Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.ERROR, 1,
                             "AudioForm.btnSave_Click " + exc.Message.ToString());
 
 
@@ -619,7 +619,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
 			}
 			catch (Exception exc)
 			{
-                Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.Error, 1,
+                Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.ERROR, 1,
                             "AudioForm.btnBrowse_Click " + exc.Message.ToString());
 				
 				reset();
@@ -650,7 +650,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
 			}
 			catch (Exception exc)
 			{
-				_lm.log(abLogger.typeLog.Error, 1, "AudioManager.AudioFormcbxFile_SelectedIndexChanged: " + exc.Message);
+				_lm.log(abLogger.typeLog.ERROR, 1, "AudioManager.AudioFormcbxFile_SelectedIndexChanged: " + exc.Message);
 				
 				reset();
 			}
@@ -696,7 +696,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
 			}
 			catch (Exception exc)
 			{
-				_lm.log(abLogger.typeLog.Error, 1, "AudioManager.AudioFormbackgroundWorker_ProgressChanged: " + exc.Message);
+				_lm.log(abLogger.typeLog.ERROR, 1, "AudioManager.AudioFormbackgroundWorker_ProgressChanged: " + exc.Message);
 				
 				reset();
 			}
@@ -736,7 +736,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
 			}
 			catch (Exception exc)
 			{
-				_lm.log(abLogger.typeLog.Error, 1, "AudioManager.AudioForm.backgroundWorker_DoWork: " + exc.Message);
+				_lm.log(abLogger.typeLog.ERROR, 1, "AudioManager.AudioForm.backgroundWorker_DoWork: " + exc.Message);
 				reset();
 			}
 		}
@@ -771,7 +771,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
             }
             catch (Exception exc)
             {
-                Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.Error, 1,
+                Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.ERROR, 1,
                             "AudioForm.btnBrowse_Click " + exc.Message.ToString());
             }
         }
@@ -840,7 +840,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
             }
             catch (Exception exc)
             {
-                Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.Error, 1,
+                Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.ERROR, 1,
 			           "AudioForm.cmbVoices_SelectedIndexChanged " + exc.Message.ToString());
             }
 		}
@@ -887,7 +887,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
             }
             catch (Exception exc)
             {
-                Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.Error, 1,
+                Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.ERROR, 1,
 						   "AudioForm.btnSpeak_Click " + exc.Message.ToString());
             }
 		}
@@ -912,7 +912,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
 			}
 			catch (Exception exc)
 			{
-                Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.Error, 1,
+                Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.ERROR, 1,
 						   "AudioForm.FillLanguageCombo " + exc.Message.ToString());
 			}
 		}
@@ -954,7 +954,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
             }
             catch (Exception exc)
             {
-                Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.Error, 1,
+                Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.ERROR, 1,
                            "AudioForm.btnPause_Click " + exc.Message.ToString());
             }
 		}
@@ -1000,7 +1000,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
             }
             catch (Exception exc)
             {
-                Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.Error, 1,
+                Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.ERROR, 1,
                "AudioForm.directSS_TextDataDone " + exc.Message.ToString());
             }
         }
@@ -1010,7 +1010,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
         {
             Console.WriteLine("Error: " + warning + " " + detials + " " + message);
 
-            Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.Error, 1,
+            Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.ERROR, 1,
                                 "AudioForm.directSS_Error- Warning: " + warning + " Details: " + detials + " Message:" + message);
             
         }
@@ -1019,7 +1019,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
         {
             Console.WriteLine("Error: " + warning + " " + detials + " " + message);
 
-            Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.Error,1,
+            Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.ERROR,1,
                 "AudioForm.directSS_Warning- Warning: " + warning + " Details: " + detials + " Message:" + message);
         }
         #endregion
@@ -1076,7 +1076,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
             }
             catch (Exception exc)
             {
-                Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.Error, 1,
+                Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.ERROR, 1,
                "AudioForm.SaveAuto_Click " + exc.Message.ToString());
                // After a failure, both buttons stay disabled until another message is picked in
                // cmbTTSMessages.
@@ -1165,7 +1165,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
             }
             catch (Exception exc)
             {
-                Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.Error, 1,
+                Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.ERROR, 1,
                 "AudioForm.cmbMessages_SelectedIndexChanged " + exc.Message.ToString());
 
             }
@@ -1190,7 +1190,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
                 Form frm = new Form();
                 frm.TopMost = true;
                 MessageBox.Show(frm, _resourceManager.GetString("AudioManager_BundleSaveError"), _resourceManager.GetString("ParameterServerClient_ErrorTitle"));
-                Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.Error, 1,
+                Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.ERROR, 1,
                 "AudioForm.TTSClose_Click " + exc.Message.ToString());
                 
             }
@@ -1213,7 +1213,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
                 Form frm = new Form();
                 frm.TopMost = true;
                 MessageBox.Show(frm, _resourceManager.GetString("AudioManager_BundleSaveError"), _resourceManager.GetString("ParameterServerClient_ErrorTitle"));
-                Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.Error, 1,
+                Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.ERROR, 1,
                 "AudioForm.ImportClose_Click " + exc.Message.ToString());
 
             }
@@ -1235,7 +1235,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
                 Form frm = new Form();
                 frm.TopMost = true;
                 MessageBox.Show(frm, _resourceManager.GetString("AudioManager_BundleSaveError"), _resourceManager.GetString("ParameterServerClient_ErrorTitle"));
-                Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.Error, 1,
+                Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.ERROR, 1,
                 "AudioForm.MicClose_Click " + exc.Message.ToString());
             }
         }
@@ -1281,7 +1281,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
             }
             catch (Exception exc)
             {
-                Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.Error, 1,
+                Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.ERROR, 1,
 				"AudioForm.CloseAndGenerateAudioBundleFile " + exc.Message.ToString());
                 return false;
             }
@@ -1357,7 +1357,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
             }
             catch (Exception exc)
             {
-                Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.Error, 1,
+                Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.ERROR, 1,
                     "AudioForm.SetLangauageAndInstallationID " + exc.Message.ToString());
             }
         }
@@ -1418,7 +1418,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
             }
             catch (Exception exc)
             {
-                Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.Error, 1,
+                Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.ERROR, 1,
                     "AudioForm.SetLangauageAndInstallationID " + exc.Message.ToString());
             }
         }
@@ -1445,7 +1445,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
             }
             catch (Exception exc)
             {
-                Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.Error, 1,
+                Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.ERROR, 1,
                     "AudioForm.LoadMessageCombo " + exc.Message.ToString());
             }
         }
@@ -1462,7 +1462,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
             }
             catch (Exception exc)
             {
-                Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.Error, 1,
+                Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.ERROR, 1,
                     "AudioForm.cmbImportMessages_SelectedIndexChanged " + exc.Message.ToString());
             }
         }
@@ -1548,7 +1548,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
 			{
 				try{sw.Close();}
 				catch{}
-				Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.Error, 1,
+				Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.ERROR, 1,
 					"AudioForm.SaveTextessages " + exc.Message.ToString());
 			}
         }
@@ -1565,7 +1565,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
             }
             catch (Exception exc)
             {
-                Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.Error, 1,
+                Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.ERROR, 1,
                     "AudioForm.ThreadSpeexSave " + exc.Message.ToString());
 
             }
@@ -1759,7 +1759,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
             }
             catch (Exception exc)
             {
-                Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.Error, 1,
+                Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(abLogger.typeLog.ERROR, 1,
 					"AudioForm.copyDirFile " + exc.Message.ToString());
                 return false;
             }

@@ -111,7 +111,7 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
                 // Any exception in this block, including a missing default.raw, replaces the
                 // language just passed in with en-GB.
                 _langauge = "en-GB";
-                _logManager.log(abLogger.typeLog.eLogError, 1,"LogoManagerForm.SetInstallation " + err.Message );
+                _logManager.log(abLogger.typeLog.ERROR, 1,"LogoManagerForm.SetInstallation " + err.Message );
             }
         }
         
@@ -218,7 +218,7 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
             }
             catch (Exception e)
             {
-                _logManager.log(abLogger.typeLog.eLogError, 1, "LogoManagerForm.Init " + e.Message );
+                _logManager.log(abLogger.typeLog.ERROR, 1, "LogoManagerForm.Init " + e.Message );
             }
         }
 
@@ -241,7 +241,7 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
             }
             catch (Exception ex)
             {
-                _logManager.log(abLogger.typeLog.eLogError, 1,"LogoManagerForm.Form1_Shown " + ex.Message );
+                _logManager.log(abLogger.typeLog.ERROR, 1,"LogoManagerForm.Form1_Shown " + ex.Message );
             }
         }
 
@@ -262,7 +262,7 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
             }
             catch (Exception ex)
             {
-                _logManager.log(abLogger.typeLog.eLogError, 1,"LogoManagerForm.buttonSave_Click " + ex.Message );
+                _logManager.log(abLogger.typeLog.ERROR, 1,"LogoManagerForm.buttonSave_Click " + ex.Message );
             }
             
         }
@@ -302,7 +302,7 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
             }
             catch (Exception ex)
             {
-                _logManager.log(abLogger.typeLog.eLogError, 1,"LogoManagerForm.comboBox1_SelectedIndexChanged " + ex.Message );
+                _logManager.log(abLogger.typeLog.ERROR, 1,"LogoManagerForm.comboBox1_SelectedIndexChanged " + ex.Message );
             }
             
         }
@@ -330,7 +330,7 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
             }
             catch (Exception ex)
             {
-                _logManager.log(abLogger.typeLog.eLogError , 1,"LogoManagerForm.DrawGrid " + ex.Message );
+                _logManager.log(abLogger.typeLog.ERROR , 1,"LogoManagerForm.DrawGrid " + ex.Message );
             }
         }
         
@@ -374,7 +374,7 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
             }
             catch (Exception ex)
             {
-                _logManager.log(abLogger.typeLog.eLogError, 1,"LogoManagerForm.buttonSaveAs_Click " + ex.Message );
+                _logManager.log(abLogger.typeLog.ERROR, 1,"LogoManagerForm.buttonSaveAs_Click " + ex.Message );
             }
         }
 
@@ -441,7 +441,7 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
             }
             catch (Exception ex)
             {
-                _logManager.log(abLogger.typeLog.eLogError, 1,"LogoManagerForm.buttonOpen_Click " + ex.Message );
+                _logManager.log(abLogger.typeLog.ERROR, 1,"LogoManagerForm.buttonOpen_Click " + ex.Message );
             }
         }
         
@@ -455,7 +455,7 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
             }
             catch (Exception ex)
             {
-                _logManager.log(abLogger.typeLog.eLogError, 1,"LogoManagerForm.buttonNew_Click " + ex.Message );
+                _logManager.log(abLogger.typeLog.ERROR, 1,"LogoManagerForm.buttonNew_Click " + ex.Message );
             }
         }
 
@@ -474,7 +474,7 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
             }
             catch (Exception ex)
             {
-                _logManager.log(abLogger.typeLog.eLogError, 1,"LogoManagerForm.clearDisplay " + ex.Message );
+                _logManager.log(abLogger.typeLog.ERROR, 1,"LogoManagerForm.clearDisplay " + ex.Message );
             }
         }
 
@@ -536,7 +536,7 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
             }
             catch (Exception ex)
             {
-                _logManager.log(abLogger.typeLog.eLogError, 1,"LogoManagerForm.SaveFile " + ex.Message );
+                _logManager.log(abLogger.typeLog.ERROR, 1,"LogoManagerForm.SaveFile " + ex.Message );
             }
         }
 
@@ -549,7 +549,7 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
             }
             catch (Exception ex)
             {
-                _logManager.log(abLogger.typeLog.eLogError, 1,"LogoManagerForm.buttonClose_Click " + ex.Message );
+                _logManager.log(abLogger.typeLog.ERROR, 1,"LogoManagerForm.buttonClose_Click " + ex.Message );
             }
         }
 
@@ -561,7 +561,7 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
             }
             catch (Exception ex)
             {
-                _logManager.log(abLogger.typeLog.eLogError, 1,"LogoManagerForm.panelOnColor_MouseClick " + ex.Message );
+                _logManager.log(abLogger.typeLog.ERROR, 1,"LogoManagerForm.panelOnColor_MouseClick " + ex.Message );
             }
         }
 
@@ -582,16 +582,16 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
 
                     if(!UncompressFile())
                     {
-                        _logManager.log( abLogger.typeLog.eLogError , 1 , "LogoManagerForm.Preview Failed to uncompress file, so return" );
+                        _logManager.log( abLogger.typeLog.ERROR , 1 , "LogoManagerForm.Preview Failed to uncompress file, so return" );
                         return;
                     }
 
-                    _logManager.log( abLogger.typeLog.eLogError , 1 , "LogoManagerForm.Preview bin path " + _currentRawPath);
+                    _logManager.log( abLogger.typeLog.ERROR , 1 , "LogoManagerForm.Preview bin path " + _currentRawPath);
 
                     FileInfo fiCheck = new FileInfo( _currentRawPath );
                     if( fiCheck.Exists == false )
                     {
-                        _logManager.log(abLogger.typeLog.eLogError , 1 , "LogoManagerForm.Preview unable to find bin path " + _currentRawPath);
+                        _logManager.log(abLogger.typeLog.ERROR , 1 , "LogoManagerForm.Preview unable to find bin path " + _currentRawPath);
                         return;
                     }
 
@@ -611,7 +611,7 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
             }
             catch (Exception ex)
             {
-                _logManager.log(abLogger.typeLog.eLogError , 1,"LogoManagerForm.buttonPreview_Click " + ex.Message );
+                _logManager.log(abLogger.typeLog.ERROR , 1,"LogoManagerForm.buttonPreview_Click " + ex.Message );
             }
         }
 
@@ -638,7 +638,7 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
             }
             catch (Exception ex)
             {
-                _logManager.log(abLogger.typeLog.eLogError, 1,"LogoManagerForm.DrawOnPanelBorder " + ex.Message );
+                _logManager.log(abLogger.typeLog.ERROR, 1,"LogoManagerForm.DrawOnPanelBorder " + ex.Message );
             }
             
         }
@@ -656,7 +656,7 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
                 gBlue.DrawRectangle(new Pen(_blueBrush, 3F), rectBlueElement);
             
                 _currentColor = _green;
-                _logManager.log(abLogger.typeLog.eLogError,1, "LogoManagerForm COLOR GREEN 4 ");
+                _logManager.log(abLogger.typeLog.ERROR,1, "LogoManagerForm COLOR GREEN 4 ");
                 br = panelOffColor.DisplayRectangle;
                 Rectangle rectGreenElement = new Rectangle(br.X, br.Y, br.Width - 1, br.Height - 1);
                 Graphics gGreen = panelOffColor.CreateGraphics();
@@ -664,7 +664,7 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
             }
             catch (Exception ex)
             {
-                _logManager.log(abLogger.typeLog.eLogError, 1,"LogoManagerForm.DrawOffPanelBorder " + ex.Message );
+                _logManager.log(abLogger.typeLog.ERROR, 1,"LogoManagerForm.DrawOffPanelBorder " + ex.Message );
             }
             
         }
@@ -700,7 +700,7 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
             catch (Exception ex)
             {
                 _logoPath = @"C:\Program Files\SigNETpro\Logos\";
-                _logManager.log(abLogger.typeLog.eLogError,1, "LogoManagerForm.ReadXmlLogoPath " + ex.Message);
+                _logManager.log(abLogger.typeLog.ERROR,1, "LogoManagerForm.ReadXmlLogoPath " + ex.Message);
             }
         }
 
@@ -719,7 +719,7 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
             }
             catch (Exception ex)
             {
-                _logManager.log(abLogger.typeLog.eLogError, 1,"LogoManagerForm.buttonSave_Paint " + ex.Message );
+                _logManager.log(abLogger.typeLog.ERROR, 1,"LogoManagerForm.buttonSave_Paint " + ex.Message );
             }
         }
 
@@ -765,7 +765,7 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
             }
             catch(Exception ex)
             {
-                _logManager.log(abLogger.typeLog.eLogError, 1,"LogoManagerForm.SetInstallation " + ex.Message );
+                _logManager.log(abLogger.typeLog.ERROR, 1,"LogoManagerForm.SetInstallation " + ex.Message );
             }
         }
 
@@ -779,7 +779,7 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
 
             try
             {
-                _logManager.log(abLogger.typeLog.eLogError,1, "LogoManagerForm.LogoOpen Top of method");
+                _logManager.log(abLogger.typeLog.ERROR,1, "LogoManagerForm.LogoOpen Top of method");
                 if (_currentFilename != null)
                 {
                     clearDisplay();
@@ -812,7 +812,7 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
                     // than from partly decoded data.
                     if (decompressedCount != TotalByteCount || _decomressResult != 0)
                     {
-                        _logManager.log(abLogger.typeLog.eLogError , 1 , "LogoManagerForm.LogoOpen: unexpected file length or decompress error. ");
+                        _logManager.log(abLogger.typeLog.ERROR , 1 , "LogoManagerForm.LogoOpen: unexpected file length or decompress error. ");
                         // _resourceManager is set only in Form1_Load. When this runs before the
                         // form has loaded, the failure is logged without a message box.
                         if( _resourceManager != null )
@@ -855,7 +855,7 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
             }
             catch (Exception ex)
             {
-                _logManager.log(abLogger.typeLog.eLogError, 1,"LogoManagerForm.LogoOpen_Click " + ex.Message );
+                _logManager.log(abLogger.typeLog.ERROR, 1,"LogoManagerForm.LogoOpen_Click " + ex.Message );
             }
         }
 
@@ -991,7 +991,7 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
                 Form form = new Form();
                 form.TopMost = true;
                 MessageBox.Show(form, ex.Message, "WARNING!");
-                _logManager.log(abLogger.typeLog.eLogError, 1,"LogoManagerForm.buttonOpen_Click " + ex.Message );
+                _logManager.log(abLogger.typeLog.ERROR, 1,"LogoManagerForm.buttonOpen_Click " + ex.Message );
             }
         }
 

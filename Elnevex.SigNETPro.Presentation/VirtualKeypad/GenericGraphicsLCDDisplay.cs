@@ -35,7 +35,7 @@ namespace Elnevex.SigNETPro.Presentation.VirtualKeypad
 			}
 			catch(Exception ex)
 			{
-				Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERR,1, "GenericGraphicsLCDDisplay.LcdPixelSet "+ex.Message.ToString());
+				Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERROR,1, "GenericGraphicsLCDDisplay.LcdPixelSet "+ex.Message.ToString());
 			}
 		}
 
@@ -55,7 +55,7 @@ namespace Elnevex.SigNETPro.Presentation.VirtualKeypad
 			}
 			catch(Exception ex)
 			{
-				Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERR,1, "GenericGraphicsLCDDisplay.LcdPixelClear "+ex.Message.ToString());
+				Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERROR,1, "GenericGraphicsLCDDisplay.LcdPixelClear "+ex.Message.ToString());
 			}
 		}
 
@@ -67,7 +67,7 @@ namespace Elnevex.SigNETPro.Presentation.VirtualKeypad
 			}
 			catch(Exception ex)
 			{
-				Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERR,1, "GenericGraphicsLCDDisplay.LcdDrawLine "+ex.Message.ToString());
+				Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERROR,1, "GenericGraphicsLCDDisplay.LcdDrawLine "+ex.Message.ToString());
 			}
 		}
 
@@ -79,7 +79,7 @@ namespace Elnevex.SigNETPro.Presentation.VirtualKeypad
 			}
 			catch(Exception ex)
 			{
-				Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERR,1, "GenericGraphicsLCDDisplay.LcdDrawLineClear "+ex.Message.ToString());
+				Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERROR,1, "GenericGraphicsLCDDisplay.LcdDrawLineClear "+ex.Message.ToString());
 			}
 		}
 
@@ -91,7 +91,7 @@ namespace Elnevex.SigNETPro.Presentation.VirtualKeypad
 			}
 			catch(Exception ex)
 			{
-				Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERR,1, "GenericGraphicsLCDDisplay.LcdDrawBox "+ex.Message.ToString());
+				Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERROR,1, "GenericGraphicsLCDDisplay.LcdDrawBox "+ex.Message.ToString());
 			}
 		}
 
@@ -105,7 +105,7 @@ namespace Elnevex.SigNETPro.Presentation.VirtualKeypad
 			}
 			catch(Exception ex)
 			{
-				Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERR,1, "GenericGraphicsLCDDisplay.LcdDrawCircle "+ex.Message.ToString());
+				Elnevex.SigNETPro.TechnicalServices.LogManager.LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERROR,1, "GenericGraphicsLCDDisplay.LcdDrawCircle "+ex.Message.ToString());
 			}
 		}
 

@@ -45,7 +45,7 @@ namespace Elnevex.SigNETPro.Presentation.VirtualKeypad
             }
             catch (Exception ex)
             {
-                LogManager.Instance.log(abLogger.typeLog.LOG_ERROR, 1, "IconManager.init " + ex.Message.ToString());
+                LogManager.Instance.log(abLogger.typeLog.ERROR, 1, "IconManager.init " + ex.Message.ToString());
             }
         }
 
@@ -67,7 +67,7 @@ namespace Elnevex.SigNETPro.Presentation.VirtualKeypad
             }
             catch (Exception ex)
             {
-                LogManager.Instance.log(abLogger.typeLog.LOG_ERROR, 1, "IconManager.GetIcon " + ex.Message.ToString());
+                LogManager.Instance.log(abLogger.typeLog.ERROR, 1, "IconManager.GetIcon " + ex.Message.ToString());
                 return null;
             }
         }

@@ -51,7 +51,7 @@ namespace Elnevex.SigNETPro.Presentation.VirtualKeypad
             }
             catch (Exception ex)
             {
-                LogManager.Instance.log(abLogger.typeLog.LOG_ERROR, 1, "LCDStruct.LCDStruct " + ex.Message.ToString());
+                LogManager.Instance.log(abLogger.typeLog.ERROR, 1, "LCDStruct.LCDStruct " + ex.Message.ToString());
             }
         }
 
@@ -141,7 +141,7 @@ namespace Elnevex.SigNETPro.Presentation.VirtualKeypad
             }
             catch (Exception ex)
             {
-                LogManager.Instance.log(abLogger.typeLog.LOG_ERROR, 1, "LCDStruct.ParseData " + ex.Message.ToString());
+                LogManager.Instance.log(abLogger.typeLog.ERROR, 1, "LCDStruct.ParseData " + ex.Message.ToString());
             }
         }
 
@@ -168,7 +168,7 @@ namespace Elnevex.SigNETPro.Presentation.VirtualKeypad
             }
             catch (Exception ex)
             {
-                LogManager.Instance.log(abLogger.typeLog.LOG_ERROR, 1, "LCDStruct.CheckedLedStatus " + ex.Message.ToString());
+                LogManager.Instance.log(abLogger.typeLog.ERROR, 1, "LCDStruct.CheckedLedStatus " + ex.Message.ToString());
                 return LedState.OFF;
             }
         }
@@ -190,7 +190,7 @@ namespace Elnevex.SigNETPro.Presentation.VirtualKeypad
             }
             catch (Exception ex)
             {
-                LogManager.Instance.log(abLogger.typeLog.LOG_ERROR, 1, "LCDStruct.LedRow " + ex.Message.ToString());
+                LogManager.Instance.log(abLogger.typeLog.ERROR, 1, "LCDStruct.LedRow " + ex.Message.ToString());
                 return null;
             }
         }
@@ -207,7 +207,7 @@ namespace Elnevex.SigNETPro.Presentation.VirtualKeypad
             }
             catch (Exception ex)
             {
-                LogManager.Instance.log(abLogger.typeLog.LOG_ERROR, 1, "LCDStruct.getDisplay " + ex.Message.ToString());
+                LogManager.Instance.log(abLogger.typeLog.ERROR, 1, "LCDStruct.getDisplay " + ex.Message.ToString());
                 return string.Empty;
             }
         }
@@ -227,7 +227,7 @@ namespace Elnevex.SigNETPro.Presentation.VirtualKeypad
             }
             catch (Exception ex)
             {
-                LogManager.Instance.log(abLogger.typeLog.LOG_ERROR, 1, "LCDStruct.Refresh " + ex.Message.ToString());
+                LogManager.Instance.log(abLogger.typeLog.ERROR, 1, "LCDStruct.Refresh " + ex.Message.ToString());
             }
         }
 
@@ -239,7 +239,7 @@ namespace Elnevex.SigNETPro.Presentation.VirtualKeypad
             }
             catch (Exception ex)
             {
-                LogManager.Instance.log(abLogger.typeLog.LOG_ERROR, 1, "LCDStruct.LocalUnicodeChar " + ex.Message.ToString());
+                LogManager.Instance.log(abLogger.typeLog.ERROR, 1, "LCDStruct.LocalUnicodeChar " + ex.Message.ToString());
                 // Falls back to a single '?' when the controller lookup fails.
                 return new String((char)0x3F, 1);
             }

@@ -9,18 +9,18 @@ namespace Elnevex.SigNETPro.TechnicalServices.LogManager
     public abstract class abLogger
     {
         /// <summary>
-        /// Kinds of message, most important first; names that mean the same kind share a value.
+        /// Kinds of message, most important first.
         /// </summary>
         public enum typeLog
         {
-            ERROR = 0, Error = ERROR, ERR = ERROR, eLogError = ERROR, abLogError = ERROR, LOG_ERROR = ERROR, errorLog = ERROR,
+            ERROR = 0,
             Exception = 1,
-            WARNING = 2, WARNNING = WARNING,
+            WARNING = 2,
             DATABASE = 3,
             CLIENTSERVER = 4,
             LOGFILE = 5,
             LOGONLY = 6,
-            INFORMATION = 7, kLogInformation = INFORMATION, info = INFORMATION,
+            INFORMATION = 7,
             Usage = 8,
             TRACE = 9,
             Debug = 10

@@ -152,7 +152,7 @@ namespace Elnevex.SigNETPro.UIServices.ClientEntityManager
                   }
                   catch (Exception e)
                   {
-                    LogManager.Instance.log(abLogger.typeLog.abLogError, 1, "XmlParser.GetEntityFromXml, error parsing xml vlaues " + e.ToString());
+                    LogManager.Instance.log(abLogger.typeLog.ERROR, 1, "XmlParser.GetEntityFromXml, error parsing xml vlaues " + e.ToString());
                     _entity = null;
                     return false;
                   }
@@ -227,7 +227,7 @@ namespace Elnevex.SigNETPro.UIServices.ClientEntityManager
       }
       catch (Exception e)
       {
-        LogManager.Instance.log(abLogger.typeLog.abLogError, 1, "XmlParser.GetEntityFromXml, error parsing xml vlaues " + e.ToString());
+        LogManager.Instance.log(abLogger.typeLog.ERROR, 1, "XmlParser.GetEntityFromXml, error parsing xml vlaues " + e.ToString());
         _entity = null;
         return false;
       }
@@ -340,7 +340,7 @@ namespace Elnevex.SigNETPro.UIServices.ClientEntityManager
                   }
                   catch (Exception e)
                   {
-                    LogManager.Instance.log(abLogger.typeLog.abLogError, 1, "XmlParser.GetClientFromXml, error parsing xml vlaues " + e.ToString());
+                    LogManager.Instance.log(abLogger.typeLog.ERROR, 1, "XmlParser.GetClientFromXml, error parsing xml vlaues " + e.ToString());
                     _entity = null;
                     return false;
                   }
@@ -381,7 +381,7 @@ namespace Elnevex.SigNETPro.UIServices.ClientEntityManager
       }
       catch (Exception e)
       {
-        LogManager.Instance.log(abLogger.typeLog.abLogError, 1, "XmlParser.GetClientFromXml, error parsing xml vlaues " + e.ToString());
+        LogManager.Instance.log(abLogger.typeLog.ERROR, 1, "XmlParser.GetClientFromXml, error parsing xml vlaues " + e.ToString());
         _entity = null;
         return false;
       }
@@ -532,7 +532,7 @@ namespace Elnevex.SigNETPro.UIServices.ClientEntityManager
                   }
                   catch (Exception e)
                   {
-                    LogManager.Instance.log(abLogger.typeLog.abLogError, 1, "XmlParser.GetPanelFromXml, error parsing xml vlaues " + e.ToString());
+                    LogManager.Instance.log(abLogger.typeLog.ERROR, 1, "XmlParser.GetPanelFromXml, error parsing xml vlaues " + e.ToString());
                     _entity = null;
                     return false;
                   }
@@ -572,7 +572,7 @@ namespace Elnevex.SigNETPro.UIServices.ClientEntityManager
       }
       catch (Exception e)
       {
-        LogManager.Instance.log(abLogger.typeLog.abLogError, 1, "XmlParser.GetPanelFromXml, error parsing xml vlaues " + e.ToString());
+        LogManager.Instance.log(abLogger.typeLog.ERROR, 1, "XmlParser.GetPanelFromXml, error parsing xml vlaues " + e.ToString());
         _entity = null;
         return false;
       }
@@ -671,7 +671,7 @@ namespace Elnevex.SigNETPro.UIServices.ClientEntityManager
                   }
                   catch (Exception e)
                   {
-                    LogManager.Instance.log(abLogger.typeLog.abLogError, 1, "XmlParser.GetServiceCompanyFromXml, error parsing xml vlaues " + e.ToString());
+                    LogManager.Instance.log(abLogger.typeLog.ERROR, 1, "XmlParser.GetServiceCompanyFromXml, error parsing xml vlaues " + e.ToString());
                     _entity = null;
                     return false;
                   }
@@ -709,7 +709,7 @@ namespace Elnevex.SigNETPro.UIServices.ClientEntityManager
       }
       catch (Exception e)
       {
-        LogManager.Instance.log(abLogger.typeLog.abLogError, 1, "XmlParser.GetServiceCompanyFromXml, error parsing xml vlaues " + e.ToString());
+        LogManager.Instance.log(abLogger.typeLog.ERROR, 1, "XmlParser.GetServiceCompanyFromXml, error parsing xml vlaues " + e.ToString());
         _entity = null;
         return false;
       }
@@ -777,7 +777,7 @@ namespace Elnevex.SigNETPro.UIServices.ClientEntityManager
       }
       catch (Exception e)
       {
-        LogManager.Instance.log(abLogger.typeLog.abLogError, 1, "XmlParser.GetXmlFromEntity - Entity, error parsing entity to xml " + e.ToString());
+        LogManager.Instance.log(abLogger.typeLog.ERROR, 1, "XmlParser.GetXmlFromEntity - Entity, error parsing entity to xml " + e.ToString());
         return String.Empty;
       }
     }
@@ -921,7 +921,7 @@ namespace Elnevex.SigNETPro.UIServices.ClientEntityManager
       }
       catch (Exception e)
       {
-        LogManager.Instance.log(abLogger.typeLog.abLogError, 1, "XmlParser.GetXmlFromEntity - Panel, error parsing entity to xml " + e.ToString());
+        LogManager.Instance.log(abLogger.typeLog.ERROR, 1, "XmlParser.GetXmlFromEntity - Panel, error parsing entity to xml " + e.ToString());
         return String.Empty;
       }
     }
@@ -988,7 +988,7 @@ namespace Elnevex.SigNETPro.UIServices.ClientEntityManager
       }
       catch (Exception e)
       {
-        LogManager.Instance.log(abLogger.typeLog.abLogError, 1, "XmlParser.GetXmlFromEntity, error parsing entity to xml - Client " + e.ToString());
+        LogManager.Instance.log(abLogger.typeLog.ERROR, 1, "XmlParser.GetXmlFromEntity, error parsing entity to xml - Client " + e.ToString());
         return String.Empty;
       }
     }
@@ -1055,7 +1055,7 @@ namespace Elnevex.SigNETPro.UIServices.ClientEntityManager
       }
       catch (Exception e)
       {
-        LogManager.Instance.log(abLogger.typeLog.abLogError, 1, "XmlParser.GetXmlFromEntity - Service Company, error parsing entity to xml " + e.ToString());
+        LogManager.Instance.log(abLogger.typeLog.ERROR, 1, "XmlParser.GetXmlFromEntity - Service Company, error parsing entity to xml " + e.ToString());
         return String.Empty;
       }
     }
@@ -1098,7 +1098,7 @@ namespace Elnevex.SigNETPro.UIServices.ClientEntityManager
                   }
                   catch (Exception e)
                   {
-                    LogManager.Instance.log(abLogger.typeLog.abLogError, 1, "XmlParser.GetFirmwareVersionFromXml,  " + e.ToString());
+                    LogManager.Instance.log(abLogger.typeLog.ERROR, 1, "XmlParser.GetFirmwareVersionFromXml,  " + e.ToString());
                     return false;
                   }
                 }
@@ -1114,7 +1114,7 @@ namespace Elnevex.SigNETPro.UIServices.ClientEntityManager
       }
       catch (Exception e)
       {
-        LogManager.Instance.log(abLogger.typeLog.abLogError, 1, "XmlParser.GetFirmwareVersionFromXml,  " + e.ToString());
+        LogManager.Instance.log(abLogger.typeLog.ERROR, 1, "XmlParser.GetFirmwareVersionFromXml,  " + e.ToString());
         return false;
       }
       finally
@@ -1165,7 +1165,7 @@ namespace Elnevex.SigNETPro.UIServices.ClientEntityManager
                   }
                   catch (Exception e)
                   {
-                    LogManager.Instance.log(abLogger.typeLog.abLogError, 1, "XmlParser.GetPanelTypeFromXml,  " + e.ToString());
+                    LogManager.Instance.log(abLogger.typeLog.ERROR, 1, "XmlParser.GetPanelTypeFromXml,  " + e.ToString());
                     return false;
                   }
                 }
@@ -1180,7 +1180,7 @@ namespace Elnevex.SigNETPro.UIServices.ClientEntityManager
       }
       catch (Exception e)
       {
-        LogManager.Instance.log(abLogger.typeLog.abLogError, 1, "XmlParser.GetPanelTypeFromXml,  " + e.ToString());
+        LogManager.Instance.log(abLogger.typeLog.ERROR, 1, "XmlParser.GetPanelTypeFromXml,  " + e.ToString());
         return false;
       }
       finally

@@ -68,7 +68,7 @@ namespace Elnevex.SigNETPro.UIServices.ClientUserManager
             }
             catch (Exception e)
             {
-              LogManager.Instance.log(abLogger.typeLog.errorLog, 1, "ClientUserManager.addUser uid " + user.UserID + e.ToString());
+              LogManager.Instance.log(abLogger.typeLog.ERROR, 1, "ClientUserManager.addUser uid " + user.UserID + e.ToString());
               return false;
             }
         }
@@ -84,7 +84,7 @@ namespace Elnevex.SigNETPro.UIServices.ClientUserManager
             }
             catch (Exception e)
             {
-                LogManager.Instance.log(abLogger.typeLog.errorLog, 1, "ClientUserManager.ContainsUser for uid " + user.UserID + e.ToString());
+                LogManager.Instance.log(abLogger.typeLog.ERROR, 1, "ClientUserManager.ContainsUser for uid " + user.UserID + e.ToString());
                 return false;
             }
 
@@ -109,7 +109,7 @@ namespace Elnevex.SigNETPro.UIServices.ClientUserManager
             }
             catch (Exception e)
             {
-                LogManager.Instance.log(abLogger.typeLog.errorLog, 1, "ClientEntityManager.updateUser for uid " + user.UserID + e.ToString());
+                LogManager.Instance.log(abLogger.typeLog.ERROR, 1, "ClientEntityManager.updateUser for uid " + user.UserID + e.ToString());
                 return false;
             }
         }
@@ -126,7 +126,7 @@ namespace Elnevex.SigNETPro.UIServices.ClientUserManager
             }
             catch (Exception e)
             {
-                LogManager.Instance.log(abLogger.typeLog.errorLog, 1, "ClientEntityManager.deleteUser for uid " + uid + e.ToString());
+                LogManager.Instance.log(abLogger.typeLog.ERROR, 1, "ClientEntityManager.deleteUser for uid " + uid + e.ToString());
                 return false;
             }
         }
@@ -140,7 +140,7 @@ namespace Elnevex.SigNETPro.UIServices.ClientUserManager
             }
             catch (Exception e)
             {
-                LogManager.Instance.log(abLogger.typeLog.errorLog, 1, "ClientEntityManager.GetUser for uid " + uid + e.ToString());
+                LogManager.Instance.log(abLogger.typeLog.ERROR, 1, "ClientEntityManager.GetUser for uid " + uid + e.ToString());
                 return null;
             }
         }
@@ -155,7 +155,7 @@ namespace Elnevex.SigNETPro.UIServices.ClientUserManager
             }
             catch (Exception e)
             {
-                LogManager.Instance.log(abLogger.typeLog.errorLog, 1, "ClientUserManager.GetReadOnlyUserDict " + e.ToString());
+                LogManager.Instance.log(abLogger.typeLog.ERROR, 1, "ClientUserManager.GetReadOnlyUserDict " + e.ToString());
                 return null;
             }
         }

@@ -122,7 +122,7 @@ namespace Elnevex.SigNETPro.UIServices.ClientUserManager
                                     }
                                     catch (Exception ex)
                                     {
-                                        LogManager.Instance.log(abLogger.typeLog.kLogInformation, 1, "XmlParser.GetUserFromXml, error parsing xml values " + ex.ToString());
+                                        LogManager.Instance.log(abLogger.typeLog.INFORMATION, 1, "XmlParser.GetUserFromXml, error parsing xml values " + ex.ToString());
                                         return false;
                                     }
                                 }
@@ -138,7 +138,7 @@ namespace Elnevex.SigNETPro.UIServices.ClientUserManager
             }
             catch (Exception e)
             {
-                LogManager.Instance.log(abLogger.typeLog.kLogInformation, 1, "XmlParser.GetClientFromXml, error parsing xml vlaues " + e.ToString());
+                LogManager.Instance.log(abLogger.typeLog.INFORMATION, 1, "XmlParser.GetClientFromXml, error parsing xml vlaues " + e.ToString());
                 return false;
             }
             finally
@@ -188,7 +188,7 @@ namespace Elnevex.SigNETPro.UIServices.ClientUserManager
             }
             catch (Exception e)
             {
-                LogManager.Instance.log(abLogger.typeLog.kLogInformation, 1, "XmlParser.GetXmlFromUser: " + e.ToString());
+                LogManager.Instance.log(abLogger.typeLog.INFORMATION, 1, "XmlParser.GetXmlFromUser: " + e.ToString());
                 return null;
             }
         }

@@ -61,7 +61,7 @@ namespace Elnevex.SigNETPro.UIServices.Utility
             }
             catch (Exception e)
             {
-                LogManager.Instance.log(abLogger.typeLog.kLogInformation, 1, "TreeFill.FillTree,  " + e.ToString());
+                LogManager.Instance.log(abLogger.typeLog.INFORMATION, 1, "TreeFill.FillTree,  " + e.ToString());
                 retValue = false;
             }
             return retValue;
@@ -102,7 +102,7 @@ namespace Elnevex.SigNETPro.UIServices.Utility
             }
             catch (Exception e)
             {
-                LogManager.Instance.log(abLogger.typeLog.kLogInformation, 1, "TreeFill.FindChildren,  " + e.ToString());
+                LogManager.Instance.log(abLogger.typeLog.INFORMATION, 1, "TreeFill.FindChildren,  " + e.ToString());
             }
         }
 
@@ -125,7 +125,7 @@ namespace Elnevex.SigNETPro.UIServices.Utility
             }
             catch (Exception e)
             {
-                LogManager.Instance.log(abLogger.typeLog.kLogInformation, 1, "TreeFill.FindChildren,  " + e.ToString());
+                LogManager.Instance.log(abLogger.typeLog.INFORMATION, 1, "TreeFill.FindChildren,  " + e.ToString());
                 return 0;   // 0 not found
             }
         }        
