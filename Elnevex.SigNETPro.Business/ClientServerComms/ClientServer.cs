@@ -376,7 +376,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                     panel = (Panel)EntityManager.Instance.GetEntity(panelUid);
                     panelMedium = CheckMedium(panel);
 
-                    if (panelMedium == MediumType.TCPIP)
+                    if (panelMedium == MediumType.Ethernet)
                     {
                         #region ip_connection
 

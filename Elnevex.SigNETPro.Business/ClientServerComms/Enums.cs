@@ -64,14 +64,12 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
     }
 
     /// <summary>
-    /// How a panel is reached; IP, TCPIP and Ethernet are one medium.
+    /// How a panel is reached.
     /// </summary>
     public enum MediumType
     {
         None,
-        IP,
-        TCPIP = IP,
-        Ethernet = IP,
+        Ethernet,
         ModemPhone1,
         ModemPhone2
     }

@@ -1275,9 +1275,9 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         externCGlobalFun.typePanel panelType;
 
                         if (panel.PanelType == 2)
-                            panelType = externCGlobalFun.typePanel.TYPE_PANEL_FTDS4000;
+                            panelType = externCGlobalFun.typePanel.typePanel_4000;
                         else
-                            panelType = externCGlobalFun.typePanel.TYPE_PANEL_FTDS3000;
+                            panelType = externCGlobalFun.typePanel.typePanel_Safe;
 
                         sec = EntityManager.Instance.GetDiffGram(configUid);
                         fir = EntityManager.Instance.GetDiffGram(sec.PreviousConfigurationUid);
@@ -1566,9 +1566,9 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         externCGlobalFun.typePanel panelType;
 
                         if (panel.PanelType == 2)
-                            panelType = externCGlobalFun.typePanel.TYPE_PANEL_FTDS4000;
+                            panelType = externCGlobalFun.typePanel.typePanel_4000;
                         else
-                            panelType = externCGlobalFun.typePanel.TYPE_PANEL_FTDS3000;
+                            panelType = externCGlobalFun.typePanel.typePanel_Safe;
 
 
                         compare = EntityManager.Instance.GetDiffGram(panelUid, compareTime);

@@ -90,11 +90,11 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 							// treated as XT50.
 							if (panel.PanelType == 2)
 							{
-								panelType = externCGlobalFun.typePanel.XT2000AI;
+								panelType = externCGlobalFun.typePanel.typePanel_4000;
 							}
 							else
 							{
-								panelType = externCGlobalFun.typePanel.XT50;
+								panelType = externCGlobalFun.typePanel.typePanel_Safe;
 							}
 
 						
@@ -297,7 +297,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 			try
 			{
 				if(panel.IPAddress!=null && panel.Port!=0)
-					return MediumType.IP;
+					return MediumType.Ethernet;
 				if(panel.PhoneNumber1!=null)
 					return MediumType.ModemPhone1;
 				if(panel.PhoneNumber2!=null)

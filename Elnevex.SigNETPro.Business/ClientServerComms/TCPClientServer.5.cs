@@ -396,11 +396,11 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                 panel = (Panel)EntityManager.Instance.GetEntity(entityUid);
                 if (panel.PanelType == 2)
                 {
-                    panelType = Comms.externCGlobalFun.typePanel.SPC_S;
+                    panelType = Comms.externCGlobalFun.typePanel.typePanel_4000;
                 }
                 else
                 {
-                    panelType = Comms.externCGlobalFun.typePanel.SPC_H;
+                    panelType = Comms.externCGlobalFun.typePanel.typePanel_Safe;
                 }
 
                 //decompress config "from panel"
@@ -650,12 +650,12 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 
                 if (panel.PanelType == 2)
                 {
-                    panelType = Comms.externCGlobalFun.typePanel.SPC_S;
+                    panelType = Comms.externCGlobalFun.typePanel.typePanel_4000;
 
                 }
                 else
                 {
-                    panelType = Comms.externCGlobalFun.typePanel.SPC_H;
+                    panelType = Comms.externCGlobalFun.typePanel.typePanel_Safe;
 
                 }
 

@@ -40,19 +40,13 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
         }
 
         /// <summary>
-        /// Configuration format of a panel. Each caller names the two kinds its own way; the first
-        /// name of each pair is the one used for PANEL_4000.
+        /// Configuration format of a panel: typePanel_4000 for a PANEL_4000, typePanel_Safe for the
+        /// other panel types.
         /// </summary>
         public enum typePanel
         {
             typePanel_4000 = 0,
-            typePanel_Safe = 1,
-            TYPE_PANEL_FTDS4000 = typePanel_4000,
-            TYPE_PANEL_FTDS3000 = typePanel_Safe,
-            XT2000AI = typePanel_4000,
-            XT50 = typePanel_Safe,
-            SPC_S = typePanel_4000,
-            SPC_H = typePanel_Safe
+            typePanel_Safe = 1
         }
 
         private const int LZO_E_OK = 0;
