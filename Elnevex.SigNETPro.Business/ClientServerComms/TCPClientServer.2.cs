@@ -1829,7 +1829,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                     //if modem listening, then take it out before continuing or if its in use return error
                                     if (mc.responseStatus == (int)ModemConnection.modemComm.IN_USE)
                                     {
-                                        if ((mc.modemOutEn) && (mc.modemStat == ModemTag.modemStatus.modemListening) && (mc.responseStatus != (int)ModemConnection.modemComm.NO_RESPONSE_YET))
+                                        if ((mc.modemOutEn) && (mc.modemStat == ModemTag.modemStatus.listening) && (mc.responseStatus != (int)ModemConnection.modemComm.NO_RESPONSE_YET))
                                         {
                                             mc.stopListening();
                                             connectionToSwitch = true;
@@ -1845,7 +1845,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 
                                     try
                                     {
-                                        if (mc.modemStat == ModemTag.modemStatus.modemNone)
+                                        if (mc.modemStat == ModemTag.modemStatus.disconnected)
                                         {
                                             file = mc.PathAndFileM = "download" + threadId.ToString() + ".cfg";
                                             if (panel.PhoneNumber1.Length != 0)
@@ -1876,7 +1876,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                                 okayFlag = false;
                                             }
 
-                                            if (mc.modemStat == ModemTag.modemStatus.modemCommand)
+                                            if (mc.modemStat == ModemTag.modemStatus.outConnected)
                                             {
                                                 mc.sendDataSP( "engineer_mode_enable", false);
 
@@ -1950,7 +1950,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 
                                     if (connectionToSwitch)
                                     {
-                                        if ((mc.modemStat != ModemTag.modemStatus.modemListening) && (mc.modemStat != ModemTag.modemStatus.modemCallinProgress))
+                                        if ((mc.modemStat != ModemTag.modemStatus.listening) && (mc.modemStat != ModemTag.modemStatus.inConnected))
                                         {
                                             mc.listening();
                                         }
@@ -2194,7 +2194,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 
                                     if (mc.responseStatus == (int)ModemConnection.modemComm.IN_USE)
                                     {
-                                        if ((mc.modemOutEn) && (mc.modemStat == ModemTag.modemStatus.modemListening) && (mc.responseStatus != (int)ModemConnection.modemComm.NO_RESPONSE_YET))
+                                        if ((mc.modemOutEn) && (mc.modemStat == ModemTag.modemStatus.listening) && (mc.responseStatus != (int)ModemConnection.modemComm.NO_RESPONSE_YET))
                                         {
                                             mc.stopListening();
                                             connectionToSwitch = true;
@@ -2209,7 +2209,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                     }
                                     try
                                     {
-                                        if (mc.modemStat == ModemTag.modemStatus.modemNone)
+                                        if (mc.modemStat == ModemTag.modemStatus.disconnected)
                                         {
                                             mc.PathAndFileM = dirFileAndPath;
 
@@ -2241,7 +2241,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                                 okayFlag = false;
                                             }
 
-                                            if (mc.modemStat == ModemTag.modemStatus.modemCommand)
+                                            if (mc.modemStat == ModemTag.modemStatus.outConnected)
                                             {
                                                 mc.sendDataSP("engineer_mode_enable", false);
 
@@ -2313,7 +2313,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 
                                     if (connectionToSwitch)
                                     {
-                                        if ((mc.modemStat != ModemTag.modemStatus.modemListening) && (mc.modemStat != ModemTag.modemStatus.modemCallinProgress))
+                                        if ((mc.modemStat != ModemTag.modemStatus.listening) && (mc.modemStat != ModemTag.modemStatus.inConnected))
                                         {
                                             mc.listening();
                                         }

@@ -9,9 +9,8 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
     /// </summary>
     public class ModemTag
     {
-        //modem status (the modem* names: the same states under the names the Business part uses)
-        public enum modemStatus { disconnected = 0, listening = 1, inConnected = 2, outConnected = 3,
-            modemNone = disconnected, modemListening = listening, modemCallinProgress = inConnected, modemCommand = outConnected };
+        //modem status
+        public enum modemStatus { disconnected = 0, listening = 1, inConnected = 2, outConnected = 3 };
 
         //the port number for the modem
         public string port;
