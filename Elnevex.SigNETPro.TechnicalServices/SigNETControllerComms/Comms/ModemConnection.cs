@@ -119,7 +119,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
             }
             else
             {
-                responseStatus = -2;
+                responseStatus = (int)modemComm.IN_USE;
             }
         }
 
@@ -442,7 +442,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
                         }
                         _modemPort.Write(command);
                         _responseM = "";
-                        responseStatus = 0;
+                        responseStatus = (int)modemComm.NO_RESPONSE_YET;
                     }
                     else
                     {
@@ -485,7 +485,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
                         LogManager.LogManager.Instance.log(abLogger.typeLog.INFORMATION, 5, "ModemConn:commandResponseFunction:" + _responseM);
                         _commandM = commandGroup.nullCmd;
 
-                        responseStatus = 1;
+                        responseStatus = (int)modemComm.OK;
 
                     }
                     break;
@@ -530,7 +530,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
                     if (result == 0)
                     {
                         _ymodemFree = false;
-                        responseStatus = 0;
+                        responseStatus = (int)modemComm.NO_RESPONSE_YET;
                     }
                     else if (result == 1)
                     {
@@ -556,7 +556,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
                                 _responseM = System.Text.Encoding.GetEncoding("iso-8859-1").GetString(pm, 0, lunPm);
                                 Console.WriteLine("str_decompressed->" + _responseM);
                                 LogManager.LogManager.Instance.log(abLogger.typeLog.INFORMATION, 4, "ModemConn:commandResponseFunction:str_decompressed->" + _responseM);
-                                responseStatus = 1;
+                                responseStatus = (int)modemComm.OK;
                             }
                             else
                             {
@@ -568,7 +568,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
                         else
                         {
                             _responseM = System.Text.Encoding.GetEncoding("iso-8859-1").GetString(data, 0, data.Length);
-                            responseStatus = 1;
+                            responseStatus = (int)modemComm.OK;
                             if (checkPath(_pathAndFileM))
                             {
                                 WriteFile(_pathAndFileM, _responseM);
