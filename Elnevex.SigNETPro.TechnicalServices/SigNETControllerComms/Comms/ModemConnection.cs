@@ -495,7 +495,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
                 case commandGroup.download:
                 case commandGroup.rm_report:
 
-                    int result;
+                    int rxResult;
 
                     if (_recM == null)
                     {
@@ -525,14 +525,14 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
                         }
                     }
 
-                    result = _recM.ymodemTask();
+                    rxResult = _recM.ymodemTask();
 
-                    if (result == 0)
+                    if (rxResult == 0)
                     {
                         _ymodemFree = false;
                         responseStatus = (int)modemComm.NO_RESPONSE_YET;
                     }
-                    else if (result == 1)
+                    else if (rxResult == 1)
                     {
                         byte[] data = new byte[1024];
                         _recM.getData(ref data, 0);
@@ -596,11 +596,11 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
                     break;
 
                 case commandGroup.upload:
-                    string str_id = "";
+                    string fileData = "";
 
                     if (checkPath(_pathAndFileM))
                     {
-                        ReadFile(_pathAndFileM, -1, ref str_id);
+                        ReadFile(_pathAndFileM, -1, ref fileData);
                     }
                     else
                     {
@@ -613,12 +613,12 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
 
                     if (_recM == null)
                     {
-                        _recM = new ymodem(_modemPort, str_id);
+                        _recM = new ymodem(_modemPort, fileData);
                         first++;
                     }
                     else if (first++ == 0)
                     {
-                        _recM.ymodem_init_tx(str_id, "", 0);
+                        _recM.ymodem_init_tx(fileData, "", 0);
                     }
 
                     if (_ymodemFree)
@@ -628,13 +628,13 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
                         Console.WriteLine("Command sent result: " + new ymodemException(_responseM).message);
                         LogManager.LogManager.Instance.log(abLogger.typeLog.INFORMATION, 3, "ModemConn:commandResponseFunction:Command sent result: " + new ymodemException(_responseM).message);
                     }
-                    int result1 = _recM.ymodemTask();
+                    int txResult = _recM.ymodemTask();
 
-                    if (result1 == 0)
+                    if (txResult == 0)
                     {
                         _ymodemFree = false;
                     }
-                    else if (result1 == 1)
+                    else if (txResult == 1)
                     {
                         Console.WriteLine("upload OK");
                         LogManager.LogManager.Instance.log(abLogger.typeLog.INFORMATION, 4, "ModemConn:commandResponseFunction:upload OK");
@@ -725,11 +725,11 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
                 }
 
                 commandResponseFunction();
-                checkPannelResp _checkPRespM = new checkPannelResp();
+                checkPannelResp checkPResp = new checkPannelResp();
 
                 if ((responseStatus == -1) && (_tagUsed.prevComm != "nullCmdIn"))
                 {
-                    if (_checkPRespM.readXmlAtt(_responseM, "RESULT", "ID") == "")
+                    if (checkPResp.readXmlAtt(_responseM, "RESULT", "ID") == "")
                     {
                         throw new ModemConnException(ModemConnException.ModemExceptions.modemTimeOut, "Receive Report Failed");
                     }
@@ -745,7 +745,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
                             //remote maintenance request
 
                             _tagUsed.serverReceiveMode = ServerReceiveMode.remoteMaintenance;
-                            string RID = _checkPRespM.readXmlAtt(_responseM, "REMOTEMINFO", "INSTALLATION_ID");
+                            string RID = checkPResp.readXmlAtt(_responseM, "REMOTEMINFO", "INSTALLATION_ID");
                             AccessManage accM = new AccessManage();
                             accM.readParam(int.Parse(RID));
 
@@ -769,7 +769,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
                         else if (_responseM.Contains("UPLOAD"))
                         {
                             _tagUsed.serverReceiveMode = ServerReceiveMode.Upload;
-                            string RID = _checkPRespM.readXmlAtt(_responseM, "UPLOAD", "INSTALLATION_ID");
+                            string RID = checkPResp.readXmlAtt(_responseM, "UPLOAD", "INSTALLATION_ID");
 
                             Console.WriteLine(_responseM);
                             LogManager.LogManager.Instance.log(abLogger.typeLog.INFORMATION, 4, "ModemConn:port_DataIncoming:" + _responseM + "\n");
@@ -784,7 +784,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
                         else if (_responseM.Contains("DOWNLOAD"))
                         {
                             _tagUsed.serverReceiveMode = ServerReceiveMode.Download;
-                            string RID = _checkPRespM.readXmlAtt(_responseM, "DOWNLOAD", "INSTALLATION_ID");
+                            string RID = checkPResp.readXmlAtt(_responseM, "DOWNLOAD", "INSTALLATION_ID");
 
                             Console.WriteLine(_responseM);
                             LogManager.LogManager.Instance.log(abLogger.typeLog.INFORMATION, 4, "ModemConn:port_DataIncoming:" + _responseM + "\n");
@@ -808,7 +808,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
                             {
                                 case commandGroup.rm_report:
 
-                                    string result = _checkPRespM.readXmlAtt(_responseM, "RESULT", "ID");
+                                    string result = checkPResp.readXmlAtt(_responseM, "RESULT", "ID");
 
                                     if (result != "")//la stringa di risposta comprende ID
                                     {
@@ -820,7 +820,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
                                             accM.updateReportUpdate(int.Parse(_tagUsed.remMantID), 99);
                                             accM.updateTblInstallations(int.Parse(_tagUsed.remMantID), 99);
                                         }
-                                        else if (_checkPRespM.readXmlAtt(_responseM, "INFO", "TYPE") != "")
+                                        else if (checkPResp.readXmlAtt(_responseM, "INFO", "TYPE") != "")
                                         {
                                             Thread.Sleep(1000);
                                             accM.insertServiceReport(int.Parse(_tagUsed.remMantID), _responseM, 5, "0");
@@ -849,18 +849,18 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
                                 case commandGroup.rm_complete:
 
                                     LogManager.LogManager.Instance.log(abLogger.typeLog.INFORMATION, 4, "ModemConn: port_DataIncoming: rm_complete result: \n" + _responseM);
-                                    string res = _checkPRespM.readXmlAtt(_responseM, "RESULT", "ID");
+                                    string res = checkPResp.readXmlAtt(_responseM, "RESULT", "ID");
 
                                     if (res != "")
                                     {
-                                        int lastServRep_ID = 5;
+                                        int reportStatus = 5;
                                         if (res != "0")
                                         {
                                             accM.deleteLast(int.Parse(_tagUsed.remMantID));
-                                            lastServRep_ID = 99;
+                                            reportStatus = 99;
                                         }
-                                        accM.updateReportUpdate(int.Parse(_tagUsed.remMantID), lastServRep_ID);
-                                        accM.updateTblInstallations(int.Parse(_tagUsed.remMantID), lastServRep_ID);
+                                        accM.updateReportUpdate(int.Parse(_tagUsed.remMantID), reportStatus);
+                                        accM.updateTblInstallations(int.Parse(_tagUsed.remMantID), reportStatus);
                                         _tagUsed.remMantID = "";
 
                                         _commandM = commandGroup.nullCmdIn;
@@ -897,9 +897,9 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
                 {
                     if (_tagUsed.remMantID != "")
                     {
-                        int lastServRep_ID = 3009;
+                        int errorCode = 3009;
 
-                        var res = ex.GetType().ToString() == typeof(ymodemException).ToString() ? "3007" : lastServRep_ID.ToString();
+                        var res = ex.GetType().ToString() == typeof(ymodemException).ToString() ? "3007" : errorCode.ToString();
 
                         AccessManage accM = new AccessManage();
                         if ((_tagUsed.prevComm == "rm_next_report") || (_tagUsed.prevComm == "rm_complete")) accM.updateLastReport(int.Parse(_tagUsed.remMantID), res);
