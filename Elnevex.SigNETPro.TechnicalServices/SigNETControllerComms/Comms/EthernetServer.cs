@@ -231,10 +231,10 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
             try
             {
                 LogManager.LogManager.Instance.log(abLogger.typeLog.INFORMATION, 5u, "ethernetServer: OnClientConnect\n");
-                int a = System.Threading.Thread.CurrentThread.ManagedThreadId;
-                Console.WriteLine("OnClientConnect thread id: " + a);
-                System.Threading.Thread aSTAThread = System.Threading.Thread.CurrentThread;
-                Console.WriteLine("ConnectCallback Thread State:" + aSTAThread.ThreadState);
+                int threadId = System.Threading.Thread.CurrentThread.ManagedThreadId;
+                Console.WriteLine("OnClientConnect thread id: " + threadId);
+                System.Threading.Thread currentThread = System.Threading.Thread.CurrentThread;
+                Console.WriteLine("ConnectCallback Thread State:" + currentThread.ThreadState);
 
                 Console.WriteLine("A Thread ID: " + AppDomain.GetCurrentThreadId());
 
@@ -369,11 +369,11 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
                     throw new Exception("there isn't Connection");
                 }
                 sktPack.m_currentSocket.SendTimeout = 30 * 1000;//30 sec timeout
-                int temp_isSocketConnected = sktPack.m_currentSocket.Send(byteDateLine, byteDateLine.Length, SocketFlags.None);
+                int bytesSent = sktPack.m_currentSocket.Send(byteDateLine, byteDateLine.Length, SocketFlags.None);
                 
                 //initializing a command variable with sending command minus its values
                 sktPack.command = command.Split(' ')[0];
-                return temp_isSocketConnected;
+                return bytesSent;
             }
             catch (Exception e)
             {
@@ -406,9 +406,9 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
                     throw new Exception("there isn't Connection");
                 }
                 sktPack.m_currentSocket.SendTimeout = 30 * 1000;//30 sec timeout
-                int temp_isSocketConnected = sktPack.m_currentSocket.Send(byteDateLine, byteDateLine.Length, SocketFlags.None);
+                int bytesSent = sktPack.m_currentSocket.Send(byteDateLine, byteDateLine.Length, SocketFlags.None);
                 sktPack.command = command.Split(' ')[0];
-                return temp_isSocketConnected;
+                return bytesSent;
             }
             catch (Exception e)
             {
@@ -510,12 +510,12 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
                     socketPkt.ymodemSP.ymodem_send_c();
 
                     //ymodem is ready true (OK), false (Failed)
-                    int ymodem = 0;
-                    while (ymodem == 0)
+                    int rxResult = 0;
+                    while (rxResult == 0)
                     {
-                        ymodem = socketPkt.ymodemSP.ymodemTask();
+                        rxResult = socketPkt.ymodemSP.ymodemTask();
                     }
-                    if (ymodem == 1)
+                    if (rxResult == 1)
                     {
                         //ymodem tx/rx OK
                         byte[] rx = new byte[1024];
@@ -578,12 +578,12 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
                         socketPkt.ymodemSP.ymodem_init_tx(ref socketPkt.cryTClSP, ref socketPkt.cryRClSP, datafile, "", 0);
                     }
                     //ymodem is ready true (OK), false (Failed)
-                    int ymodem2 = 0;
-                    while (ymodem2 == 0)
+                    int txResult = 0;
+                    while (txResult == 0)
                     {
-                        ymodem2 = socketPkt.ymodemSP.ymodemTask();
+                        txResult = socketPkt.ymodemSP.ymodemTask();
                     }
-                    if (ymodem2 == 1)
+                    if (txResult == 1)
                     {
                         //ymodem tx/rx OK
                         Console.WriteLine("upload OK");
@@ -623,8 +623,8 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
             try
             {
                 LogManager.LogManager.Instance.log(abLogger.typeLog.INFORMATION, 5u, "ethernetServer: OnDataReceived\n");
-                int a = System.Threading.Thread.CurrentThread.ManagedThreadId;
-                Console.WriteLine("TOP OnDataReceived thread id: " + a);
+                int threadId = System.Threading.Thread.CurrentThread.ManagedThreadId;
+                Console.WriteLine("TOP OnDataReceived thread id: " + threadId);
                 int iRx = theSockId.m_currentSocket.EndReceive(asyn);
 
                 if (iRx < 1)
@@ -840,17 +840,17 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
                                 LogManager.LogManager.Instance.log(abLogger.typeLog.INFORMATION, 5u, "EthernetServer.OnDataReceived Inst ID: " + installID + "\n");
                                 LogManager.LogManager.Instance.log(abLogger.typeLog.INFORMATION, 5u, "EthernetServer.OnDataReceived serial Num: " + serialNumber + "\n");
                                 StringBuilder tempPassword = new StringBuilder("");//reset
-                                int temp = 0;
+                                int iSerNumCheckResult = 0;
                                 if(_checkSerialNumberByInstallationID != null)
                                 {
-                                    temp = _checkSerialNumberByInstallationID(installID, serialNumber, tempPassword);
+                                    iSerNumCheckResult = _checkSerialNumberByInstallationID(installID, serialNumber, tempPassword);
                                 }
                                 else
                                 {
                                     LogManager.LogManager.Instance.log(abLogger.typeLog.ERROR, 5u, "EthernetServer.OnDataReceived _checkSerialNumberByInstallationID is null \n");
                                 }
                                 
-                                LogManager.LogManager.Instance.log(abLogger.typeLog.INFORMATION, 5u, "EthernetServer.OnDataReceived serialNum check ret code : " + temp + "\n");
+                                LogManager.LogManager.Instance.log(abLogger.typeLog.INFORMATION, 5u, "EthernetServer.OnDataReceived serialNum check ret code : " + iSerNumCheckResult + "\n");
                                 if(tempPassword != null)
                                 {
                                     theSockId.pwd = tempPassword.ToString();
@@ -861,7 +861,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
                                     theSockId.pwd = "";
                                 }
                                 
-                                sendDataPS_Complete("ps_complete", theSockId, 3, temp, "0");
+                                sendDataPS_Complete("ps_complete", theSockId, 3, iSerNumCheckResult, "0");
                                 LogManager.LogManager.Instance.log(abLogger.typeLog.INFORMATION, 4u, "ethernetServer: OnDataReceived: Reply to panel test request\n");
                             }
                             break;
