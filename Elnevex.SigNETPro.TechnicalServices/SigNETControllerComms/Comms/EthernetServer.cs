@@ -325,9 +325,8 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
             {
                 LogManager.LogManager.Instance.log(abLogger.typeLog.INFORMATION, 5u, "ethernetServer: sendData\n");
                 string mesg = command;
-                commandGroup groupCommand = commandGroup.nullCmd;
                 int iresult = checkCommand(command);
-                groupCommand = (commandGroup)iresult;
+                commandGroup groupCommand = (commandGroup)iresult;
                 if (iresult >= 0)
                 {
                     string sub = "";
