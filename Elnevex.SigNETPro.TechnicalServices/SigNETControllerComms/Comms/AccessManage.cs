@@ -441,7 +441,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
                 _databaseManager.Open();
                 // The Parse result depends on the current culture. The int cast overflows after
                 // about 68 years.
-                string time = " " + ((int)((System.TimeSpan)(DateTime.Now - DateTime.Parse("1/1/2000"))).TotalSeconds).ToString();
+                string time = " " + ((int)(DateTime.Now - DateTime.Parse("1/1/2000")).TotalSeconds).ToString();
                 result = _databaseManager.ExecuteTransactionNonQuery("UPDATE tblServiceAlive set reportServiceDateTime =" + time);
                 LogManager.LogManager.Instance.log(abLogger.typeLog.INFORMATION, 5u, "accessManage:insertReportServiceData: Time " + time);
 

@@ -415,7 +415,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
                                 Console.WriteLine("lzo_decompress->" + r);
                                 LogManager.LogManager.Instance.log(abLogger.typeLog.INFORMATION, 4u, "ethernetClient:SocketSendReceive lzo_decompress->" + r + "\n");
 
-                                result = System.Text.Encoding.GetEncoding("iso-8859-1").GetString(plaintext, 0, (int)outlen);
+                                result = System.Text.Encoding.GetEncoding("iso-8859-1").GetString(plaintext, 0, outlen);
                             }
                             else
                             {

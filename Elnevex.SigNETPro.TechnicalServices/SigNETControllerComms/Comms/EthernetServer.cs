@@ -536,7 +536,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
                                             socketPkt.ymodemSP.getLengData() - 4,
                                             lzoByteArray,
                                             ref lzoOutLaenge);
-                                lzoByteArray[lzoOutLaenge] = (byte)0x00;
+                                lzoByteArray[lzoOutLaenge] = 0x00;
                                 Console.WriteLine("lzo_decompress->" + lzoPack);
                                 LogManager.LogManager.Instance.log(abLogger.typeLog.INFORMATION, 4u, "ethernetServer: receiveComResponse: lzo_decompress->" + lzoPack + "\n");
                                 sRx = Encoding.GetEncoding("iso-8859-1").GetString(lzoByteArray, 0, lzoOutLaenge);

@@ -95,7 +95,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
         /// </summary>
         public ModemConnException(ModemExceptions errCode)
         {
-            this.errorCode = (ModemExceptions)errCode;
+            this.errorCode = errCode;
 
             switch (errorCode)
             {
@@ -123,7 +123,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
 		/// </summary>
 		public ModemConnException(ModemExceptions errCode, string msg)
 		{
-			this.errorCode = (ModemExceptions)errCode;
+			this.errorCode = errCode;
 			this.message = msg;
 		}
     }
