@@ -394,12 +394,12 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
                             rec.ymodem_init_rx(ref cryTCl, ref cryRCl);
                         }
                         rec.ymodem_send_c();
-                        int result1 = 0;
-                        while (result1 == 0)
+                        int rxResult = 0;
+                        while (rxResult == 0)
                         {
-                            result1 = rec.ymodemTask();
+                            rxResult = rec.ymodemTask();
                         }
-                        if (result1 == 1)
+                        if (rxResult == 1)
                         {
                             byte[] lpData = new byte[1024];
                             rec.getData(ref lpData, 0);
@@ -470,12 +470,12 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
                             rec.ymodem_init_tx(ref cryTCl, ref cryRCl, inputWordLZO, "", 0);
                         }
 
-                        int result2 = 0;
-                        while (result2 == 0)
+                        int txResult = 0;
+                        while (txResult == 0)
                         {
-                            result2 = rec.ymodemTask();
+                            txResult = rec.ymodemTask();
                         }
-                        if (result2 == 1)
+                        if (txResult == 1)
                         {
                             Console.WriteLine("upload OK");
                             LogManager.LogManager.Instance.log(abLogger.typeLog.INFORMATION, 4u, "ethernetClient:SocketSendReceive upload OK \n");
@@ -648,12 +648,12 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
         {
             try
             {
-                int a = xml.IndexOf('<');
-                if (a == -1)
+                int xmlStart = xml.IndexOf('<');
+                if (xmlStart == -1)
                 {
                     return null;
                 }
-                StringReader objStringReader = new StringReader(xml.Substring(a, xml.Length - a - 2 ));
+                StringReader objStringReader = new StringReader(xml.Substring(xmlStart, xml.Length - xmlStart - 2 ));
                 XmlReader reader = XmlReader.Create(objStringReader);
 
                 while (reader.Read())
