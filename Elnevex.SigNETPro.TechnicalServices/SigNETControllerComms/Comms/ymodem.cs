@@ -764,7 +764,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
 
         public int ymodemTask()
             {
-            int ret = 0;
+            int ret = (int)ymodem_state.YMODEM_BUSY;
             try
                 {
                 TimeSpan tmpTime = DateTime.Now - timer;
@@ -787,7 +787,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
                     while (kernel_read(ref inMessage) == 1)
                         {
                         ret = (byte)ymodem_rx_receive_byte(inMessage[0]);
-                        if (ret != 0)
+                        if (ret != (int)ymodem_state.YMODEM_BUSY)
                             return ret;
                         timer = DateTime.Now;
                         }
