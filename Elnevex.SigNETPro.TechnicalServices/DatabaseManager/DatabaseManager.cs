@@ -39,7 +39,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.DatabaseManager
         /// Per-instance connection string from the caller, so instances of this constructor can
         /// target different databases.
         /// </summary>
-        private string              _databaseConnectString2;
+        private string              _instanceConnectString;
         private static int          _destination;
 
         #endregion
@@ -85,15 +85,15 @@ namespace Elnevex.SigNETPro.TechnicalServices.DatabaseManager
             {
                 // setup the configration for the database and the class ( not really needed anymore since the only values read in now are static and do not change )
                 // read the process name
-                string p = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName);
+                string binDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName);
 
                 // The settings file is looked up next to the executing assembly, not in the
                 // current working directory.
-                _xfm = new XMLFileManager(p + @"\TechnicalServices.xml");
+                _xfm = new XMLFileManager(binDirectory + @"\TechnicalServices.xml");
 
                 // The connection string and the type are per instance; the log destination stays in
                 // a static shared by every instance.
-                _databaseConnectString2 = connectionString;
+                _instanceConnectString = connectionString;
 
 
                 // detect and warn about : 
@@ -103,7 +103,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.DatabaseManager
                 // NOTE: if the databse is not one of these static settings we will read only that single value in
                 if (_databaseSource < 0 || _databaseSource > 2)             // sets default value
                 {
-                    _databaseConnectString2 = connectionString;
+                    _instanceConnectString = connectionString;
                     _databaseSource = uint.Parse(_xfm.XMLFileReader("DATABASESOURCE", "type", 0));
 
                     // we have to use one of the static files here in order that the logger works how it should
@@ -129,13 +129,13 @@ namespace Elnevex.SigNETPro.TechnicalServices.DatabaseManager
                 {
                     case 0:
                         {
-                            _database = new AccessDatabase(_databaseConnectString2);
+                            _database = new AccessDatabase(_instanceConnectString);
 
                             break;
                         }
                     case 1:
                         {
-                            _database = new SQLServerDatabase(_databaseConnectString2);
+                            _database = new SQLServerDatabase(_instanceConnectString);
                             break;
                         }
                     // No case sets _database, so it stays null and the Open call below throws; the
@@ -211,9 +211,9 @@ namespace Elnevex.SigNETPro.TechnicalServices.DatabaseManager
             {
                 // setup the configration for the database and the class ( not really needed anymore since the only values read in now are static and do not change )
                 // read the process name
-                string p = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName);
+                string binDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName);
 
-                _xfm = new XMLFileManager(p + @"\TechnicalServices.xml");
+                _xfm = new XMLFileManager(binDirectory + @"\TechnicalServices.xml");
 
                 // we only want to read these two values from the configuration file once
                 if (_databaseConnectString == null)
