@@ -68,9 +68,9 @@ namespace Elnevex.SigNETPro.TechnicalServices.UserManagement
         private UserManager()
         {
             // read user persistence data from configuration file
-            string _dllFolder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName);
+            string dllFolder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName);
 
-            _xfm = new XMLFileManager(_dllFolder + "\\TechnicalServices.xml");
+            _xfm = new XMLFileManager(dllFolder + "\\TechnicalServices.xml");
             uint userType;
 
             try
