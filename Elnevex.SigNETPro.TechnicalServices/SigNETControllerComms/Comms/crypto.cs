@@ -6,7 +6,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
     /// </summary>
     public class crypto
     {
-        // The protocol's key; the code names none, so this one constant is shared by both ends.
+        // The protocol's key, one constant shared by both ends.
         private const string RC4_KEY = "SigNET";
 
         private rc4_key_t key;
