@@ -699,7 +699,6 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
                                 }
 
                                 //adding to session data (SocketPacket class) RM parameters taken from db as rmID, pwd
-                                theSockId.dataBufferRec = null;
                                 theSockId.dataBufferRec = new byte[1024];//reset
                                 theSockId.rmID = installID;
                                 theSockId.pwd = pwd;
@@ -725,7 +724,6 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
                                 theSockId.fileName = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + "\\Configurations\\config" + installID + "_" + DateTime.Now.Ticks.ToString() + ".cfg";
                                 LogManager.LogManager.Instance.log(abLogger.typeLog.INFORMATION, 4u, "ethernetServer: OnDataReceived: upload request (1), instId:" + installID + "\n");
                                 theSockId.panelId = int.Parse(installID);
-                                theSockId.dataBufferRec = null;
                                 theSockId.dataBufferRec = new byte[1024];//reset
                                 theSockId.pwd = "xxx";
                                 StringBuilder tempPassword = new StringBuilder("");
@@ -752,7 +750,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
 
                                         if (_getConfigurationDelegate(theSockId.panelId, theSockId.fileName))
                                         {
-                                            theSockId.pwd = tempPassword.ToString(); ;
+                                            theSockId.pwd = tempPassword.ToString();
                                             sendData("upload", theSockId);
                                             LogManager.LogManager.Instance.log(abLogger.typeLog.INFORMATION, 4u, "ethernetServer: OnDataReceived: issue upload Command to panel as serial number matched\n");
                                         }
@@ -767,7 +765,7 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
                                     else
                                     {
                                         theSockId.serverReceiveMode = ServerReceiveMode.UploadMerge;
-                                        theSockId.pwd = tempPassword.ToString(); ;
+                                        theSockId.pwd = tempPassword.ToString();
                                         LogManager.LogManager.Instance.log(abLogger.typeLog.INFORMATION, 4u, "ethernetServer: OnDataReceived: upload request, instId:" + installID + "Keep flag set, upload, merge & download config\n");
                                         theSockId.fileName = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + "\\Configurations\\download" + installID + "_" + DateTime.Now.Ticks.ToString() + ".cfg";
                                         sendData("download_to_merge", theSockId);
@@ -798,7 +796,6 @@ namespace Elnevex.SigNETPro.TechnicalServices.SigNETControllerComms.Comms
                                 String serialNumber = checkPResp.readXmlAtt(msg, "PARAMETER_SERVER_REQUEST", "SN");
                                 LogManager.LogManager.Instance.log(abLogger.typeLog.INFORMATION, 4u, "ethernetServer: OnDataReceived: download request (2), instId:" + installID + "\n");
                                 theSockId.panelId = int.Parse(installID);
-                                theSockId.dataBufferRec = null;
                                 theSockId.dataBufferRec = new byte[1024];//reset
                                 theSockId.fileName = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + "\\Configurations\\download" + installID + "_" + DateTime.Now.Ticks.ToString() + ".cfg";
                                 theSockId.pwd = "xxx";
