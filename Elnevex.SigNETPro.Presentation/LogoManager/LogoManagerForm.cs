@@ -416,7 +416,7 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
                     // loop through the byte
                     do 
                     {
-                        select = PixelWidth;
+                        select = 0x80;
                         data = bytes[idx];
                         for(int loop = 0; loop < 8; loop++)
                         {
@@ -496,10 +496,10 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
                 {
                     bByteToSendUC = new byte[TotalByteCount];
                     // Pixels are packed row by row, leftmost first, starting at the top bit
-                    // (PixelWidth is 128, 0x80). A row of 128 pixels is exactly 16 bytes, so no
+                    // (0x80). A row of 128 pixels is exactly 16 bytes, so no
                     // byte spans two rows, and 45 rows fill exactly the 720 bytes of
                     // bByteToSendUC.
-                    select = PixelWidth;
+                    select = 0x80;
                     for (int i = 0; i < 45; i++)
                     {
                         for (int j = 0; j < 128; j++)
@@ -517,7 +517,7 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
                                 pixelCounter = 0;
                                 bByteToSendUC[byteCount] = data;
                                 byteCount++;
-                                select = PixelWidth;
+                                select = 0x80;
                                 data = 0; // also have to reset the buffer value.
                             }
                         }
@@ -826,17 +826,17 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
                         bByteToSendUC = new byte[TotalByteCount];
                         decompressedCount = TotalByteCount;
                     }
-                    // PixelWidth is 128, which is also 0x80, the top bit of a byte, so each byte
+                    // The mask starts at 0x80, the top bit of a byte, so each byte
                     // is read leftmost pixel first. Each row is 16 bytes (16 x 8 = 128 pixels), so
                     // pixel (x, y) sits in byte y * 16 + x / 8 under mask 0x80 >> (x % 8). For x =
                     // 10, y = 2 that is byte 33, mask 0x20.
-                    select = PixelWidth;
+                    select = 0x80;
                     int row;
                     for(row =0; row < PixelHeight; row++)
                     {
                         for( int j=0; j<16; j++)
                         {
-                            select = PixelWidth;
+                            select = 0x80;
                             data = bByteToSendUC[byteCount];
 
                             for (int i = 0; i < 8; i++)
@@ -925,14 +925,14 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
                                 _resourceManager.GetString("LogoManager_SizeTitle"));
                             return;
                         }
-                        select = PixelWidth;
+                        select = 0x80;
 
                         // into banks
                         for (int i = 0; i < PixelHeight; i++)
                         {
                             for (int k = 0; k < 16; k++)
                             {
-                                select = PixelWidth;
+                                select = 0x80;
                                 data = bByteToSendUC[byteCount];
 
                                 for (int j = 0; j < 8; j++)
@@ -1155,7 +1155,7 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
             Marshal.Copy(pointer, data, 0, bufferSize);
 
             int address = y * image.Stride + (x >> 3);
-            byte select = (byte)(PixelWidth >> (x & 7));
+            byte select = (byte)(0x80 >> (x & 7));
 
             if (color != Color.Black)
             {
