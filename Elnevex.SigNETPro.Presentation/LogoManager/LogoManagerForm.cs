@@ -188,7 +188,7 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
 
 
                 // Columns and rows must exist before DrawGrid, which indexes every cell.
-                for (int i=0; i < 128; i++)
+                for (int i=0; i < PixelWidth; i++)
                 {
                     try
                     {
@@ -199,7 +199,7 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
                         Console.WriteLine("Width error " + ex.ToString());
                     }
                 }
-                for (int i = 0; i < 45; i++)
+                for (int i = 0; i < PixelHeight; i++)
                 {
                     dataGridView1.Rows.Add();
                     dataGridView1.Rows[i].Height = _cellHeight;
@@ -500,9 +500,9 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
                     // byte spans two rows, and 45 rows fill exactly the 720 bytes of
                     // bByteToSendUC.
                     select = 0x80;
-                    for (int i = 0; i < 45; i++)
+                    for (int i = 0; i < PixelHeight; i++)
                     {
-                        for (int j = 0; j < 128; j++)
+                        for (int j = 0; j < PixelWidth; j++)
                         {
                             // The bits come from the grid cells, not from _lcdMatrix. A cell
                             // counts as set only when its colour equals _blue exactly.
@@ -1107,9 +1107,9 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
             // black and all others white.
             Bitmap bitmap = new Bitmap(PixelWidth, PixelHeight, PixelFormat.Format1bppIndexed);
             int i, j;
-            for (i = 0; i < 45; i++)
+            for (i = 0; i < PixelHeight; i++)
             {
-                for (j = 0; j < 128; j++)
+                for (j = 0; j < PixelWidth; j++)
                 {
                     SetPixel(bitmap, j, i, Color.Black);
                     if (dataGridView1.Rows[i].Cells[j].Style.BackColor == _blue)
