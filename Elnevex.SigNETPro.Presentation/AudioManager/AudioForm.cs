@@ -2010,7 +2010,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
                 // (blockAlign 2), give 120000000 / 16000 = 7500 ms, the longest .wav that save()
                 // accepts.
                 duration = 1000L * (uint)subChunk2 / (uint)(blockAlign * sampleRate);
-                return (long)duration;
+                return duration;
             }
             catch (Exception exc)
             {
@@ -2019,7 +2019,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
                 _lm.log(abLogger.typeLog.Usage, 5,
                     "AudioManager.AudioForm.GetWavFileDuration exc exception: " + exc.ToString());
                 // Any read failure is logged at usage level and returns 0 rather than -1.
-                return (int)0;
+                return 0;
             }
         }
 

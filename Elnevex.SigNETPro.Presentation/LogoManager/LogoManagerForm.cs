@@ -167,8 +167,8 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
                 // _green.
                 _lcdMatrix      = new Color[PixelWidth, PixelHeight];
 
-                _green          = Color.FromArgb( (Int32)255, (Int32)255, 255);
-                _blue           = Color.FromArgb( (int)2, (int)71, 254 );
+                _green          = Color.FromArgb( 255, 255, 255);
+                _blue           = Color.FromArgb( 2, 71, 254 );
                 _cellWidth      = 5;
                 _cellHeight     = 5;
                 dataGridView1.ScrollBars = ScrollBars.None;

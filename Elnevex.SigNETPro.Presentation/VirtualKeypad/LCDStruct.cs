@@ -241,7 +241,7 @@ namespace Elnevex.SigNETPro.Presentation.VirtualKeypad
             {
                 LogManager.Instance.log(abLogger.typeLog.ERROR, 1, "LCDStruct.LocalUnicodeChar " + ex.Message.ToString());
                 // Falls back to a single '?' when the controller lookup fails.
-                return new String((char)0x3F, 1);
+                return new String('?', 1);
             }
         }
 
