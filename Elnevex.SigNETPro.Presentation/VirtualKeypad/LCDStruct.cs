@@ -63,7 +63,7 @@ namespace Elnevex.SigNETPro.Presentation.VirtualKeypad
                 string LCDHex1;
                 string LCDHex2;
 
-                StringBuilder stringBuilder1 = new StringBuilder();
+                StringBuilder rowText = new StringBuilder();
 
                 // Offsets below count from the "<RKD>" tag: 5 characters of tag, then 32 hex
                 // characters per row.
@@ -80,27 +80,21 @@ namespace Elnevex.SigNETPro.Presentation.VirtualKeypad
                     // The top bit is cleared so every character falls in 0x00-0x7F, e.g. 0xC1
                     // becomes 0x41.
                     character &= 0x7f;
-                    char tempChar = (char)character;
-                    stringBuilder1.Append(tempChar);
+                    rowText.Append((char)character);
                 }
 
-                LCDHex1 = stringBuilder1.ToString();
-                
-                _lcdDisplay[0] = LCDHex1;
+                _lcdDisplay[0] = rowText.ToString();
 
-                stringBuilder1 = new StringBuilder();
+                rowText = new StringBuilder();
 
                 for (int i = 0; i < LCDHex2.Length; i++, i++)
                 {
                     Byte character = Convert.ToByte(LCDHex2.Substring(i, 2), 16);
                     character &= 0x7f;
-                    char tempChar = (char)character;
-                    stringBuilder1.Append(tempChar);
+                    rowText.Append((char)character);
                 }
 
-                LCDHex2 = stringBuilder1.ToString();
-                
-                _lcdDisplay[1] = LCDHex2;
+                _lcdDisplay[1] = rowText.ToString();
 
                 // The length check is against the whole string, not the tag offset; shorter data
                 // updates only the text rows and keeps the old LEDs and edit mode.
