@@ -45,7 +45,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
         {
             System.IO.BinaryReader br = null;
             byte[] buffer = null;
-            System.IO.FileInfo fiPrev = null;
+            System.IO.FileInfo fileInfo = null;
             _bWriter = null;
 
             try
@@ -53,47 +53,47 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
                 // Making a safety measure by creating a backup file 
                 // incase length of file goes wrong
                 // If the new file is too long, the .bak file is copied back to the .rec file
-                fiPrev = new FileInfo(path + "spc_audio.rec");
+                fileInfo = new FileInfo(path + "spc_audio.rec");
                 // The backup is taken before the .rec file is truncated by FileMode.Create; when
                 // no .rec file exists yet there is nothing to back up.
-                if (fiPrev.Exists)
-                    fiPrev.CopyTo(path + "spc_audio.bak", true);
+                if (fileInfo.Exists)
+                    fileInfo.CopyTo(path + "spc_audio.bak", true);
 
                 // Opening the output stream in write mode to write into the new 
                 _bWriter = new BinaryWriter(File.Open(path + "spc_audio.rec", FileMode.Create));
                 // Every header field is a 16-bit value in network (big-endian) byte order; the
                 // bundle starts with the format version, then each message has type, length, index
                 // and payload.
-                short sTemp = System.Net.IPAddress.HostToNetworkOrder(_FileFormatVer);
-                _bWriter.Write(sTemp);
+                short headerField = System.Net.IPAddress.HostToNetworkOrder(_FileFormatVer);
+                _bWriter.Write(headerField);
 
                 // Process Audio Files of index 0 till messageCount
                 for (short i = 0; i < messageCount; i++)
                 {
                     //set the file object as pointer to the wanted file
                     if (_type == 1)
-                        fiPrev = new FileInfo(path + i.ToString() + ".spx");
+                        fileInfo = new FileInfo(path + i.ToString() + ".spx");
                     else
-                        fiPrev = new FileInfo(path + i.ToString() + ".wav");
+                        fileInfo = new FileInfo(path + i.ToString() + ".wav");
 
 
-                    sTemp = System.Net.IPAddress.HostToNetworkOrder(_type); // Type of audio data
-                    _bWriter.Write(sTemp);
+                    headerField = System.Net.IPAddress.HostToNetworkOrder(_type); // Type of audio data
+                    _bWriter.Write(headerField);
 
                     // File Length
                     if (_type == 1)
-                        sTemp = System.Net.IPAddress.HostToNetworkOrder(checked((short)fiPrev.Length));
+                        headerField = System.Net.IPAddress.HostToNetworkOrder(checked((short)fileInfo.Length));
                     else
-                        sTemp = System.Net.IPAddress.HostToNetworkOrder(checked((short)(fiPrev.Length - 44)));
+                        headerField = System.Net.IPAddress.HostToNetworkOrder(checked((short)(fileInfo.Length - 44)));
 
-                    _bWriter.Write(sTemp);
+                    _bWriter.Write(headerField);
 
                     // Save the index of the message
                         {
                             // The index written is the loop counter, so messages are numbered 0 to
                             // messageCount-1 in the order they are appended.
-                            sTemp = System.Net.IPAddress.HostToNetworkOrder(i);
-                            _bWriter.Write(sTemp);
+                            headerField = System.Net.IPAddress.HostToNetworkOrder(i);
+                            _bWriter.Write(headerField);
                         }
                     // Now appending file content
                     if (_type == 1)
@@ -103,9 +103,9 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
 
                     // The buffer holds the whole source file, so the WAV branch below skips the
                     // first 44 bytes of it and writes only the rest.
-                    buffer = new byte[fiPrev.Length];
+                    buffer = new byte[fileInfo.Length];
 
-                    if (br.Read(buffer, 0, (int)fiPrev.Length) != fiPrev.Length)
+                    if (br.Read(buffer, 0, (int)fileInfo.Length) != fileInfo.Length)
                     {
                         // A short read fails like a missing file, in the catch below.
                         throw new EndOfStreamException();
@@ -119,21 +119,21 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
                 _bWriter.Close();
 
                 // Check the modified file spc_audio.rec. If the length exceeds the specifed length then restore it from the backup
-                fiPrev = new FileInfo(path + "spc_audio.rec");
+                fileInfo = new FileInfo(path + "spc_audio.rec");
                 // The size check runs only after the writer is closed, so the length seen includes
                 // every header and payload byte; a bundle over the limit is replaced by the
                 // backup, or deleted when there is none, and the result is 2.
-                if (fiPrev.Length > _maxBundleSize)
+                if (fileInfo.Length > _maxBundleSize)
                 {
                     //re-generate spc_audio.rec file from spc_audio.bak for use on Labview
-                    fiPrev = new FileInfo(path + "spc_audio.bak");
-                    if (fiPrev.Exists)
-                        fiPrev.CopyTo(path + "spc_audio.rec", true);
+                    fileInfo = new FileInfo(path + "spc_audio.bak");
+                    if (fileInfo.Exists)
+                        fileInfo.CopyTo(path + "spc_audio.rec", true);
                     else
                         File.Delete(path + "spc_audio.rec");
                     //then delete the .bak file
-                    fiPrev = new FileInfo(path + "spc_audio.bak");
-                    fiPrev.Delete();
+                    fileInfo = new FileInfo(path + "spc_audio.bak");
+                    fileInfo.Delete();
                     return 2;
                 }
 
@@ -151,9 +151,9 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
                 if (_bWriter != null)
                 {
                     _bWriter.Close();
-                    fiPrev = new FileInfo(path + "spc_audio.bak");
-                    if (fiPrev.Exists)
-                        fiPrev.CopyTo(path + "spc_audio.rec", true);
+                    fileInfo = new FileInfo(path + "spc_audio.bak");
+                    if (fileInfo.Exists)
+                        fileInfo.CopyTo(path + "spc_audio.rec", true);
                     else
                         File.Delete(path + "spc_audio.rec");
                 }
@@ -171,7 +171,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
         {
             System.IO.BinaryReader br = null;
             byte[] buffer = null;
-            System.IO.FileInfo fiPrev = null;
+            System.IO.FileInfo fileInfo = null;
             _bWriter = null;
 
             try
@@ -179,43 +179,43 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
                 // Making a safety measure by creating a backup file 
                 // incase length of file goes wrong
                 // If the new file is too long, the .bak file is copied back to the .rec file
-                fiPrev = new FileInfo(path + "spc_audio.rec");
-                if (fiPrev.Exists)
-                    fiPrev.CopyTo(path + "spc_audio.bak", true);
+                fileInfo = new FileInfo(path + "spc_audio.rec");
+                if (fileInfo.Exists)
+                    fileInfo.CopyTo(path + "spc_audio.bak", true);
 
                 // Opening the output stream in write mode to write into the new 
                 _bWriter = new BinaryWriter(File.Open(path + "spc_audio.rec", FileMode.Create));
-                short sTemp = System.Net.IPAddress.HostToNetworkOrder(_FileFormatVer);
-                _bWriter.Write(sTemp);
+                short headerField = System.Net.IPAddress.HostToNetworkOrder(_FileFormatVer);
+                _bWriter.Write(headerField);
 
                 // Process the Audio Files named in indexesArray
                 for (short i = 0; i < indexesArray.Length; i++)
                 {
                     //set the file object as pointer to the wanted file
                     if (_type == 1)
-                        fiPrev = new FileInfo(path + indexesArray[i] + ".spx");
+                        fileInfo = new FileInfo(path + indexesArray[i] + ".spx");
                     else
-                        fiPrev = new FileInfo(path + indexesArray[i] + ".wav");
+                        fileInfo = new FileInfo(path + indexesArray[i] + ".wav");
 
 
-                    sTemp = System.Net.IPAddress.HostToNetworkOrder(_type); // Type of audio data
-                    _bWriter.Write(sTemp);
+                    headerField = System.Net.IPAddress.HostToNetworkOrder(_type); // Type of audio data
+                    _bWriter.Write(headerField);
 
                     // File Length
                     if (_type == 1)
-                        sTemp = System.Net.IPAddress.HostToNetworkOrder(checked((short)fiPrev.Length));
+                        headerField = System.Net.IPAddress.HostToNetworkOrder(checked((short)fileInfo.Length));
                     else
-                        sTemp = System.Net.IPAddress.HostToNetworkOrder(checked((short)(fiPrev.Length - 44)));
+                        headerField = System.Net.IPAddress.HostToNetworkOrder(checked((short)(fileInfo.Length - 44)));
 
-                    _bWriter.Write(sTemp);
+                    _bWriter.Write(headerField);
 
                     // Save the index of the message
                     {
                         // The index field comes from the name itself, so each entry must parse as
                         // a short; for example "12" gets index 12 and reads 12.spx, and a name
                         // that does not parse throws and the method returns 1.
-                        sTemp = System.Net.IPAddress.HostToNetworkOrder(short.Parse(indexesArray[i]));
-                        _bWriter.Write(sTemp);
+                        headerField = System.Net.IPAddress.HostToNetworkOrder(short.Parse(indexesArray[i]));
+                        _bWriter.Write(headerField);
                     }
                     // Now appending file content
                     if (_type == 1)
@@ -225,9 +225,9 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
 
                     // As in the count-based overload, the whole file is read, and for WAV input
                     // the first 44 bytes are skipped when written.
-                    buffer = new byte[fiPrev.Length];
+                    buffer = new byte[fileInfo.Length];
 
-                    if (br.Read(buffer, 0, (int)fiPrev.Length) != fiPrev.Length)
+                    if (br.Read(buffer, 0, (int)fileInfo.Length) != fileInfo.Length)
                     {
                         throw new EndOfStreamException();
                     }
@@ -240,20 +240,20 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
                 _bWriter.Close();
 
                 // Check the modified file spc_audio.rec. If the length exceeds the specifed length then restore it from the backup
-                fiPrev = new FileInfo(path + "spc_audio.rec");
+                fileInfo = new FileInfo(path + "spc_audio.rec");
                 // An over-limit bundle is rolled back from the backup and the backup deleted;
                 // otherwise the .bak file stays beside the new bundle.
-                if (fiPrev.Length > _maxBundleSize)
+                if (fileInfo.Length > _maxBundleSize)
                 {
                     //re-generate spc_audio.rec file from spc_audio.bak for use on Labview
-                    fiPrev = new FileInfo(path + "spc_audio.bak");
-                    if (fiPrev.Exists)
-                        fiPrev.CopyTo(path + "spc_audio.rec", true);
+                    fileInfo = new FileInfo(path + "spc_audio.bak");
+                    if (fileInfo.Exists)
+                        fileInfo.CopyTo(path + "spc_audio.rec", true);
                     else
                         File.Delete(path + "spc_audio.rec");
                     //then delete the .bak file
-                    fiPrev = new FileInfo(path + "spc_audio.bak");
-                    fiPrev.Delete();
+                    fileInfo = new FileInfo(path + "spc_audio.bak");
+                    fileInfo.Delete();
                     return 2;
                 }
 
@@ -270,9 +270,9 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
                 if (_bWriter != null)
                 {
                     _bWriter.Close();
-                    fiPrev = new FileInfo(path + "spc_audio.bak");
-                    if (fiPrev.Exists)
-                        fiPrev.CopyTo(path + "spc_audio.rec", true);
+                    fileInfo = new FileInfo(path + "spc_audio.bak");
+                    if (fileInfo.Exists)
+                        fileInfo.CopyTo(path + "spc_audio.rec", true);
                     else
                         File.Delete(path + "spc_audio.rec");
                 }
