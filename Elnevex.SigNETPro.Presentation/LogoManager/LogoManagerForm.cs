@@ -484,7 +484,7 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
             byte[] bByteToSendUC;
             int byteCount = 0;
             byte select;
-            BinaryWriter _board;
+            BinaryWriter writer;
             int pixelCounter = 0;
             byte data = 0;
 
@@ -529,9 +529,9 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
                     int size = _externCGlobalFun.lzoCompress(bByteToSendUC, bByteToSendUC.Length, bOutput);
                     
                     // FileMode.Create overwrites an existing file of the same name.
-                    _board = new BinaryWriter(File.Open(filename, FileMode.Create));
-                    _board.Write(bOutput,0 , size);
-                    _board.Close();
+                    writer = new BinaryWriter(File.Open(filename, FileMode.Create));
+                    writer.Write(bOutput,0 , size);
+                    writer.Close();
                 }
             }
             catch (Exception ex)
@@ -626,13 +626,13 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
             {                
                 panelOffColor.BackColor = _green;
                 _currentColor = _blue;
-                Rectangle br = panelOffColor.DisplayRectangle;
-                Rectangle rctGreenElement = new Rectangle(br.X, br.Y, br.Width - 1, br.Height - 1);
+                Rectangle bounds = panelOffColor.DisplayRectangle;
+                Rectangle rctGreenElement = new Rectangle(bounds.X, bounds.Y, bounds.Width - 1, bounds.Height - 1);
                 Graphics gGreen = panelOffColor.CreateGraphics();
                 gGreen.DrawRectangle(new Pen(_greenBrush, 3F), rctGreenElement);
 
-                br = panelOnColor.DisplayRectangle;
-                Rectangle rectBlueElement = new Rectangle(br.X, br.Y, br.Width - 1, br.Height - 1);
+                bounds = panelOnColor.DisplayRectangle;
+                Rectangle rectBlueElement = new Rectangle(bounds.X, bounds.Y, bounds.Width - 1, bounds.Height - 1);
                 Graphics gBlue = panelOnColor.CreateGraphics();
                 gBlue.DrawRectangle(new Pen(Brushes.Orange, 3F), rectBlueElement);
             }
@@ -650,15 +650,15 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
         {
             try
             {                
-                Rectangle br = panelOnColor.DisplayRectangle;
-                Rectangle rectBlueElement = new Rectangle(br.X, br.Y, br.Width - 1, br.Height - 1);
+                Rectangle bounds = panelOnColor.DisplayRectangle;
+                Rectangle rectBlueElement = new Rectangle(bounds.X, bounds.Y, bounds.Width - 1, bounds.Height - 1);
                 Graphics gBlue = panelOnColor.CreateGraphics();
                 gBlue.DrawRectangle(new Pen(_blueBrush, 3F), rectBlueElement);
             
                 _currentColor = _green;
                 _logManager.log(abLogger.typeLog.ERROR,1, "LogoManagerForm COLOR GREEN 4 ");
-                br = panelOffColor.DisplayRectangle;
-                Rectangle rectGreenElement = new Rectangle(br.X, br.Y, br.Width - 1, br.Height - 1);
+                bounds = panelOffColor.DisplayRectangle;
+                Rectangle rectGreenElement = new Rectangle(bounds.X, bounds.Y, bounds.Width - 1, bounds.Height - 1);
                 Graphics gGreen = panelOffColor.CreateGraphics();
                 gGreen.DrawRectangle(new Pen(Brushes.Orange, 3F), rectGreenElement);
             }
@@ -967,8 +967,8 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
                         {
                             for (int j = 0; j < bitmap.Height; j++)
                             {
-                                Color C = bitmap.GetPixel(i, j);
-                                if (C.ToArgb() == Color.Black.ToArgb())
+                                Color pixel = bitmap.GetPixel(i, j);
+                                if (pixel.ToArgb() == Color.Black.ToArgb())
                                 {
                                     _lcdMatrix[i, j] = _blue;
                                 }
