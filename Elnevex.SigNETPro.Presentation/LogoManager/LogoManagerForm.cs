@@ -38,7 +38,7 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
         /// Used as the size of the compression output buffer in SaveFile, and so as the longest
         /// logo file that LogoOpen decompresses.
         /// </summary>
-        private const int PixelCount        = 1024;
+        private const int LogoBufferSize    = 1024;
         private const int PixelWidth        = 128;
         private const int PixelHeight       = 45;
         /// <summary>
@@ -394,7 +394,7 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
             {
                 if (_currentFilename != null)
                 {
-                    bytes = new byte[PixelCount];
+                    bytes = new byte[LogoBufferSize];
                     clearDisplay();
                     // open the file
                     BinaryReader brReader = new BinaryReader(File.Open(_currentFilename, FileMode.Open));
@@ -525,7 +525,7 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
 
                     // The output buffer is larger than the 720 input bytes because compressed
                     // output can be longer than its input. Only the returned size is written.
-                    bOutput = new byte[PixelCount];
+                    bOutput = new byte[LogoBufferSize];
                     int size = _externCGlobalFun.lzoCompress(bByteToSendUC, bByteToSendUC.Length, bOutput);
                     
                     // FileMode.Create overwrites an existing file of the same name.
@@ -796,10 +796,10 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
                     //close the file
                     brReader.Close();
 
-                    // A compressed logo can be longer than the raw 720 bytes, up to the PixelCount
-                    // bytes of SaveFile's output buffer. A longer file is not decompressed and
-                    // counts as a failure.
-                    if( fileData.Length <= PixelCount )
+                    // A compressed logo can be longer than the raw 720 bytes, up to the
+                    // LogoBufferSize bytes of SaveFile's output buffer. A longer file is not
+                    // decompressed and counts as a failure.
+                    if( fileData.Length <= LogoBufferSize )
                     {
                         _decomressResult = _externCGlobalFun.lzoDecompress( fileData , fileData.Length , bByteToSendUC , ref decompressedCount );
                     }
