@@ -1871,7 +1871,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
              files = dirInfo.GetFiles("messages_*.txt");
 
              sr = new StreamReader( pathTxt + files[0].Name);
-             string strTemp = "";
+             string sections = "";
              while (!sr.EndOfStream)
 			 {
                 try
@@ -1881,12 +1881,12 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
                     string line = sr.ReadLine();
                     if (!line.StartsWith("//"))
                         continue;
-                    int i = Int32.Parse(line.Split('/')[2]);
+                    int section = Int32.Parse(line.Split('/')[2]);
                     // Repeats are filtered by searching the '|'-joined string built so far for the
                     // whole number, so 2 is not taken for part of 12.
-                    if ((strTemp + "|").IndexOf("|" + i + "|") == -1)
+                    if ((sections + "|").IndexOf("|" + section + "|") == -1)
                     {
-                        strTemp = strTemp + "|" + i.ToString();
+                        sections = sections + "|" + section.ToString();
 
                     }
 			    }
@@ -1894,9 +1894,9 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
              }
              sr.Close();
 
-             // strTemp starts with a separating '|', which Substring(1) drops. An empty strTemp
+             // sections starts with a separating '|', which Substring(1) drops. When it is empty it
              // throws here and ends in the null return below.
-             return strTemp.Substring(1).Split('|');
+             return sections.Substring(1).Split('|');
          }
          catch
          {
