@@ -1244,12 +1244,11 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
         {
             try
             {
-                int errorCode = 0;
                 SpxFileGenerator spxGenerator = new SpxFileGenerator(_maxBundleSize);
                 // The bundle follows the order of _messagesIdx and is limited by _maxBundleSize.
                 // Code 2 is the size limit, of the bundle or of one message. Code 1 and unknown codes
                 // share the generic save error.
-                errorCode = spxGenerator.BuildAudioFile(_messagesIdx, _panelDir);
+                int errorCode = spxGenerator.BuildAudioFile(_messagesIdx, _panelDir);
 
                 switch (errorCode)
                 {

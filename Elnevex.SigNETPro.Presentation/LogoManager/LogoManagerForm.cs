@@ -784,9 +784,8 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
                 {
                     clearDisplay();
 
-                    byte[] fileData;
                     FileInfo fi = new FileInfo(_currentFilename);
-                    fileData = new byte[fi.Length];
+                    byte[] fileData = new byte[fi.Length];
 
                     BinaryReader brReader = new BinaryReader(File.Open(_currentFilename, FileMode.Open));
                     brReader.Read(fileData, 0, (int)fi.Length);
