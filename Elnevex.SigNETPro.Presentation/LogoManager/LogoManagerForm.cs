@@ -77,12 +77,12 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
 
         #region Methods
 
-        public void SetLanguageAndInstallationID(string language, int val)
+        public void SetLanguageAndInstallationID(string language, int installationId)
         {
             try
             {
                 _langauge = language;
-                _installationId = val;
+                _installationId = installationId;
                 // A logo path without a drive colon is taken as relative to the folder of the
                 // running assembly.
                 if( _logoPath.Contains(":") == false ) // this is a relative path like "..\\Logos". if so then prepend the program path.
@@ -91,19 +91,19 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
                 }
 
                 // before opening the logo need to create the file if it does not exist.
-                FileInfo fiLogo = new FileInfo(_logoPath + "\\" + val + "\\logo.raw");
+                FileInfo fiLogo = new FileInfo(_logoPath + "\\" + installationId + "\\logo.raw");
                 // A missing logo.raw is seeded from default.raw in the logo root. CopyTo throws if
                 // default.raw is missing, which lands in the catch.
                 if (fiLogo.Exists == false)
                 {
                     FileInfo currentRawLogo = new FileInfo(_logoPath + "\\default.raw");
                     // after that if it does not exist copy the file from default.
-                    DirectoryInfo diLogo = new DirectoryInfo(_logoPath + "\\" + val);
+                    DirectoryInfo diLogo = new DirectoryInfo(_logoPath + "\\" + installationId);
                     diLogo.Create();
-                    currentRawLogo.CopyTo(_logoPath + "\\" + val + "\\logo.raw");
+                    currentRawLogo.CopyTo(_logoPath + "\\" + installationId + "\\logo.raw");
                 }
                 // regardless of what just happened we always try to open "logo.raw"
-                _currentFilename = _logoPath + "\\" + val + "\\logo.raw";
+                _currentFilename = _logoPath + "\\" + installationId + "\\logo.raw";
                 LogoOpen();
             }
             catch(Exception err)
@@ -743,24 +743,24 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
         }
 
         // keep this public/visible so the FormMaintServer.cs can call it.         
-        public void SetInstallation(int val)
+        public void SetInstallation(int installationId)
         {
             try
             {
-                _installationId = val;
+                _installationId = installationId;
                 // before opening the logo need to create the file if it does not exist.
-                FileInfo fiLogo = new FileInfo(_logoPath + "\\" + val + "\\logo.raw");
+                FileInfo fiLogo = new FileInfo(_logoPath + "\\" + installationId + "\\logo.raw");
                 // This uses _logoPath as it stands.
                 if (fiLogo.Exists == false)
                 {
                     FileInfo currentRawLogo = new FileInfo(_logoPath + "\\default.raw");
                     // after that if it does not exist copy the file from default.
-                    DirectoryInfo diLogo = new DirectoryInfo(_logoPath + "\\" + val);
+                    DirectoryInfo diLogo = new DirectoryInfo(_logoPath + "\\" + installationId);
                     diLogo.Create();
-                    currentRawLogo.CopyTo(_logoPath + "\\" + val + "\\logo.raw");
+                    currentRawLogo.CopyTo(_logoPath + "\\" + installationId + "\\logo.raw");
                 }
                 // regardless of what just happened we always try to open "logo.raw"
-                _currentFilename = _logoPath + "\\" + val + "\\logo.raw";
+                _currentFilename = _logoPath + "\\" + installationId + "\\logo.raw";
                 LogoOpen();
             }
             catch(Exception ex)
