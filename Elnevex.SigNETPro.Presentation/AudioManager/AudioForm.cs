@@ -1394,9 +1394,9 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
                 
                 _resourceManager.LocalizeStrings(this, "AudioManager_");
 
-                string dir = _saveDir + @"\en-GB\" + installationID.ToString() + @"\messages_en-GB.txt";
+                string messagesFile = _saveDir + @"\en-GB\" + installationID.ToString() + @"\messages_en-GB.txt";
 
-                FileInfo fInfo = new FileInfo(dir);
+                FileInfo fInfo = new FileInfo(messagesFile);
                 _panelDir = _saveDir + @"\Installations\" + _installationID + @"\";
 
                 if (!fInfo.Exists)
