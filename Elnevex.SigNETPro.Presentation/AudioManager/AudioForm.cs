@@ -1244,12 +1244,11 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
         {
             try
             {
-                int errorCode = 0;
                 SpxFileGenerator spxGenerator = new SpxFileGenerator(_maxBundleSize);
                 // The bundle follows the order of _messagesIdx and is limited by _maxBundleSize.
                 // Code 2 is the size limit, of the bundle or of one message. Code 1 and unknown codes
                 // share the generic save error.
-                errorCode = spxGenerator.BuildAudioFile(_messagesIdx, _panelDir);
+                int errorCode = spxGenerator.BuildAudioFile(_messagesIdx, _panelDir);
 
                 switch (errorCode)
                 {
@@ -1395,9 +1394,9 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
                 
                 _resourceManager.LocalizeStrings(this, "AudioManager_");
 
-                string dir = _saveDir + @"\en-GB\" + installationID.ToString() + @"\messages_en-GB.txt";
+                string messagesFile = _saveDir + @"\en-GB\" + installationID.ToString() + @"\messages_en-GB.txt";
 
-                FileInfo fInfo = new FileInfo(dir);
+                FileInfo fInfo = new FileInfo(messagesFile);
                 _panelDir = _saveDir + @"\Installations\" + _installationID + @"\";
 
                 if (!fInfo.Exists)
@@ -1871,7 +1870,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
              files = dirInfo.GetFiles("messages_*.txt");
 
              sr = new StreamReader( pathTxt + files[0].Name);
-             string strTemp = "";
+             string sections = "";
              while (!sr.EndOfStream)
 			 {
                 try
@@ -1881,12 +1880,12 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
                     string line = sr.ReadLine();
                     if (!line.StartsWith("//"))
                         continue;
-                    int i = Int32.Parse(line.Split('/')[2]);
+                    int section = Int32.Parse(line.Split('/')[2]);
                     // Repeats are filtered by searching the '|'-joined string built so far for the
                     // whole number, so 2 is not taken for part of 12.
-                    if ((strTemp + "|").IndexOf("|" + i + "|") == -1)
+                    if ((sections + "|").IndexOf("|" + section + "|") == -1)
                     {
-                        strTemp = strTemp + "|" + i.ToString();
+                        sections = sections + "|" + section.ToString();
 
                     }
 			    }
@@ -1894,9 +1893,9 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
              }
              sr.Close();
 
-             // strTemp starts with a separating '|', which Substring(1) drops. An empty strTemp
+             // sections starts with a separating '|', which Substring(1) drops. When it is empty it
              // throws here and ends in the null return below.
-             return strTemp.Substring(1).Split('|');
+             return sections.Substring(1).Split('|');
          }
          catch
          {
@@ -2010,7 +2009,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
                 // (blockAlign 2), give 120000000 / 16000 = 7500 ms, the longest .wav that save()
                 // accepts.
                 duration = 1000L * (uint)subChunk2 / (uint)(blockAlign * sampleRate);
-                return (long)duration;
+                return duration;
             }
             catch (Exception exc)
             {
@@ -2019,7 +2018,7 @@ namespace Elnevex.SigNETPro.Presentation.AudioManager
                 _lm.log(abLogger.typeLog.Usage, 5,
                     "AudioManager.AudioForm.GetWavFileDuration exc exception: " + exc.ToString());
                 // Any read failure is logged at usage level and returns 0 rather than -1.
-                return (int)0;
+                return 0;
             }
         }
 

@@ -38,7 +38,7 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
         /// Used as the size of the compression output buffer in SaveFile, and so as the longest
         /// logo file that LogoOpen decompresses.
         /// </summary>
-        private const int PixelCount        = 1024;
+        private const int LogoBufferSize    = 1024;
         private const int PixelWidth        = 128;
         private const int PixelHeight       = 45;
         /// <summary>
@@ -77,12 +77,12 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
 
         #region Methods
 
-        public void SetLanguageAndInstallationID(string language, int val)
+        public void SetLanguageAndInstallationID(string language, int installationId)
         {
             try
             {
                 _langauge = language;
-                _installationId = val;
+                _installationId = installationId;
                 // A logo path without a drive colon is taken as relative to the folder of the
                 // running assembly.
                 if( _logoPath.Contains(":") == false ) // this is a relative path like "..\\Logos". if so then prepend the program path.
@@ -91,19 +91,19 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
                 }
 
                 // before opening the logo need to create the file if it does not exist.
-                FileInfo fiLogo = new FileInfo(_logoPath + "\\" + val + "\\logo.raw");
+                FileInfo fiLogo = new FileInfo(_logoPath + "\\" + installationId + "\\logo.raw");
                 // A missing logo.raw is seeded from default.raw in the logo root. CopyTo throws if
                 // default.raw is missing, which lands in the catch.
                 if (fiLogo.Exists == false)
                 {
                     FileInfo currentRawLogo = new FileInfo(_logoPath + "\\default.raw");
                     // after that if it does not exist copy the file from default.
-                    DirectoryInfo diLogo = new DirectoryInfo(_logoPath + "\\" + val);
+                    DirectoryInfo diLogo = new DirectoryInfo(_logoPath + "\\" + installationId);
                     diLogo.Create();
-                    currentRawLogo.CopyTo(_logoPath + "\\" + val + "\\logo.raw");
+                    currentRawLogo.CopyTo(_logoPath + "\\" + installationId + "\\logo.raw");
                 }
                 // regardless of what just happened we always try to open "logo.raw"
-                _currentFilename = _logoPath + "\\" + val + "\\logo.raw";
+                _currentFilename = _logoPath + "\\" + installationId + "\\logo.raw";
                 LogoOpen();
             }
             catch(Exception err)
@@ -167,8 +167,8 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
                 // _green.
                 _lcdMatrix      = new Color[PixelWidth, PixelHeight];
 
-                _green          = Color.FromArgb( (Int32)255, (Int32)255, 255);
-                _blue           = Color.FromArgb( (int)2, (int)71, 254 );
+                _green          = Color.FromArgb( 255, 255, 255);
+                _blue           = Color.FromArgb( 2, 71, 254 );
                 _cellWidth      = 5;
                 _cellHeight     = 5;
                 dataGridView1.ScrollBars = ScrollBars.None;
@@ -188,7 +188,7 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
 
 
                 // Columns and rows must exist before DrawGrid, which indexes every cell.
-                for (int i=0; i < 128; i++)
+                for (int i=0; i < PixelWidth; i++)
                 {
                     try
                     {
@@ -199,7 +199,7 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
                         Console.WriteLine("Width error " + ex.ToString());
                     }
                 }
-                for (int i = 0; i < 45; i++)
+                for (int i = 0; i < PixelHeight; i++)
                 {
                     dataGridView1.Rows.Add();
                     dataGridView1.Rows[i].Height = _cellHeight;
@@ -394,7 +394,7 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
             {
                 if (_currentFilename != null)
                 {
-                    bytes = new byte[PixelCount];
+                    bytes = new byte[LogoBufferSize];
                     clearDisplay();
                     // open the file
                     BinaryReader brReader = new BinaryReader(File.Open(_currentFilename, FileMode.Open));
@@ -416,7 +416,7 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
                     // loop through the byte
                     do 
                     {
-                        select = PixelWidth;
+                        select = 0x80;
                         data = bytes[idx];
                         for(int loop = 0; loop < 8; loop++)
                         {
@@ -484,7 +484,7 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
             byte[] bByteToSendUC;
             int byteCount = 0;
             byte select;
-            BinaryWriter _board;
+            BinaryWriter writer;
             int pixelCounter = 0;
             byte data = 0;
 
@@ -496,13 +496,13 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
                 {
                     bByteToSendUC = new byte[TotalByteCount];
                     // Pixels are packed row by row, leftmost first, starting at the top bit
-                    // (PixelWidth is 128, 0x80). A row of 128 pixels is exactly 16 bytes, so no
+                    // (0x80). A row of 128 pixels is exactly 16 bytes, so no
                     // byte spans two rows, and 45 rows fill exactly the 720 bytes of
                     // bByteToSendUC.
-                    select = PixelWidth;
-                    for (int i = 0; i < 45; i++)
+                    select = 0x80;
+                    for (int i = 0; i < PixelHeight; i++)
                     {
-                        for (int j = 0; j < 128; j++)
+                        for (int j = 0; j < PixelWidth; j++)
                         {
                             // The bits come from the grid cells, not from _lcdMatrix. A cell
                             // counts as set only when its colour equals _blue exactly.
@@ -517,7 +517,7 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
                                 pixelCounter = 0;
                                 bByteToSendUC[byteCount] = data;
                                 byteCount++;
-                                select = PixelWidth;
+                                select = 0x80;
                                 data = 0; // also have to reset the buffer value.
                             }
                         }
@@ -525,13 +525,13 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
 
                     // The output buffer is larger than the 720 input bytes because compressed
                     // output can be longer than its input. Only the returned size is written.
-                    bOutput = new byte[PixelCount];
+                    bOutput = new byte[LogoBufferSize];
                     int size = _externCGlobalFun.lzoCompress(bByteToSendUC, bByteToSendUC.Length, bOutput);
                     
                     // FileMode.Create overwrites an existing file of the same name.
-                    _board = new BinaryWriter(File.Open(filename, FileMode.Create));
-                    _board.Write(bOutput,0 , size);
-                    _board.Close();
+                    writer = new BinaryWriter(File.Open(filename, FileMode.Create));
+                    writer.Write(bOutput,0 , size);
+                    writer.Close();
                 }
             }
             catch (Exception ex)
@@ -626,13 +626,13 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
             {                
                 panelOffColor.BackColor = _green;
                 _currentColor = _blue;
-                Rectangle br = panelOffColor.DisplayRectangle;
-                Rectangle rctGreenElement = new Rectangle(br.X, br.Y, br.Width - 1, br.Height - 1);
+                Rectangle bounds = panelOffColor.DisplayRectangle;
+                Rectangle rctGreenElement = new Rectangle(bounds.X, bounds.Y, bounds.Width - 1, bounds.Height - 1);
                 Graphics gGreen = panelOffColor.CreateGraphics();
                 gGreen.DrawRectangle(new Pen(_greenBrush, 3F), rctGreenElement);
 
-                br = panelOnColor.DisplayRectangle;
-                Rectangle rectBlueElement = new Rectangle(br.X, br.Y, br.Width - 1, br.Height - 1);
+                bounds = panelOnColor.DisplayRectangle;
+                Rectangle rectBlueElement = new Rectangle(bounds.X, bounds.Y, bounds.Width - 1, bounds.Height - 1);
                 Graphics gBlue = panelOnColor.CreateGraphics();
                 gBlue.DrawRectangle(new Pen(Brushes.Orange, 3F), rectBlueElement);
             }
@@ -650,15 +650,15 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
         {
             try
             {                
-                Rectangle br = panelOnColor.DisplayRectangle;
-                Rectangle rectBlueElement = new Rectangle(br.X, br.Y, br.Width - 1, br.Height - 1);
+                Rectangle bounds = panelOnColor.DisplayRectangle;
+                Rectangle rectBlueElement = new Rectangle(bounds.X, bounds.Y, bounds.Width - 1, bounds.Height - 1);
                 Graphics gBlue = panelOnColor.CreateGraphics();
                 gBlue.DrawRectangle(new Pen(_blueBrush, 3F), rectBlueElement);
             
                 _currentColor = _green;
                 _logManager.log(abLogger.typeLog.ERROR,1, "LogoManagerForm COLOR GREEN 4 ");
-                br = panelOffColor.DisplayRectangle;
-                Rectangle rectGreenElement = new Rectangle(br.X, br.Y, br.Width - 1, br.Height - 1);
+                bounds = panelOffColor.DisplayRectangle;
+                Rectangle rectGreenElement = new Rectangle(bounds.X, bounds.Y, bounds.Width - 1, bounds.Height - 1);
                 Graphics gGreen = panelOffColor.CreateGraphics();
                 gGreen.DrawRectangle(new Pen(Brushes.Orange, 3F), rectGreenElement);
             }
@@ -743,24 +743,24 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
         }
 
         // keep this public/visible so the FormMaintServer.cs can call it.         
-        public void SetInstallation(int val)
+        public void SetInstallation(int installationId)
         {
             try
             {
-                _installationId = val;
+                _installationId = installationId;
                 // before opening the logo need to create the file if it does not exist.
-                FileInfo fiLogo = new FileInfo(_logoPath + "\\" + val + "\\logo.raw");
+                FileInfo fiLogo = new FileInfo(_logoPath + "\\" + installationId + "\\logo.raw");
                 // This uses _logoPath as it stands.
                 if (fiLogo.Exists == false)
                 {
                     FileInfo currentRawLogo = new FileInfo(_logoPath + "\\default.raw");
                     // after that if it does not exist copy the file from default.
-                    DirectoryInfo diLogo = new DirectoryInfo(_logoPath + "\\" + val);
+                    DirectoryInfo diLogo = new DirectoryInfo(_logoPath + "\\" + installationId);
                     diLogo.Create();
-                    currentRawLogo.CopyTo(_logoPath + "\\" + val + "\\logo.raw");
+                    currentRawLogo.CopyTo(_logoPath + "\\" + installationId + "\\logo.raw");
                 }
                 // regardless of what just happened we always try to open "logo.raw"
-                _currentFilename = _logoPath + "\\" + val + "\\logo.raw";
+                _currentFilename = _logoPath + "\\" + installationId + "\\logo.raw";
                 LogoOpen();
             }
             catch(Exception ex)
@@ -784,9 +784,8 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
                 {
                     clearDisplay();
 
-                    byte[] fileData;
                     FileInfo fi = new FileInfo(_currentFilename);
-                    fileData = new byte[fi.Length];
+                    byte[] fileData = new byte[fi.Length];
 
                     BinaryReader brReader = new BinaryReader(File.Open(_currentFilename, FileMode.Open));
                     brReader.Read(fileData, 0, (int)fi.Length);
@@ -796,10 +795,10 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
                     //close the file
                     brReader.Close();
 
-                    // A compressed logo can be longer than the raw 720 bytes, up to the PixelCount
-                    // bytes of SaveFile's output buffer. A longer file is not decompressed and
-                    // counts as a failure.
-                    if( fileData.Length <= PixelCount )
+                    // A compressed logo can be longer than the raw 720 bytes, up to the
+                    // LogoBufferSize bytes of SaveFile's output buffer. A longer file is not
+                    // decompressed and counts as a failure.
+                    if( fileData.Length <= LogoBufferSize )
                     {
                         _decomressResult = _externCGlobalFun.lzoDecompress( fileData , fileData.Length , bByteToSendUC , ref decompressedCount );
                     }
@@ -826,17 +825,17 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
                         bByteToSendUC = new byte[TotalByteCount];
                         decompressedCount = TotalByteCount;
                     }
-                    // PixelWidth is 128, which is also 0x80, the top bit of a byte, so each byte
+                    // The mask starts at 0x80, the top bit of a byte, so each byte
                     // is read leftmost pixel first. Each row is 16 bytes (16 x 8 = 128 pixels), so
                     // pixel (x, y) sits in byte y * 16 + x / 8 under mask 0x80 >> (x % 8). For x =
                     // 10, y = 2 that is byte 33, mask 0x20.
-                    select = PixelWidth;
+                    select = 0x80;
                     int row;
                     for(row =0; row < PixelHeight; row++)
                     {
                         for( int j=0; j<16; j++)
                         {
-                            select = PixelWidth;
+                            select = 0x80;
                             data = bByteToSendUC[byteCount];
 
                             for (int i = 0; i < 8; i++)
@@ -925,14 +924,14 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
                                 _resourceManager.GetString("LogoManager_SizeTitle"));
                             return;
                         }
-                        select = PixelWidth;
+                        select = 0x80;
 
                         // into banks
                         for (int i = 0; i < PixelHeight; i++)
                         {
                             for (int k = 0; k < 16; k++)
                             {
-                                select = PixelWidth;
+                                select = 0x80;
                                 data = bByteToSendUC[byteCount];
 
                                 for (int j = 0; j < 8; j++)
@@ -967,8 +966,8 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
                         {
                             for (int j = 0; j < bitmap.Height; j++)
                             {
-                                Color C = bitmap.GetPixel(i, j);
-                                if (C.ToArgb() == Color.Black.ToArgb())
+                                Color pixel = bitmap.GetPixel(i, j);
+                                if (pixel.ToArgb() == Color.Black.ToArgb())
                                 {
                                     _lcdMatrix[i, j] = _blue;
                                 }
@@ -1107,9 +1106,9 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
             // black and all others white.
             Bitmap bitmap = new Bitmap(PixelWidth, PixelHeight, PixelFormat.Format1bppIndexed);
             int i, j;
-            for (i = 0; i < 45; i++)
+            for (i = 0; i < PixelHeight; i++)
             {
-                for (j = 0; j < 128; j++)
+                for (j = 0; j < PixelWidth; j++)
                 {
                     SetPixel(bitmap, j, i, Color.Black);
                     if (dataGridView1.Rows[i].Cells[j].Style.BackColor == _blue)
@@ -1155,7 +1154,7 @@ namespace Elnevex.SigNETPro.Presentation.LogoManager
             Marshal.Copy(pointer, data, 0, bufferSize);
 
             int address = y * image.Stride + (x >> 3);
-            byte select = (byte)(PixelWidth >> (x & 7));
+            byte select = (byte)(0x80 >> (x & 7));
 
             if (color != Color.Black)
             {
