@@ -92,16 +92,16 @@ namespace Elnevex.SigNETPro.UIServices.ClientEntityManager
                         // attributes then write into that object.
                         switch (type)
                         {
-                          case (0): // Generic
+                          case (int)Entity.entityType.GENERIC:
                             _entity = new Generic();
                             break;
-                          case (1): // Panel
+                          case (int)Entity.entityType.PANEL:
                             _entity = new Panel();
                             break;
-                          case (2): // Client
+                          case (int)Entity.entityType.CLIENT:
                             _entity = new Client();
                             break;
-                          case (3): // ServiceCompany
+                          case (int)Entity.entityType.SERVICECOMPANY:
                             _entity = new ServiceCompany();
                             break;
                         }
