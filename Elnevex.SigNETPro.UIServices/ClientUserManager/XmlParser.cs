@@ -75,7 +75,7 @@ namespace Elnevex.SigNETPro.UIServices.ClientUserManager
                                                 {
                                                     user.Type = (User.userTypes)Int32.Parse(xmlReader.Value);
                                                 }
-                                                catch (Exception) { user.Type = (User.userTypes)0; }
+                                                catch (Exception) { user.Type = User.userTypes.User; }
                                                 break;
                                             case "FullName":
                                                 user.FullName = xmlReader.Value;
