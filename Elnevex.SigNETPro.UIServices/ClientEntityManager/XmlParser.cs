@@ -198,8 +198,7 @@ namespace Elnevex.SigNETPro.UIServices.ClientEntityManager
                 {
                   if (pair.Key == _entity.ParentID)
                   {
-                    Entity par = pair.Value;
-                    _entity.UnsetParent(par);
+                    _entity.UnsetParent(pair.Value);
                     break;
                   }
                 }
@@ -359,8 +358,7 @@ namespace Elnevex.SigNETPro.UIServices.ClientEntityManager
                 {
                   if (pair.Key == _entity.ParentID)
                   {
-                    Entity par = pair.Value;
-                    _entity.UnsetParent(par);
+                    _entity.UnsetParent(pair.Value);
                     break;
                   }
                 }
@@ -550,8 +548,7 @@ namespace Elnevex.SigNETPro.UIServices.ClientEntityManager
                 {
                   if (pair.Key == _entity.ParentID)
                   {
-                    Entity par = pair.Value;
-                    _entity.UnsetParent(par);
+                    _entity.UnsetParent(pair.Value);
                     break;
                   }
                 }
@@ -687,8 +684,7 @@ namespace Elnevex.SigNETPro.UIServices.ClientEntityManager
                 {
                   if (pair.Key == _entity.ParentID)
                   {
-                    Entity par = pair.Value;
-                    _entity.UnsetParent(par);
+                    _entity.UnsetParent(pair.Value);
                     break;
                   }
                 }
