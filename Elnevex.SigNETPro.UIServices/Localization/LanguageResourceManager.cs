@@ -69,13 +69,13 @@ namespace Elnevex.SigNETPro.UIServices.Localization
             XmlReader xmlReader = null;
             try
             {
-                String executablePath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName);
+                String executableFolder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName);
                 // The DLL is loaded from the folder of the running module, not from the probing
                 // path, so UIServices.dll must sit beside the executable.
-                _resourceManager = new ResourceManager("UIServices.UIServices", Assembly.LoadFile(executablePath + "\\UIServices.dll"));
+                _resourceManager = new ResourceManager("UIServices.UIServices", Assembly.LoadFile(executableFolder + "\\UIServices.dll"));
                 XmlReaderSettings settings = new XmlReaderSettings();
                 settings.CloseInput = true;
-                xmlReader = XmlReader.Create(File.OpenRead(executablePath + "\\Languages.xml"), settings);
+                xmlReader = XmlReader.Create(File.OpenRead(executableFolder + "\\Languages.xml"), settings);
                 while (xmlReader.Read())
                 {
                     // Only the first attribute of each Language element is read, so the culture
@@ -186,9 +186,9 @@ namespace Elnevex.SigNETPro.UIServices.Localization
 
                 if (control.HasChildren)
                 {
-                    foreach (Control newControl in control.Controls)
+                    foreach (Control childControl in control.Controls)
                     {
-                        this.LocalizeStrings(newControl, headKey);
+                        this.LocalizeStrings(childControl, headKey);
                     }
                 }
             }
@@ -204,27 +204,27 @@ namespace Elnevex.SigNETPro.UIServices.Localization
             {
                 // A top-level item that is not a ToolStripMenuItem throws a cast error, the catch
                 // ends the loop, and the remaining items keep their old text.
-                foreach (ToolStripMenuItem item1 in menuStrip.Items)
+                foreach (ToolStripMenuItem topItem in menuStrip.Items)
                 {
-                    item1.Text = GetString(parentForm + "_Menu" + item1.Name);
+                    topItem.Text = GetString(parentForm + "_Menu" + topItem.Name);
 
-                    for (int i = 0; i < item1.DropDownItems.Count; i++)
+                    for (int i = 0; i < topItem.DropDownItems.Count; i++)
                     {
-                        if (!(item1.DropDownItems[i] is ToolStripSeparator))
+                        if (!(topItem.DropDownItems[i] is ToolStripSeparator))
                         {
-                            ((ToolStripDropDownItem)item1.DropDownItems[i]).Text = GetString(parentForm + "_Menu" + ((ToolStripDropDownItem)item1.DropDownItems[i]).Name);
+                            ((ToolStripDropDownItem)topItem.DropDownItems[i]).Text = GetString(parentForm + "_Menu" + ((ToolStripDropDownItem)topItem.DropDownItems[i]).Name);
 
                             // A non-separator item that is not a drop-down item throws here, and
                             // the catch stops all further translation.
-                            int childCount = ((ToolStripDropDownItem)item1.DropDownItems[i]).DropDownItems.Count;
+                            int childCount = ((ToolStripDropDownItem)topItem.DropDownItems[i]).DropDownItems.Count;
                             if (childCount > 0)
                             {
                                 for (int j = 0; j < childCount; j++)
                                 {
-                                    ((ToolStripDropDownItem)item1.DropDownItems[i]).DropDownItems[j].Text = GetString(parentForm + "_Menu" + ((ToolStripDropDownItem)item1.DropDownItems[i]).DropDownItems[j].Name);
+                                    ((ToolStripDropDownItem)topItem.DropDownItems[i]).DropDownItems[j].Text = GetString(parentForm + "_Menu" + ((ToolStripDropDownItem)topItem.DropDownItems[i]).DropDownItems[j].Name);
                                 } //for j
                             } //childCount
-                        } //if (!(item1.DropDownItems[i] is ToolStripSeparator))
+                        } //if (!(topItem.DropDownItems[i] is ToolStripSeparator))
                     } // for i
                 } // foreach
             }//try
@@ -238,9 +238,9 @@ namespace Elnevex.SigNETPro.UIServices.Localization
         /// </summary>
         public void LocaliseListView(String parentForm, ListView listView)
         {
-            foreach (ColumnHeader item1 in listView.Columns)
+            foreach (ColumnHeader column in listView.Columns)
             {
-                item1.Text = GetString(parentForm + "_Table" + item1.Text);
+                column.Text = GetString(parentForm + "_Table" + column.Text);
             }
         } //LocaliseListView
     }//class LanguageResourceManager
