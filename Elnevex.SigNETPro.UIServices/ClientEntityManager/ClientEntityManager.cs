@@ -374,13 +374,13 @@ namespace Elnevex.SigNETPro.UIServices.ClientEntityManager
         /// <summary>
         /// Reverse lookup of a panel type name; 0 means no match.
         /// </summary>
-        public int GetPanelType(string ver)
+        public int GetPanelType(string name)
         {
             try
             {
                 foreach (KeyValuePair<int, string> item in _panelTypes)
                 {
-                    if (item.Value == ver)
+                    if (item.Value == name)
                     {
                         return item.Key;
                     }//if
@@ -389,7 +389,7 @@ namespace Elnevex.SigNETPro.UIServices.ClientEntityManager
             }
             catch (Exception e)
             {
-                LogManager.LogManager.Instance.log(abLogger.typeLog.ERROR, 1, "ClientEntityManager.GetFirmwareVersion for version " + ver + " " + e.ToString());
+                LogManager.LogManager.Instance.log(abLogger.typeLog.ERROR, 1, "ClientEntityManager.GetFirmwareVersion for version " + name + " " + e.ToString());
                 return 0;
             }
         } //GetPanelType()
