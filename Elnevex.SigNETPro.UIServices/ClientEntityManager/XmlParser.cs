@@ -137,11 +137,11 @@ namespace Elnevex.SigNETPro.UIServices.ClientEntityManager
                       case ("Icon"):
                         _entity.Icon = reader.Value;
                         break;
-                      // Deleted is false only for the exact text "0". Any other value, including
-                      // an empty string, means deleted.
                       case ("Description"):
                         _entity.Description = reader.Value;
                         break;
+                      // Deleted is false only for the exact text "0". Any other value, including
+                      // an empty string, means deleted.
                       case ("Deleted"):
                         _entity.Deleted = ((reader.Value == "0") ? false : true);
                         break;
