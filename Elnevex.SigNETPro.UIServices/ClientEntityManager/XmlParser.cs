@@ -92,16 +92,16 @@ namespace Elnevex.SigNETPro.UIServices.ClientEntityManager
                         // attributes then write into that object.
                         switch (type)
                         {
-                          case (0): // Generic
+                          case (int)Entity.entityType.GENERIC:
                             _entity = new Generic();
                             break;
-                          case (1): // Panel
+                          case (int)Entity.entityType.PANEL:
                             _entity = new Panel();
                             break;
-                          case (2): // Client
+                          case (int)Entity.entityType.CLIENT:
                             _entity = new Client();
                             break;
-                          case (3): // ServiceCompany
+                          case (int)Entity.entityType.SERVICECOMPANY:
                             _entity = new ServiceCompany();
                             break;
                         }
@@ -137,11 +137,11 @@ namespace Elnevex.SigNETPro.UIServices.ClientEntityManager
                       case ("Icon"):
                         _entity.Icon = reader.Value;
                         break;
-                      // Deleted is false only for the exact text "0". Any other value, including
-                      // an empty string, means deleted.
                       case ("Description"):
                         _entity.Description = reader.Value;
                         break;
+                      // Deleted is false only for the exact text "0". Any other value, including
+                      // an empty string, means deleted.
                       case ("Deleted"):
                         _entity.Deleted = ((reader.Value == "0") ? false : true);
                         break;
@@ -198,8 +198,7 @@ namespace Elnevex.SigNETPro.UIServices.ClientEntityManager
                 {
                   if (pair.Key == _entity.ParentID)
                   {
-                    Entity par = pair.Value;
-                    _entity.UnsetParent(par);
+                    _entity.UnsetParent(pair.Value);
                     break;
                   }
                 }
@@ -359,8 +358,7 @@ namespace Elnevex.SigNETPro.UIServices.ClientEntityManager
                 {
                   if (pair.Key == _entity.ParentID)
                   {
-                    Entity par = pair.Value;
-                    _entity.UnsetParent(par);
+                    _entity.UnsetParent(pair.Value);
                     break;
                   }
                 }
@@ -550,8 +548,7 @@ namespace Elnevex.SigNETPro.UIServices.ClientEntityManager
                 {
                   if (pair.Key == _entity.ParentID)
                   {
-                    Entity par = pair.Value;
-                    _entity.UnsetParent(par);
+                    _entity.UnsetParent(pair.Value);
                     break;
                   }
                 }
@@ -687,8 +684,7 @@ namespace Elnevex.SigNETPro.UIServices.ClientEntityManager
                 {
                   if (pair.Key == _entity.ParentID)
                   {
-                    Entity par = pair.Value;
-                    _entity.UnsetParent(par);
+                    _entity.UnsetParent(pair.Value);
                     break;
                   }
                 }
