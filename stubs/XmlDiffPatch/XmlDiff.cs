@@ -1,5 +1,5 @@
 // Stands in for Microsoft XML Diff and Patch (XmlDiff, XmlDiffOptions), written from its callers
-// (TCPClientServer.4.cs StoreConfigChanges).
+// (TCPClientServer.ConfigChanges.cs StoreConfigChanges).
 //
 // Diffgram written by Compare (read back by XmlDiffView.Load):
 //   <xmldiff>                                   one entry per document or element with changes below it

@@ -1,5 +1,5 @@
 // Stands in for Microsoft XML Diff and Patch (XmlDiffView), written from its callers
-// (TCPClientServer.2.cs ViewChanges, ViewChangesAdvanced and HistoricChange).
+// (TCPClientServer.CommandReceived.cs ViewChanges, ViewChangesAdvanced and HistoricChange).
 // Load applies a diffgram written by XmlDiff.Compare to its source document; GetHtml writes the
 // changes as two-column table rows (previous | current) into the page the caller writes around them.
 using System.Collections.Generic;
