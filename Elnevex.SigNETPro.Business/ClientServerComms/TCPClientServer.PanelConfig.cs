@@ -11,14 +11,6 @@ using Elnevex.SigNETPro.TechnicalServices.XmlParsing;
 
 namespace Elnevex.SigNETPro.Business.ClientServerComms
 {
-    /// <summary>
-    /// empty NamespaceDoc class used for documetation tool
-    /// </summary>
-    class NamespaceDoc
-    {
-        //empty namespace docs
-    }
-
     public partial class TCPClientServer
     {
         /// <summary>
