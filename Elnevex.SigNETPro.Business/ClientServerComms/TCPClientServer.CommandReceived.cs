@@ -1274,7 +1274,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         panel = (Panel)EntityManager.Instance.GetEntity(panelUid);
                         externCGlobalFun.typePanel panelType;
 
-                        if (panel.PanelType == 2)
+                        if (panel.PanelType == (int)SigNETPanelType.PANEL_4000)
                             panelType = externCGlobalFun.typePanel.typePanel_4000;
                         else
                             panelType = externCGlobalFun.typePanel.typePanel_Safe;
@@ -1565,7 +1565,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         panel = (Panel)EntityManager.Instance.GetEntity(panelUid);
                         externCGlobalFun.typePanel panelType;
 
-                        if (panel.PanelType == 2)
+                        if (panel.PanelType == (int)SigNETPanelType.PANEL_4000)
                             panelType = externCGlobalFun.typePanel.typePanel_4000;
                         else
                             panelType = externCGlobalFun.typePanel.typePanel_Safe;

@@ -86,9 +86,9 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 							// write the previous installation out to disk prefixed with the threadID
 						
 							externCGlobalFun.typePanel panelType;
-							// Panel type 2 is decompressed as XT2000AI; every other value is
-							// treated as XT50.
-							if (panel.PanelType == 2)
+							// A PANEL_4000 is decompressed in the 4000 format; every other type
+							// is treated as Safe.
+							if (panel.PanelType == (int)SigNETPanelType.PANEL_4000)
 							{
 								panelType = externCGlobalFun.typePanel.typePanel_4000;
 							}

@@ -394,7 +394,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 
                 entityUid = EntityManager.Instance.GetPanelEntityUidByInstallationID(installationID);
                 panel = (Panel)EntityManager.Instance.GetEntity(entityUid);
-                if (panel.PanelType == 2)
+                if (panel.PanelType == (int)SigNETPanelType.PANEL_4000)
                 {
                     panelType = Comms.externCGlobalFun.typePanel.typePanel_4000;
                 }
@@ -648,7 +648,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 
                 panel = (Panel)EntityManager.Instance.GetEntity(panelUid);
 
-                if (panel.PanelType == 2)
+                if (panel.PanelType == (int)SigNETPanelType.PANEL_4000)
                 {
                     panelType = Comms.externCGlobalFun.typePanel.typePanel_4000;
 
