@@ -1977,13 +1977,13 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                 f.Read(installation, 0, installation.Length);
                                 f.Close();
 
-                                if (!EntityManager.Instance.SaveNewInstallation(id, installation, 2, panelUploadTime))
+                                if (!EntityManager.Instance.SaveNewInstallation(id, installation, (int)ConfigType.RuntimeConfig, panelUploadTime))
                                 {
                                     LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                                             "TCPClientServer.DownloadConfiguration - failed to save new config to d/b: for panel installation ID: " + panel.InstallationID, e.Command.UserId.ToString());
                                     if (ec != null)
                                     {
-                                        ec.SocketSendReceive_PSComplete(2, 3, "0");
+                                        ec.SocketSendReceive_PSComplete(2, (int)TypeProgramStatus.ConfigFailed, "0");
                                     }
                                     okayFlag = false;
                                 }
@@ -1992,7 +1992,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                     ulong currentPanelTime = ConvertDateTimeToSecsSince2000(panelUploadTime);
                                     if (ec != null)
                                     {
-                                        ec.SocketSendReceive_PSComplete(2, 0, currentPanelTime.ToString());
+                                        ec.SocketSendReceive_PSComplete(2, (int)TypeProgramStatus.ConfigOk, currentPanelTime.ToString());
                                     }
                                 }
                             }
@@ -2000,7 +2000,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             {
                                 if (uploadValid)
                                 {
-                                    ec.SocketSendReceive_PSComplete(2, 3, "0");
+                                    ec.SocketSendReceive_PSComplete(2, (int)TypeProgramStatus.ConfigFailed, "0");
                                 }
                             }
                         }
@@ -2174,7 +2174,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                     }
                                     if (!okayFlag)
                                     {
-                                        ec.SocketSendReceive_PSComplete(1, 3, "0");
+                                        ec.SocketSendReceive_PSComplete(1, (int)TypeProgramStatus.ConfigFailed, "0");
                                         LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                                         "TCPClientServer.UploadConfiguration - failed to upload configuration to panel installation ID: " + panel.InstallationID, e.Command.UserId.ToString());
                                     }

@@ -402,7 +402,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 				{
 					// The new installation must be saved first, so that CurrentConfigurationID on
 					// the reloaded panel refers to it when StoreConfigChanges runs.
-					if(!EntityManager.Instance.SaveNewInstallation(panelUid, configBytes, 2, dt))
+					if(!EntityManager.Instance.SaveNewInstallation(panelUid, configBytes, (int)ConfigType.RuntimeConfig, dt))
 					{
 						LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERROR, 1, "TCPClientServer.DownloadConfiguration - failed to save new config to d/b: ");
 						return false;

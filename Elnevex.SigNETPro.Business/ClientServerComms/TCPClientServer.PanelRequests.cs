@@ -561,11 +561,11 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                     //convert to Secs since 2000 format
                     DateTime dotNetTime = ConvertPanelTimetoDateTime(reply);
                     UInt64 secs2000 = ConvertDateTimeToSecsSince2000(dotNetTime);
-                    client.SocketSendReceive_PSComplete(2, 0, secs2000.ToString());
+                    client.SocketSendReceive_PSComplete(2, (int)TypeProgramStatus.ConfigOk, secs2000.ToString());
                 }
                 else if (configSent)
                 {
-                    client.SocketSendReceive_PSComplete(2, 3, "0");
+                    client.SocketSendReceive_PSComplete(2, (int)TypeProgramStatus.ConfigFailed, "0");
                 }
 
                 return result;
