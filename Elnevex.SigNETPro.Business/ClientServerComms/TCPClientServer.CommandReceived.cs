@@ -1776,7 +1776,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                 if (okayFlag)
                                 {
                                     errorCode = CheckSerialNumber(ec, panel);
-                                    if (errorCode == 0)
+                                    if (errorCode == (int)PanelVerificationResult.SerialNumbersMatch)
                                     {
                                         okayFlag = true;
                                     }
@@ -2133,7 +2133,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                 if (okayFlag)
                                 {
                                     errorCode = CheckSerialNumber(ec, panel);
-                                    if (errorCode == 0)
+                                    if (errorCode == (int)PanelVerificationResult.SerialNumbersMatch)
                                     {
                                         okayFlag = true;
                                     }

@@ -529,7 +529,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 
                 client.pathAndFile = outputFilename;
 
-                if (result && CheckSerialNumber(client, panel) == 0)
+                if (result && CheckSerialNumber(client, panel) == (int)PanelVerificationResult.SerialNumbersMatch)
                 {
                     result = true;
                 }
