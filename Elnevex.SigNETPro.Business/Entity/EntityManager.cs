@@ -113,16 +113,16 @@ namespace Elnevex.SigNETPro.Business.Entity
                         }
                         switch (type)
                         {
-                            case 0:
+                            case (int)Entity.entityType.GENERIC:
                                 entity = new Generic();
                                 break;
-                            case 1:
+                            case (int)Entity.entityType.PANEL:
                                 entity = new Panel();
                                 break;
-                            case 2:
+                            case (int)Entity.entityType.CLIENT:
                                 entity = new Client();
                                 break;
-                            case 3:
+                            case (int)Entity.entityType.SERVICECOMPANY:
                                 entity = new ServiceCompany();
                                 break;
                             default:
@@ -204,9 +204,9 @@ namespace Elnevex.SigNETPro.Business.Entity
 
                         switch ((int)dataReader[8])
                         {
-                            case 0:
+                            case (int)Entity.entityType.GENERIC:
                                 break;
-                            case 1:
+                            case (int)Entity.entityType.PANEL:
                                 dbMgr2 = new DatabaseManager();
                                 dataReader2 = dbMgr2.ExecuteReader("SELECT Panel.* FROM Panel, Entity Where Panel.EntityUID = Entity.Uid And (Entity.Deleted = 0) And EntityUID =" + dataReader[0]);
 
@@ -459,7 +459,7 @@ namespace Elnevex.SigNETPro.Business.Entity
 
                                 _entityDict[entity.Uid] = entity;
                                 break;
-                            case 2:
+                            case (int)Entity.entityType.CLIENT:
 
                                 dbMgr2 = new DatabaseManager();
                                 dataReader2 = dbMgr2.ExecuteReader("SELECT Client.* FROM Client, Entity Where Client.EntityUID = Entity.Uid And (Entity.Deleted = 0) And EntityUID =" + dataReader[0]);
@@ -630,7 +630,7 @@ namespace Elnevex.SigNETPro.Business.Entity
 
                                 _entityDict[entity.Uid] = entity;
                                 break;
-                            case 3:
+                            case (int)Entity.entityType.SERVICECOMPANY:
                                 dbMgr2 = new DatabaseManager();
                                 dataReader2 = dbMgr2.ExecuteReader("SELECT ServiceCompany.* FROM ServiceCompany, Entity Where ServiceCompany.EntityUID = Entity.Uid And (Entity.Deleted = 0) And EntityUID =" + dataReader[0]);
 
