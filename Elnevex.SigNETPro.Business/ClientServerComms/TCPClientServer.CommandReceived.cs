@@ -359,23 +359,23 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                 }
                 if (e.Command.CommandType == CommandType.MoveEntity)
                 {
-                    int curParentUid = 0;
+                    int entityUid = 0;
                     int newParentUid = 0;
 
-                    int tempCurPar = 0;
-                    int tempNewPar = 0;
-                    int tempProIdx = 0;
+                    int clientId = 0;
+                    int serviceCompanyId = 0;
+                    int panelUid = 0;
                     string[] splitArr = e.Command.MetaData.Split(':');
-                    curParentUid = Int32.Parse(splitArr[0]);
+                    entityUid = Int32.Parse(splitArr[0]);
                     newParentUid = Int32.Parse(splitArr[1]);
                     if (splitArr.Length == 5)
                     {
-                        tempCurPar = Int32.Parse(splitArr[2]);
-                        tempNewPar = Int32.Parse(splitArr[3]);
-                        tempProIdx = Int32.Parse(splitArr[4]);
+                        clientId = Int32.Parse(splitArr[2]);
+                        serviceCompanyId = Int32.Parse(splitArr[3]);
+                        panelUid = Int32.Parse(splitArr[4]);
                     }
             
-                    if (!EntityManager.Instance.MoveEntity(curParentUid, newParentUid, tempCurPar, tempNewPar, tempProIdx))
+                    if (!EntityManager.Instance.MoveEntity(entityUid, newParentUid, clientId, serviceCompanyId, panelUid))
                     {// send back an error status.
                         Command newCommand = new Command(CommandType.UpdatedEntity, e.Command.SenderIP, "false", e.Command.SenderIP,
                                                          e.Command.SenderPort, 0);
@@ -393,7 +393,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 
                         CommandType cmdType = CommandType.Entities;
                         XmlParser xp = new XmlParser();
-                        Entity.Entity entity = EntityManager.Instance.GetEntity(curParentUid);
+                        Entity.Entity entity = EntityManager.Instance.GetEntity(entityUid);
                         entity.ParentID = newParentUid;
                         string newEntityXML = xp.GetXmlFromEntity(entity);
                         newCommand = new Command(CommandType.Entities, e.Command.SenderIP, newEntityXML, e.Command.SenderIP,
@@ -435,7 +435,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 
                         LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.CLIENTSERVER, 2,
                         "Successfully moved entity " + entity.ID +
-                        " (Uid : " + curParentUid + ") to " + newParentUid, e.Command.UserId.ToString());
+                        " (Uid : " + entityUid + ") to " + newParentUid, e.Command.UserId.ToString());
                     }
 
                     return;
