@@ -50,8 +50,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                 {
                     // a new client is logging in and provides the username and password separated by a colon.
                     User result = null;
-                    string[] commandData = null;
-                    commandData = e.Command.MetaData.Split(':');
+                    string[] commandData = e.Command.MetaData.Split(':');
                     if (commandData != null)
                     {
                         if (commandData.Length == 2)
@@ -125,14 +124,13 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                 {
                     bool bSucessState = true;
                     XmlParser xp = new XmlParser();
-                    Entity.Entity e_t = null;
                     // the client has passed us an XML representation of the entity and we need to convert it back to an entity object type.
-                    e_t = xp.GetEntityFromXml(e.Command.MetaData);
+                    Entity.Entity entity = xp.GetEntityFromXml(e.Command.MetaData);
 
-                    if (e_t != null)
+                    if (entity != null)
                     {
 
-                        if (!EntityManager.Instance.AddEntity(e_t))
+                        if (!EntityManager.Instance.AddEntity(entity))
                         {
                             // if it was not successful, then we will send back an error status.
                             Command newCommand = new Command(CommandType.AddedEntity, e.Command.SenderIP, "false:999",
@@ -142,21 +140,21 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             SendCommandToTarget(newCommand);
 
                             LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 2,
-                                "Add entity failed for " + e_t.ID +
-                                " (Uid : " + e_t.Uid + ") ", e.Command.UserId.ToString());
+                                "Add entity failed for " + entity.ID +
+                                " (Uid : " + entity.Uid + ") ", e.Command.UserId.ToString());
                         }
                         else
                         {
                         //Loading default configs for panels less than version 1.3
-                        if ((e_t.Type == Entity.Entity.entityType.PANEL) && (((Panel)e_t).FirmwareVersion < 13))
+                        if ((entity.Type == Entity.Entity.entityType.PANEL) && (((Panel)entity).FirmwareVersion < 13))
                         {
-                                byte[] panelConfig = AttachDefaultConfigToPanel(e_t.Uid);
+                                byte[] panelConfig = AttachDefaultConfigToPanel(entity.Uid);
 
-                                if ((panelConfig != null) && (EntityManager.Instance.SaveNewInstallation(e_t.Uid, panelConfig, 0)))
+                                if ((panelConfig != null) && (EntityManager.Instance.SaveNewInstallation(entity.Uid, panelConfig, 0)))
                                 {
                                     LogManager.LogManager.Instance.log(
                                             LogManager.abLogger.typeLog.CLIENTSERVER, 2,
-                                            "Good Add of default config for uid : " + e_t.Uid + " Name: " + e_t.ID, e.Command.UserId.ToString());
+                                            "Good Add of default config for uid : " + entity.Uid + " Name: " + entity.ID, e.Command.UserId.ToString());
                                     bSucessState = true;
                                 }
                                 else
@@ -166,26 +164,26 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                         {
                                         LogManager.LogManager.Instance.log(
                                             LogManager.abLogger.typeLog.CLIENTSERVER, 2,
-                                            "DefaultConfiguration of panel uid is null : " + e_t.Uid + " Name: " + e_t.ID, e.Command.UserId.ToString());
+                                            "DefaultConfiguration of panel uid is null : " + entity.Uid + " Name: " + entity.ID, e.Command.UserId.ToString());
                                         }
                                         else
                                         {
                                             LogManager.LogManager.Instance.log(
                                                 LogManager.abLogger.typeLog.CLIENTSERVER, 2,
-                                                "saveNewInstallation failed for panel uid is null : " + e_t.Uid + " Name: " + e_t.ID, e.Command.UserId.ToString());
+                                                "saveNewInstallation failed for panel uid is null : " + entity.Uid + " Name: " + entity.ID, e.Command.UserId.ToString());
                                         }
                                         LogManager.LogManager.Instance.log(
                                             LogManager.abLogger.typeLog.DATABASE, 2,
-                                            "Failed to Add  default config for uid : " + e_t.Uid + " Name: " + e_t.ID, e.Command.UserId.ToString());
+                                            "Failed to Add  default config for uid : " + entity.Uid + " Name: " + entity.ID, e.Command.UserId.ToString());
                                     }
                                 }
                                 string assignCommandMetaData = string.Empty;
                                 if (bSucessState)
                                 {
-                                if (e_t.GetSuperUid() > 0)
-                                    assignCommandMetaData = "true" + ":" + e_t.Uid + ":" + e_t.GetSuperUid();
+                                if (entity.GetSuperUid() > 0)
+                                    assignCommandMetaData = "true" + ":" + entity.Uid + ":" + entity.GetSuperUid();
                             else
-                                assignCommandMetaData = "true" + ":" + e_t.Uid;
+                                assignCommandMetaData = "true" + ":" + entity.Uid;
                                 }
                                 else
                                     assignCommandMetaData = "false:999";
@@ -197,13 +195,13 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             SendCommandToTarget(addedCommand);
                             if (!bSucessState)
                             {
-                                EntityManager.Instance.DeleteEntity(e_t.Uid);
+                                EntityManager.Instance.DeleteEntity(entity.Uid);
                                 return;
                             }
 
                             #region Added code to broadcast the list of entities as well as send a individual command for the entity
                             CommandType addStateCommand = CommandType.Entities;
-                            string newEntityXML = xp.GetXmlFromEntity(e_t);
+                            string newEntityXML = xp.GetXmlFromEntity(entity);
                             addedCommand = new Command(CommandType.Entities, e.Command.SenderIP, newEntityXML,
                                                e.Command.SenderIP,
                                                e.Command.SenderPort, 0);
@@ -214,7 +212,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 
                             // Send individual command for the added entity.
                             
-                            switch (e_t.Type)
+                            switch (entity.Type)
                             {
                                 case Entity.Entity.entityType.GENERIC:
                                     {
@@ -223,13 +221,13 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                     }
                                 case Entity.Entity.entityType.CLIENT:
                                     {
-                                        newEntityXML = xp.GetXmlFromEntity((Entity.Client)e_t);
+                                        newEntityXML = xp.GetXmlFromEntity((Entity.Client)entity);
                                         addStateCommand = CommandType.Client;
                                         break;
                                     }
                                 case Entity.Entity.entityType.PANEL:
                                     {
-                                        newEntityXML = xp.GetXmlFromEntity((Entity.Panel)e_t);
+                                        newEntityXML = xp.GetXmlFromEntity((Entity.Panel)entity);
                                         addStateCommand = CommandType.Panel;
                                         addedCommand = new Command(CommandType.Panel, e.Command.SenderIP, newEntityXML, e.Command.SenderIP,
                                                                        e.Command.SenderPort, 0);
@@ -239,7 +237,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                     }
                                 case Entity.Entity.entityType.SERVICECOMPANY:
                                     {
-                                        newEntityXML = xp.GetXmlFromEntity((Entity.ServiceCompany)e_t);
+                                        newEntityXML = xp.GetXmlFromEntity((Entity.ServiceCompany)entity);
                                         addStateCommand = CommandType.ServiceCompany;
                                         break;
                                     }
@@ -256,8 +254,8 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             #endregion
 
                             LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.CLIENTSERVER, 2,
-                            "Successfully added entity " + e_t.ID +
-                            " (Uid : " + e_t.Uid + ") ", e.Command.UserId.ToString());
+                            "Successfully added entity " + entity.ID +
+                            " (Uid : " + entity.Uid + ") ", e.Command.UserId.ToString());
 
                         }
                     }
@@ -267,13 +265,12 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                 {
                     // The client is passing us changes to an entity and wants the changes updated.
                     XmlParser xp = new XmlParser();
-                    Entity.Entity e_t = null;
                     // translate back an object from the XML chunk
-                    e_t = xp.GetEntityFromXml(e.Command.MetaData);
+                    Entity.Entity entity = xp.GetEntityFromXml(e.Command.MetaData);
 
-                    if (e_t != null)
+                    if (entity != null)
                     {
-                        if (!EntityManager.Instance.UpdateEntity(e_t))
+                        if (!EntityManager.Instance.UpdateEntity(entity))
                     // Update the entity, but if the update is not sucessful
                         {// send back an error status.
                             Command newCommand = new Command(CommandType.UpdatedEntity, e.Command.SenderIP, "false", e.Command.SenderIP,
@@ -283,8 +280,8 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 
 
                             LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 2,
-                                "Update entity failed : " + e_t.ID +
-                                " (Uid : " + e_t.Uid + ") ", e.Command.UserId.ToString());
+                                "Update entity failed : " + entity.ID +
+                                " (Uid : " + entity.Uid + ") ", e.Command.UserId.ToString());
                         }
 
                         else
@@ -296,17 +293,17 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             SendCommandToTarget(newCommand);
                             
                             CommandType cmdType = CommandType.Entities;
-                            string newEntityXML = xp.GetXmlFromEntity(e_t);
+                            string newEntityXML = xp.GetXmlFromEntity(entity);
                             newCommand = new Command(CommandType.Entities, e.Command.SenderIP, newEntityXML, e.Command.SenderIP,
                                                e.Command.SenderPort, 0);
                             newCommand.SenderName = "server";
                             BroadCastCommand(newCommand, false);
 
-                            switch (e_t.Type)
+                            switch (entity.Type)
                             {
                                 case Entity.Entity.entityType.CLIENT:
                                     {
-                                        newEntityXML = xp.GetXmlFromEntity((Entity.Client)e_t);
+                                        newEntityXML = xp.GetXmlFromEntity((Entity.Client)entity);
                                         cmdType = CommandType.Client;
                                         break;
                                     }
@@ -317,13 +314,13 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                     }
                                 case Entity.Entity.entityType.PANEL:
                                     {
-                                        newEntityXML = xp.GetXmlFromEntity((Entity.Panel)e_t);
+                                        newEntityXML = xp.GetXmlFromEntity((Entity.Panel)entity);
                                         cmdType = CommandType.Panel;
                                         break;
                                     }
                                 case Entity.Entity.entityType.SERVICECOMPANY:
                                     {
-                                        newEntityXML = xp.GetXmlFromEntity((Entity.ServiceCompany)e_t);
+                                        newEntityXML = xp.GetXmlFromEntity((Entity.ServiceCompany)entity);
                                         cmdType = CommandType.ServiceCompany;
                                         break;
                                     }
@@ -336,8 +333,8 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             BroadCastCommand(newCommand, false);
 
                             LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.CLIENTSERVER, 2,
-                            "Sucessfully updated entity " + e_t.ID +
-                            " (Uid : " + e_t.Uid + ") ", e.Command.UserId.ToString());
+                            "Sucessfully updated entity " + entity.ID +
+                            " (Uid : " + entity.Uid + ") ", e.Command.UserId.ToString());
                         }
                     }
                     else
@@ -1053,12 +1050,10 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                 if (e.Command.CommandType == CommandType.AddUser)
                 {
                     XmlParser xp = new XmlParser();
-                    User args = null;
-
-                    args = xp.GetUserFromXml(e.Command.MetaData);
-                    if (args != null)
+                    User user = xp.GetUserFromXml(e.Command.MetaData);
+                    if (user != null)
                     {
-                        if (!UserManager.Instance.saveNewUser(args))
+                        if (!UserManager.Instance.saveNewUser(user))
                         {
                             Command newCommand = new Command(CommandType.AddUser, e.Command.SenderIP, "false:999", e.Command.SenderIP,
                                                             e.Command.SenderPort, 0);
@@ -1066,18 +1061,17 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             SendCommandToTarget(newCommand);
 
                             LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 2,
-                                "Failed to add user : " + args.UserName, e.Command.UserId.ToString());
+                                "Failed to add user : " + user.UserName, e.Command.UserId.ToString());
                         }
                         else
                         {
-                            string assignCommandMetaData = string.Empty;
-                            assignCommandMetaData = "true" + ":" + args.UserID;
+                            string assignCommandMetaData = "true" + ":" + user.UserID;
                             Command newCommand = new Command(CommandType.AddUser, e.Command.SenderIP, assignCommandMetaData, e.Command.SenderIP,
                                                             e.Command.SenderPort, 0);
                             newCommand.SenderName = "server";
                             SendCommandToTarget(newCommand);
 
-                            string newUserXML = xp.GetXmlFromUser(args);
+                            string newUserXML = xp.GetXmlFromUser(user);
                             newCommand = new Command(CommandType.AddedUser, e.Command.SenderIP, newUserXML, e.Command.SenderIP,
                                                            e.Command.SenderPort, 0);
                             newCommand.SenderName = "server";
@@ -1085,7 +1079,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             BroadCastCommand(newCommand, true);
 
                             LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.CLIENTSERVER, 2,
-                                "Sucessfully added user : " + args.UserName, e.Command.UserId.ToString());
+                                "Sucessfully added user : " + user.UserName, e.Command.UserId.ToString());
 
                         }
                     }
@@ -1095,12 +1089,12 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                 if (e.Command.CommandType == CommandType.UpdateUser)
                 {
                     XmlParser xp = new XmlParser();
-                    User user_v = xp.GetUserFromXml(e.Command.MetaData);
+                    User user = xp.GetUserFromXml(e.Command.MetaData);
                     string data = e.Command.MetaData;
 
-                    if (user_v != null)
+                    if (user != null)
                     {
-                        if (!UserManager.Instance.saveExistingUser(user_v))
+                        if (!UserManager.Instance.saveExistingUser(user))
                         {
                         Command newCommand = new Command(CommandType.UpdateUser, e.Command.SenderIP, "false",
                                                             e.Command.SenderPort);
@@ -1108,7 +1102,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             SendCommandToTarget(newCommand);
 
                             LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 2,
-                                "Failed to add user : " + user_v.UserName, e.Command.UserId.ToString());
+                                "Failed to add user : " + user.UserName, e.Command.UserId.ToString());
                         }
                         else
                         {
@@ -1124,7 +1118,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             BroadCastCommand(newCommand, true);
 
                             LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.CLIENTSERVER, 2,
-                                "Sucessfully updated user : " + user_v.UserName, e.Command.UserId.ToString());
+                                "Sucessfully updated user : " + user.UserName, e.Command.UserId.ToString());
                         }
                     }
                     return;
