@@ -551,9 +551,9 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                     Panel panel = null;
                     try
                     {
-                        string[] useruids = e.Command.MetaData.Split(':');
-                        installUid = Int32.Parse(useruids[0]);
-                        panelUid = Int32.Parse(useruids[1]);
+                        string[] uids = e.Command.MetaData.Split(':');
+                        installUid = Int32.Parse(uids[0]);
+                        panelUid = Int32.Parse(uids[1]);
                         installation = EntityManager.Instance.GetInstallation(installUid);
                         panel = (Panel)EntityManager.Instance.GetEntity(panelUid);
                     }
@@ -597,17 +597,17 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 
                     try
                     {
-                        string[] useruids = e.Command.MetaData.Split(':');
+                        string[] uids = e.Command.MetaData.Split(':');
 
-                        if (useruids == null || useruids.Length != 2)
+                        if (uids == null || uids.Length != 2)
                             return;
 
-                        Int32.Parse(useruids[0]);
-                        panelUid = Int32.Parse(useruids[1]);
+                        Int32.Parse(uids[0]);
+                        panelUid = Int32.Parse(uids[1]);
 
                         installation = e.Command.BinaryMetaData;
 
-                        if (EntityManager.Instance.SaveInstallation(panelUid, Int32.Parse(useruids[0]), installation))
+                        if (EntityManager.Instance.SaveInstallation(panelUid, Int32.Parse(uids[0]), installation))
                         {
 
                             // STORE config upgrade to history
@@ -1203,19 +1203,19 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         {
                             foreach (string row in records)
                             {
-                                Command c = new Command(CommandType.LogEntry, e.Command.SenderIP, row, e.Command.SenderIP, e.Command.SenderPort, 0);
-                                c.SenderName = "server";
-                                SendCommandToTarget(c);
+                                Command rowCommand = new Command(CommandType.LogEntry, e.Command.SenderIP, row, e.Command.SenderIP, e.Command.SenderPort, 0);
+                                rowCommand.SenderName = "server";
+                                SendCommandToTarget(rowCommand);
                             }
-                            Command cc = new Command(CommandType.EndLogQuery, e.Command.SenderIP, "true", e.Command.SenderIP, e.Command.SenderPort, 0);
-                            cc.SenderName = "server";
-                            SendCommandToTarget(cc);
+                            Command endCommand = new Command(CommandType.EndLogQuery, e.Command.SenderIP, "true", e.Command.SenderIP, e.Command.SenderPort, 0);
+                            endCommand.SenderName = "server";
+                            SendCommandToTarget(endCommand);
                         }
                         else
                         {
-                            Command cx = new Command(CommandType.EndLogQuery, e.Command.SenderIP, "high", e.Command.SenderIP, e.Command.SenderPort, 0);
-                            cx.SenderName = "server";
-                            SendCommandToTarget(cx);
+                            Command endCommand = new Command(CommandType.EndLogQuery, e.Command.SenderIP, "high", e.Command.SenderIP, e.Command.SenderPort, 0);
+                            endCommand.SenderName = "server";
+                            SendCommandToTarget(endCommand);
                         }
                         return;
                     }
@@ -1235,7 +1235,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 
                     MemoryStream memStream = null;
                     XmlTextWriter tw = null;
-                    TextWriter tw1 = null;
+                    TextWriter htmlWriter = null;
                     FileStream fsW = null;
                     FileInfo fileInfo = null;
                     bool smartDiff = false;
@@ -1255,8 +1255,8 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         int configUid = 0;
                         int panelUid = 0;
                         bool smartComparison = false;
-                        ConfigHolder sec = null;
-                        ConfigHolder fir = null;
+                        ConfigHolder currentDiff = null;
+                        ConfigHolder previousDiff = null;
                         Panel panel = null;
                         string[] metaData = e.Command.MetaData.Split(':');
                         if (metaData != null && metaData.Length == 3)
@@ -1273,9 +1273,9 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         else
                             panelType = externCGlobalFun.typePanel.typePanel_Safe;
 
-                        sec = EntityManager.Instance.GetDiffGram(configUid);
-                        fir = EntityManager.Instance.GetDiffGram(sec.PreviousConfigurationUid);
-                        diffGramFromConfig = sec.DiffGram;
+                        currentDiff = EntityManager.Instance.GetDiffGram(configUid);
+                        previousDiff = EntityManager.Instance.GetDiffGram(currentDiff.PreviousConfigurationUid);
+                        diffGramFromConfig = currentDiff.DiffGram;
 
                         if (diffGramFromConfig == null || diffGramFromConfig.Length == 0)
                         {
@@ -1284,7 +1284,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             return;
                         }
 
-                        byte[] oldConfig = EntityManager.Instance.GetInstallation(sec.PreviousConfigurationUid);
+                        byte[] oldConfig = EntityManager.Instance.GetInstallation(currentDiff.PreviousConfigurationUid);
                         if (oldConfig == null || oldConfig.Length == 0)
                         {
                             LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
@@ -1292,8 +1292,8 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             return;
                         }
 
-                        DateTime currentConfigModifiedDate = EntityManager.Instance.GetConfigTimestamp(sec.CurrentConfigurationUid);
-                        DateTime compareConfigModifiedDate = EntityManager.Instance.GetConfigTimestamp(sec.PreviousConfigurationUid);
+                        DateTime currentConfigModifiedDate = EntityManager.Instance.GetConfigTimestamp(currentDiff.CurrentConfigurationUid);
+                        DateTime compareConfigModifiedDate = EntityManager.Instance.GetConfigTimestamp(currentDiff.PreviousConfigurationUid);
 
                         // Write the old configuration file to a secondary location with a unqiue identifier.
                         fs = new FileStream(destinationDir + "config_old" + threadId.ToString() + ".cfg", FileMode.Create, FileAccess.Write);
@@ -1335,31 +1335,31 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 
                         tw = new XmlTextWriter(new StreamWriter(memStream));
 
-                        tw1 = new StreamWriter(new FileStream(destinationDir + "diff" + threadId.ToString() + ".html", FileMode.Create, FileAccess.Write));
+                        htmlWriter = new StreamWriter(new FileStream(destinationDir + "diff" + threadId.ToString() + ".html", FileMode.Create, FileAccess.Write));
 
-                        tw1.WriteLine("<html><head>");
-                        tw1.WriteLine("<style TYPE='text/css' MEDIA='screen'>");
-                        tw1.Write(
+                        htmlWriter.WriteLine("<html><head>");
+                        htmlWriter.WriteLine("<style TYPE='text/css' MEDIA='screen'>");
+                        htmlWriter.Write(
                             "<!-- td { font-family: Courier New; font-size:14; } th { font-family: Arial; } p { font-family: Arial; } -->");
 
-                        tw1.WriteLine("</style></head>");
+                        htmlWriter.WriteLine("</style></head>");
 
-                        tw1.WriteLine(
+                        htmlWriter.WriteLine(
                             "<body><h3 style='font-family:Arial'>SPC Pro Panel Configuration compare</h3><table border='0'><tr><td><table border='0'>");
-                        tw1.WriteLine(
+                        htmlWriter.WriteLine(
                             "<tr><td colspan='2' align='center'><b>Legend:</b> <font style='background-color: yellow' color='black'>added</font>&nbsp;&nbsp;<font style='background-color: red' color='black'>removed</font>&nbsp;&nbsp;<font style='background-color: lightgreen' color='black'>changed</font>&nbsp;&nbsp;<font style='background-color: red' color='blue'>moved from</font>&nbsp;&nbsp;<font style='background-color: yellow' color='blue'>moved to</font>&nbsp;&nbsp;<font style='background-color: white' color='#AAAAAA'>ignored</font></td></tr>");
-                        tw1.WriteLine("<tr><th>Previous Configuration File</th><th>Current Configuration File</th></tr><tr><td colspan=2><hr size=1></td></tr>");
+                        htmlWriter.WriteLine("<tr><th>Previous Configuration File</th><th>Current Configuration File</th></tr><tr><td colspan=2><hr size=1></td></tr>");
 
-                        if (fir.CurrentConfigurationUid == 0)
+                        if (previousDiff.CurrentConfigurationUid == 0)
                         {
                             currentConfigDate = compareConfigModifiedDate;
                         }
                         else
-                            currentConfigDate = fir.DiffTime;
+                            currentConfigDate = previousDiff.DiffTime;
 
-                        tw1.WriteLine("<tr><th>" + FormatDateTimeValue(currentConfigDate) +
-                            "</th><th>" + FormatDateTimeValue(sec.DiffTime) + "</th></tr><tr><td colspan=2><hr size=1></td></tr>");
-                        tw1.WriteLine("<tr><td colspan='2' align='middle'>Files compare.</td></tr>");
+                        htmlWriter.WriteLine("<tr><th>" + FormatDateTimeValue(currentConfigDate) +
+                            "</th><th>" + FormatDateTimeValue(currentDiff.DiffTime) + "</th></tr><tr><td colspan=2><hr size=1></td></tr>");
+                        htmlWriter.WriteLine("<tr><td colspan='2' align='middle'>Files compare.</td></tr>");
 
                         string smartString;
                         if (diffView.Load( inputOne, inputTwo ))
@@ -1371,10 +1371,10 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         else
                             smartString = "1";
 
-                            diffView.GetHtml( tw1 );
-                            tw1.WriteLine("</table></table></body></html>");
+                            diffView.GetHtml( htmlWriter );
+                            htmlWriter.WriteLine("</table></table></body></html>");
 
-                            tw1.Close();
+                            htmlWriter.Close();
 
                             fileInfo = new FileInfo(destinationDir + "diff" + threadId.ToString() + ".html");
                             fs = new FileStream(destinationDir + "diff" + threadId.ToString() + ".html", FileMode.Open, FileAccess.Read);
@@ -1431,8 +1431,8 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             memStream.Close();
                         if (tw != null)
                             tw.Close();
-                        if (tw1 != null)
-                            tw1.Close();
+                        if (htmlWriter != null)
+                            htmlWriter.Close();
                         if (fsW != null)
                             fsW.Close();
 
@@ -1525,7 +1525,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 
                     MemoryStream memStream = null;
                     XmlTextWriter tw = null;
-                    TextWriter tw1 = null;
+                    TextWriter htmlWriter = null;
                     FileStream fsW = null;
                     FileInfo fileInfo = null;
                     String destinationDir = null;
@@ -1623,20 +1623,20 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 
                         memStream = new MemoryStream();
                         tw = new XmlTextWriter(new StreamWriter(memStream));
-                        tw1 = new StreamWriter(new FileStream(destinationDir + "diff" + threadId.ToString() + ".html", FileMode.Create, FileAccess.Write));
+                        htmlWriter = new StreamWriter(new FileStream(destinationDir + "diff" + threadId.ToString() + ".html", FileMode.Create, FileAccess.Write));
 
-                        tw1.WriteLine("<html><head>");
-                        tw1.WriteLine("<style TYPE='text/css' MEDIA='screen'>");
-                        tw1.Write(
+                        htmlWriter.WriteLine("<html><head>");
+                        htmlWriter.WriteLine("<style TYPE='text/css' MEDIA='screen'>");
+                        htmlWriter.Write(
                             "<!-- td { font-family: Courier New; font-size:14; } th { font-family: Arial; } p { font-family: Arial; } -->");
 
-                        tw1.WriteLine("</style></head>");
+                        htmlWriter.WriteLine("</style></head>");
 
-                        tw1.WriteLine(
+                        htmlWriter.WriteLine(
                             "<body><h3 style='font-family:Arial'>SPC Pro Panel Configuration compare</h3><table border='0'><tr><td><table border='0'>");
-                        tw1.WriteLine(
+                        htmlWriter.WriteLine(
                             "<tr><td colspan='2' align='center'><b>Legend:</b> <font style='background-color: yellow' color='black'>added</font>&nbsp;&nbsp;<font style='background-color: red' color='black'>removed</font>&nbsp;&nbsp;<font style='background-color: lightgreen' color='black'>changed</font>&nbsp;&nbsp;<font style='background-color: red' color='blue'>moved from</font>&nbsp;&nbsp;<font style='background-color: yellow' color='blue'>moved to</font>&nbsp;&nbsp;<font style='background-color: white' color='#AAAAAA'>ignored</font></td></tr>");
-                        tw1.WriteLine("<tr><th>Previous Configuration File</th><th>Current Configuration File</th></tr><tr><td colspan=2><hr size=1></td></tr>");
+                        htmlWriter.WriteLine("<tr><th>Previous Configuration File</th><th>Current Configuration File</th></tr><tr><td colspan=2><hr size=1></td></tr>");
 
                         DateTime currentConfigDate;
                         if (firstCompare.CurrentConfigurationUid == 0)
@@ -1646,16 +1646,16 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         else
                             currentConfigDate = firstCompare.DiffTime;
 
-                        tw1.WriteLine("<tr><th>" + FormatDateTimeValue(currentConfigDate) +
+                        htmlWriter.WriteLine("<tr><th>" + FormatDateTimeValue(currentConfigDate) +
     "</th><th>" + FormatDateTimeValue(compare.DiffTime) + "</th></tr><tr><td colspan=2><hr size=1></td></tr>");
-                        tw1.WriteLine("<tr><td colspan='2' align='middle'>Files compare.</td></tr>");
+                        htmlWriter.WriteLine("<tr><td colspan='2' align='middle'>Files compare.</td></tr>");
 
                         LoadSmartComparison();
                         diffView.Load( inputOne, inputTwo );
-                        diffView.GetHtml( tw1 );
-                        tw1.WriteLine("</table></table></body></html>");
+                        diffView.GetHtml( htmlWriter );
+                        htmlWriter.WriteLine("</table></table></body></html>");
 
-                        tw1.Close();
+                        htmlWriter.Close();
 
                         fileInfo = new FileInfo(destinationDir + "diff" + threadId.ToString() + ".html");
                         fs = new FileStream(destinationDir + "diff" + threadId.ToString() + ".html", FileMode.Open, FileAccess.Read);
@@ -1706,8 +1706,8 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             memStream.Close();
                         if (tw != null)
                             tw.Close();
-                        if (tw1 != null)
-                            tw1.Close();
+                        if (htmlWriter != null)
+                            htmlWriter.Close();
                         if (fsW != null)
                             fsW.Close();
 
@@ -1756,9 +1756,9 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             MediumType medium = CheckMedium(panel);
                             if (medium == MediumType.Ethernet)
                             {
-                                Encryption e1 = new Encryption();
+                                Encryption encrypt = new Encryption();
                                 ec = new EthernetClient(panel.IPAddress, panel.Port,
-                                                        e1.decryptStr(panel.Password), _readWait);
+                                                        encrypt.decryptStr(panel.Password), _readWait);
                                 if (!ec.ConnectIP())
                                 {
                                     okayFlag = false;
@@ -1817,9 +1817,9 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                 bool connectionToSwitch = false;
                                 try
                                 {
-                                    Encryption e1 = new Encryption();
+                                    Encryption encrypt = new Encryption();
                                     string configPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName);
-                                    mc = new ModemConnection(Path.Combine(configPath, ".\\config.xml"), e1.decryptStr(panel.Password),false,false);
+                                    mc = new ModemConnection(Path.Combine(configPath, ".\\config.xml"), encrypt.decryptStr(panel.Password),false,false);
                                     //if modem listening, then take it out before continuing or if its in use return error
                                     if (mc.responseStatus == (int)ModemConnection.modemComm.IN_USE)
                                     {
@@ -1827,7 +1827,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                         {
                                             mc.stopListening();
                                             connectionToSwitch = true;
-                                            mc.Password = e1.decryptStr(panel.Password);
+                                            mc.Password = encrypt.decryptStr(panel.Password);
                                             okayFlag = true;
                                         }
                                         else
@@ -2094,9 +2094,9 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             MediumType medium = CheckMedium(panel);
                             if (medium == MediumType.Ethernet)
                             {
-                                Encryption e1 = new Encryption();
+                                Encryption encrypt = new Encryption();
                                 ec = new EthernetClient(panel.IPAddress, panel.Port,
-                                                        e1.decryptStr(panel.Password), _readWait);
+                                                        encrypt.decryptStr(panel.Password), _readWait);
                                 if (!ec.ConnectIP())
                                 {
                                     okayFlag = false;
@@ -2181,9 +2181,9 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                 bool connectionToSwitch = false;
                                 try
                                 {
-                                    Encryption e1 = new Encryption();
+                                    Encryption encrypt = new Encryption();
                                     string configPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName);
-                                    mc = new ModemConnection(Path.Combine(configPath, ".\\config.xml"), e1.decryptStr(panel.Password), false, false);
+                                    mc = new ModemConnection(Path.Combine(configPath, ".\\config.xml"), encrypt.decryptStr(panel.Password), false, false);
                                     //if modem listening, then take it out before continuing or if its in use return error
 
                                     if (mc.responseStatus == (int)ModemConnection.modemComm.IN_USE)
@@ -2192,7 +2192,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                         {
                                             mc.stopListening();
                                             connectionToSwitch = true;
-                                            mc.Password = e1.decryptStr(panel.Password);
+                                            mc.Password = encrypt.decryptStr(panel.Password);
                                             okayFlag = true;
                                         }
                                         else
@@ -2382,14 +2382,12 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         {
                           Command nextCommand = new Command(CommandType.UploadConfiguration, e.Command.SenderIP, "false:" + errorCode, e.Command.SenderIP,
                                                      e.Command.SenderPort, 0);
-                          byte[] installationOut = null;
 
                           if (errorCode == 1)
                           {
                             try
                             {
-                              installationOut = EntityManager.Instance.GetInstallation(panel.CurrentConfigurationID);
-                              nextCommand.BinaryMetaData = installationOut;
+                              nextCommand.BinaryMetaData = EntityManager.Instance.GetInstallation(panel.CurrentConfigurationID);
                             }
                             catch(Exception)
                             {
