@@ -895,7 +895,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 
                 if (e.Command.CommandType == CommandType.SaveNewInstallationByInstallationID)
                 {
-                    int installationUID = 0;
+                    int installationID = 0;
                     int panelUid = 0;
 
                     DateTime dt = DateTime.Now;
@@ -908,12 +908,12 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                     try
                     {
                         string[] userMetaData = e.Command.MetaData.Split(':');
-                        installationUID = Int32.Parse(userMetaData[0]);
+                        installationID = Int32.Parse(userMetaData[0]);
 
                         installation = e.Command.BinaryMetaData;
 
                         //get uid from installation ID
-                        panelUid = EntityManager.Instance.GetPanelUidByInstallationUid(installationUID);
+                        panelUid = EntityManager.Instance.GetPanelUidByInstallationUid(installationID);
 
                         errorCode = 0;
                         errorCode = VerifyConfiguration(installation, panelUid);
@@ -986,7 +986,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                 "TCPClientServer.SaveNewInstallation: " + okayFlag.ToString() + " for panel Installation Id: " + panel.InstallationID, e.Command.UserId.ToString());
                         else
                             LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
-                                "TCPClientServer.SaveNewInstallation: " + okayFlag.ToString() + " for panel Installation Id: " + installationUID, e.Command.UserId.ToString());
+                                "TCPClientServer.SaveNewInstallation: " + okayFlag.ToString() + " for panel Installation Id: " + installationID, e.Command.UserId.ToString());
 
                         if (okayFlag)
                         {

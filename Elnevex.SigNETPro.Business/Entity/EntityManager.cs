@@ -2499,7 +2499,7 @@ namespace Elnevex.SigNETPro.Business.Entity
             }
         }
 
-        public int GetPanelUidByInstallationUid(int installationUid)
+        public int GetPanelUidByInstallationUid(int installationID)
         {
             int uid = 0;
             DatabaseManager dbMgr = null;
@@ -2507,12 +2507,12 @@ namespace Elnevex.SigNETPro.Business.Entity
             try
             {
                 dbMgr = new DatabaseManager();
-                uid = (int)dbMgr.ExecuteTransactionScalar("SELECT EntityUID FROM Panel,Entity where Entity.Uid = Panel.EntityUid And Entity.Deleted = 0 And InstallationID = " + installationUid);
+                uid = (int)dbMgr.ExecuteTransactionScalar("SELECT EntityUID FROM Panel,Entity where Entity.Uid = Panel.EntityUid And Entity.Deleted = 0 And InstallationID = " + installationID);
                 return uid;
             }
             catch (Exception e)
             {
-                _logManager.log(abLogger.typeLog.Exception, 1, "EntityManager.GetPanelUidByInstallationUiod finding panel " + installationUid + " " + e.ToString());
+                _logManager.log(abLogger.typeLog.Exception, 1, "EntityManager.GetPanelUidByInstallationUiod finding panel " + installationID + " " + e.ToString());
                 return 0;
 
             }
