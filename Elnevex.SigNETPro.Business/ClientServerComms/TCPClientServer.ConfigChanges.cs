@@ -30,10 +30,10 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 		/// </summary>
 		private bool StoreConfigChanges(int configId, int panelUid, byte[] installation, bool newConfig, DateTime panelTime)
 		{
-			byte[] currentInstallation = null;
+			byte[] previousInstallation = null;
 			byte[] diffGramBytes = null;
 			FileStream fs = null;
-			XmlTextWriter w = null;
+			XmlTextWriter diffWriter = null;
 			String tempFileDir = null;
 			long fileSuffix = 0;
 			int previousConfigurationID;
@@ -56,7 +56,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 					LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERROR,1,"TCPClientServer.StoreConfigChanges: TRACE creating" + tempFileDir + "vxd" + threadId.ToString() + "_" + fileSuffix + ".out" );
 					// The diff writer is opened before any early return, so the finally block must
 					// close it and delete the .out file even when no diff was written.
-					w = new XmlTextWriter(new StreamWriter(tempFileDir + "vxd" + threadId.ToString() + "_" + fileSuffix + ".out"));
+					diffWriter = new XmlTextWriter(new StreamWriter(tempFileDir + "vxd" + threadId.ToString() + "_" + fileSuffix + ".out"));
 					LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERROR,1,"TCPClientServer.StoreConfigChanges: TRACE created" + tempFileDir + "vxd" + threadId.ToString() + "_" + fileSuffix + ".out" );
 					XmlDiffOptions diffGramOptions = new XmlDiffOptions();
 					diffGramOptions |= XmlDiffOptions.IgnoreWhitespace;
@@ -76,12 +76,12 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 
 					if (previousConfigurationID != 0)
 					{
-						currentInstallation = EntityManager.Instance.GetInstallation(previousConfigurationID);
+						previousInstallation = EntityManager.Instance.GetInstallation(previousConfigurationID);
 						// The state read here is passed to SaveDiffGram together with the previous
 						// configuration ID.
 						int previousState = EntityManager.Instance.GetInstallationState(configId);
 
-						if (currentInstallation != null && currentInstallation.Length > 0)
+						if (previousInstallation != null && previousInstallation.Length > 0)
 						{
 							// write the previous installation out to disk prefixed with the threadID
 						
@@ -101,7 +101,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 							LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERROR,1,"TCPClientServer.StoreConfigChanges: TRACE creating" + tempFileDir + "config_old" + threadId.ToString() + "_" + fileSuffix + ".cfg" );
 							fs = new FileStream(tempFileDir + "config_old" + threadId.ToString() + "_" + fileSuffix + ".cfg", FileMode.Create, FileAccess.Write);
 							LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERROR,1,"TCPClientServer.StoreConfigChanges: TRACE created" + tempFileDir + "config_old" + threadId.ToString() + "_" + fileSuffix + ".cfg" );
-							fs.Write(currentInstallation, 0, currentInstallation.Length);
+							fs.Write(previousInstallation, 0, previousInstallation.Length);
 							// The stream must be closed before decompression reads the file back
 							// by path.
 							fs.Close();
@@ -143,11 +143,11 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 
 							//Difference the new XML file agaisnt the old uncompressed XML file
 							// make a diffgram out of the difference
-							XmlDiff XmlDiffer = new XmlDiff(diffGramOptions);
-							XmlDiffer.Compare(tempFileDir + "config_old" + threadId.ToString() + "_" + fileSuffix + ".xml", tempFileDir + "config_new" + threadId.ToString() + "_" + fileSuffix + ".xml", false, w);
+							XmlDiff xmlDiff = new XmlDiff(diffGramOptions);
+							xmlDiff.Compare(tempFileDir + "config_old" + threadId.ToString() + "_" + fileSuffix + ".xml", tempFileDir + "config_new" + threadId.ToString() + "_" + fileSuffix + ".xml", false, diffWriter);
 							// The writer is closed before the .out file length is read, so the
 							// buffered diff output is on disk when measured.
-							w.Close();
+							diffWriter.Close();
 
 							FileInfo diffOut = new FileInfo(tempFileDir + "vxd" + threadId.ToString() + "_" + fileSuffix + ".out");
 							// An empty diff file means Compare wrote nothing; this is treated as a
@@ -181,7 +181,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 								}
 							}
 						}
-						else // no current installation
+						else // no previous installation
 						{
 							LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERROR, 1, "TCPClientServer.StoreConfigChanges: previous installation null for panel installation ID " + panel.InstallationID);
 							return false;
@@ -203,7 +203,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 			{
 				// Temp files are removed on every exit path, including exceptions, as long as the
 				// directory was resolved.
-				currentInstallation = null;
+				previousInstallation = null;
 				diffGramBytes = null;
 
 				if ( fs != null )
@@ -211,50 +211,50 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 					fs.Close();
 				}
 
-				if ( w != null )
+				if ( diffWriter != null )
 				{
-					w.Close();
+					diffWriter.Close();
 				}
 
 				if ( tempFileDir != null )
 				{
 					LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERROR,1,"TCPClientServer.StoreConfigChanges: TRACE deleting" + tempFileDir + "config_old" + threadId.ToString() + "_" + fileSuffix + ".xml" );
-					FileInfo oldXML = new FileInfo(@tempFileDir + "config_old" + threadId.ToString() + "_" + fileSuffix + ".xml");
+					FileInfo tempFile = new FileInfo(tempFileDir + "config_old" + threadId.ToString() + "_" + fileSuffix + ".xml");
 
-					if( oldXML.Exists )
+					if( tempFile.Exists )
 					{
-						oldXML.Delete();
+						tempFile.Delete();
 						LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERROR,1,"TCPClientServer.StoreConfigChanges: TRACE deleted" + tempFileDir + "config_old" + threadId.ToString() + "_" + fileSuffix + ".xml" );
 					}
 
 					LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERROR,1,"TCPClientServer.StoreConfigChanges: TRACE deleting" + tempFileDir + "vxd" + threadId.ToString() + "_" + fileSuffix + ".out" );
 
-					oldXML = new FileInfo(@tempFileDir + "vxd" + threadId.ToString() + "_" + fileSuffix + ".out");
+					tempFile = new FileInfo(tempFileDir + "vxd" + threadId.ToString() + "_" + fileSuffix + ".out");
 
-					if( oldXML.Exists )
+					if( tempFile.Exists )
 					{
-						oldXML.Delete();
+						tempFile.Delete();
 						LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERROR,1,"TCPClientServer.StoreConfigChanges: TRACE deleted" + tempFileDir + "vxd" + threadId.ToString() + "_" + fileSuffix + ".out" );
 					}
 
 					LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERROR,1,"TCPClientServer.StoreConfigChanges: TRACE deleting" + tempFileDir + "config_old" + threadId.ToString() + "_" + fileSuffix + ".cfg" );
 
-					oldXML = new FileInfo(@tempFileDir + "config_old" + threadId.ToString() + "_" + fileSuffix + ".cfg");
+					tempFile = new FileInfo(tempFileDir + "config_old" + threadId.ToString() + "_" + fileSuffix + ".cfg");
 
-					if( oldXML.Exists )
+					if( tempFile.Exists )
 					{
-						oldXML.Delete();
+						tempFile.Delete();
 						LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERROR,1,"TCPClientServer.StoreConfigChanges: TRACE deleted" + tempFileDir + "config_old" + threadId.ToString() + "_" + fileSuffix + ".cfg" );
 					}
 
 
 					LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERROR,1,"TCPClientServer.StoreConfigChanges: TRACE deleting" + tempFileDir + "config_new" + threadId.ToString() + "_" + fileSuffix + ".xml" );
 
-					oldXML = new FileInfo(@tempFileDir + "config_new" + threadId.ToString() + "_" + fileSuffix + ".xml");
+					tempFile = new FileInfo(tempFileDir + "config_new" + threadId.ToString() + "_" + fileSuffix + ".xml");
 
-					if( oldXML.Exists )
+					if( tempFile.Exists )
 					{
-						oldXML.Delete();
+						tempFile.Delete();
 						LogManager.Instance.log(TechnicalServices.LogManager.abLogger.typeLog.ERROR,1,"TCPClientServer.StoreConfigChanges: TRACE deleted" + tempFileDir + "config_new" + threadId.ToString() + "_" + fileSuffix + ".xml" );
 					}
 
@@ -390,7 +390,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 				// configuration survives only in memory for this call.
 				fi.Delete();
 
-				dt = Elnevex.SigNETPro.Business.ClientServerComms.TCPClientServer.ConvertPanelTimetoDateTime( panelTime );
+				dt = ConvertPanelTimetoDateTime( panelTime );
 
 				//store in d/b, 
 				panelUid = EntityManager.Instance.GetPanelEntityUidByInstallationID(installationID);
