@@ -358,7 +358,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
             }
             catch
             {
-                return (UInt64)0;
+                return 0;
             }
         }
 
@@ -379,18 +379,16 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
             string ether_dhcp = null;
             string param_serveraddress = null;
             string param_serverport = null;
-            string newfilename = null;
+            string fileSuffix = null;
             bool mergeBool = false;
             Comms.externCGlobalFun.typePanel panelType;
 
             try
             {
-                DateTime dt = DateTime.Now;
-                long t = dt.Ticks;
-                newfilename = t.ToString();
+                fileSuffix = DateTime.Now.Ticks.ToString();
 
-                configOldCfgPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + "\\Configurations\\Panel" + installationID + newfilename + ".cfg";
-                configOldXmlPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + "\\Configurations\\Panel" + installationID + newfilename + ".xml";
+                configOldCfgPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + "\\Configurations\\Panel" + installationID + fileSuffix + ".cfg";
+                configOldXmlPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + "\\Configurations\\Panel" + installationID + fileSuffix + ".xml";
 
                 entityUid = EntityManager.Instance.GetPanelEntityUidByInstallationID(installationID);
                 panel = (Panel)EntityManager.Instance.GetEntity(entityUid);
@@ -413,8 +411,8 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 
                 currentConfig = EntityManager.Instance.GetInstallation(panel.CurrentConfigurationID);
 
-                configNewCfgPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + "\\Configurations\\spcSafeconfig" + installationID + newfilename + ".cfg";
-                configNewXmlPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + "\\Configurations\\spcSafeconfig" + installationID + newfilename + ".xml";
+                configNewCfgPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + "\\Configurations\\spcSafeconfig" + installationID + fileSuffix + ".cfg";
+                configNewXmlPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + "\\Configurations\\spcSafeconfig" + installationID + fileSuffix + ".xml";
 
                 //write out cfg file
                 tempOut = new FileStream(configNewCfgPath, FileMode.Create, FileAccess.Write);
@@ -430,30 +428,30 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                 }
 
                 //read xml updating configNew with parameters from configOld if specified by flags
-                XMLFileManager fileWriter0 = new XMLFileManager(configOldXmlPath);
-                ether_ip = fileWriter0.XMLFileReader("CFG", "ID", "ETHER-IP", "VALUE");
-                ether_netmask = fileWriter0.XMLFileReader("CFG", "ID", "ETHER-NETMASK", "VALUE");
-                ether_gateway = fileWriter0.XMLFileReader("CFG", "ID", "ETHER-GATEWAY", "VALUE");
-                ether_dns = fileWriter0.XMLFileReader("CFG", "ID", "ETHER-DNS", "VALUE");
-                ether_dhcp = fileWriter0.XMLFileReader("CFG", "ID", "ETHER-DHCP", "VALUE");
-                param_serveraddress = fileWriter0.XMLFileReader("PARAMETER_SERVER", "SERVER_ADDRESS", 0);
-                param_serverport = fileWriter0.XMLFileReader("PARAMETER_SERVER", "SERVER_PORT", 0);
+                XMLFileManager configOldXml = new XMLFileManager(configOldXmlPath);
+                ether_ip = configOldXml.XMLFileReader("CFG", "ID", "ETHER-IP", "VALUE");
+                ether_netmask = configOldXml.XMLFileReader("CFG", "ID", "ETHER-NETMASK", "VALUE");
+                ether_gateway = configOldXml.XMLFileReader("CFG", "ID", "ETHER-GATEWAY", "VALUE");
+                ether_dns = configOldXml.XMLFileReader("CFG", "ID", "ETHER-DNS", "VALUE");
+                ether_dhcp = configOldXml.XMLFileReader("CFG", "ID", "ETHER-DHCP", "VALUE");
+                param_serveraddress = configOldXml.XMLFileReader("PARAMETER_SERVER", "SERVER_ADDRESS", 0);
+                param_serverport = configOldXml.XMLFileReader("PARAMETER_SERVER", "SERVER_PORT", 0);
 
-                XMLFileManager fileWriter1 = new XMLFileManager(configNewXmlPath);
+                XMLFileManager configNewXml = new XMLFileManager(configNewXmlPath);
 
                 if ((keep & 1) > 0)
                 {
-                    fileWriter1.UpdateAttribute("CFG", "ID", "ETHER-IP", "VALUE", ether_ip);
-                    fileWriter1.UpdateAttribute("CFG", "ID", "ETHER-NETMASK", "VALUE", ether_netmask);
-                    fileWriter1.UpdateAttribute("CFG", "ID", "ETHER-GATEWAY", "VALUE", ether_gateway);
-                    fileWriter1.UpdateAttribute("CFG", "ID", "ETHER-DNS", "VALUE", ether_dns);
-                    fileWriter1.UpdateAttribute("CFG", "ID", "ETHER-DHCP", "VALUE", ether_dhcp);
+                    configNewXml.UpdateAttribute("CFG", "ID", "ETHER-IP", "VALUE", ether_ip);
+                    configNewXml.UpdateAttribute("CFG", "ID", "ETHER-NETMASK", "VALUE", ether_netmask);
+                    configNewXml.UpdateAttribute("CFG", "ID", "ETHER-GATEWAY", "VALUE", ether_gateway);
+                    configNewXml.UpdateAttribute("CFG", "ID", "ETHER-DNS", "VALUE", ether_dns);
+                    configNewXml.UpdateAttribute("CFG", "ID", "ETHER-DHCP", "VALUE", ether_dhcp);
                 }
 
                 if ((keep & 2) > 0)
                 {
-                    fileWriter1.UpdateAttribute("PARAMETER_SERVER", "SERVER_ADDRESS", param_serveraddress);
-                    fileWriter1.UpdateAttribute("PARAMETER_SERVER", "SERVER_PORT", param_serverport);
+                    configNewXml.UpdateAttribute("PARAMETER_SERVER", "SERVER_ADDRESS", param_serveraddress);
+                    configNewXml.UpdateAttribute("PARAMETER_SERVER", "SERVER_PORT", param_serverport);
                 }
 
 
@@ -625,21 +623,19 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
         {
             String installationConfig = null;
             String configXmlName = null;
-            string validation_value = null;
+            string deviceId = null;
             Panel panel = null;
             FileStream tempOut = null;
-            String cfgUpFilename = null;
+            String fileSuffix = null;
             String variant = null;
             Comms.externCGlobalFun.typePanel panelType;
 
             try
             {
-                DateTime dt = DateTime.Now;
-                long t = dt.Ticks;
-                cfgUpFilename = t.ToString();
+                fileSuffix = DateTime.Now.Ticks.ToString();
 
-                installationConfig = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + "\\Configurations\\PanelVerify" + panelUid + cfgUpFilename + ".cfg";
-                configXmlName = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + "\\Configurations\\PanelVerify" + panelUid + cfgUpFilename + ".xml";
+                installationConfig = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + "\\Configurations\\PanelVerify" + panelUid + fileSuffix + ".cfg";
+                configXmlName = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + "\\Configurations\\PanelVerify" + panelUid + fileSuffix + ".xml";
 
                 //write it out to a cfg file
                 tempOut = new FileStream(installationConfig, System.IO.FileMode.Create, System.IO.FileAccess.Write);
@@ -666,16 +662,16 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                     return 1;
                 }
 
-                XMLFileManager fileWriter = new XMLFileManager(configXmlName);
-                validation_value = fileWriter.XMLFileReader("CFG", "ID", "DEVICE-ID", "VALUE");
-                variant = fileWriter.XMLFileReader("SIGNET", "VARIANT", 0);
+                XMLFileManager configXml = new XMLFileManager(configXmlName);
+                deviceId = configXml.XMLFileReader("CFG", "ID", "DEVICE-ID", "VALUE");
+                variant = configXml.XMLFileReader("SIGNET", "VARIANT", 0);
 
                 if (!VerifyPanelConfigCompatibility(panel.PanelType, variant))
                 {
                     return 3;
                 }
 
-                if (validation_value != null && panel.InstallationID == int.Parse(validation_value))
+                if (deviceId != null && panel.InstallationID == int.Parse(deviceId))
                 {
                     return 0;
                 }
