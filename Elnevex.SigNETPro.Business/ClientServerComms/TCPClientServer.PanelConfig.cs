@@ -498,8 +498,8 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         {
                             // On success the panel gets ConfigOk with the upload time converted by
                             // ConvertDateTimeToSecsSince2000.
-                            UInt64 datesecAfter20000 = ConvertDateTimeToSecsSince2000(initialUploadedConfigTime);
-                            ipConnection.SocketSendReceive_PSComplete(SPCSafeConnectionType, (int)TypeProgramStatus.ConfigOk, datesecAfter20000.ToString());
+                            UInt64 secsSince2000 = ConvertDateTimeToSecsSince2000(initialUploadedConfigTime);
+                            ipConnection.SocketSendReceive_PSComplete(SPCSafeConnectionType, (int)TypeProgramStatus.ConfigOk, secsSince2000.ToString());
                         }
                     }
                     else if (webClient)
@@ -618,9 +618,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
             try
             {
                 //Dns returns different results depending on implementation
-                string strHostName = "";
-
-                strHostName = System.Net.Dns.GetHostName();
+                string strHostName = System.Net.Dns.GetHostName();
                 System.Net.IPHostEntry iphostentry = System.Net.Dns.GetHostEntry(strHostName);
                 System.Net.IPAddress[] ipaddress = iphostentry.AddressList;
                 return ipaddress[ipaddress.Length - 1].ToString();

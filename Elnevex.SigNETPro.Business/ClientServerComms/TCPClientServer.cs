@@ -242,7 +242,6 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 					//Find ClientManager and remove from the list... 
 					if ( index != -1 )
 					{ 
-						String s= _clients[index].ClientName;
 						_clients.RemoveAt( index );
 						return true;
 					}
