@@ -1676,7 +1676,6 @@ namespace Elnevex.SigNETPro.Business.Entity
 
             List<string> retData = new List<string>();
 
-            int tmpint;
             string[] theQueryData;
             try
             {
@@ -1702,22 +1701,19 @@ namespace Elnevex.SigNETPro.Business.Entity
                         case 'T':
                             command.CommandText += " And Type<=@Type";
                             logLvl = new SqlParameter("@Type", System.Data.SqlDbType.Int);
-                            tmpint = int.Parse(theQueryData[i].Substring(1));
-                            logLvl.Value = tmpint;
+                            logLvl.Value = int.Parse(theQueryData[i].Substring(1));
                             command.Parameters.Add(logLvl);
                             break;
                         case 'U':
                             command.CommandText += " And UserID=@User";
                             userID = new SqlParameter("@User", System.Data.SqlDbType.Int);
-                            tmpint = int.Parse(theQueryData[i].Substring(1));
-                            userID.Value = tmpint;
+                            userID.Value = int.Parse(theQueryData[i].Substring(1));
                             command.Parameters.Add(userID);
                             break;
                         case 'L':
                             command.CommandText += " And [Level]<=@Level";
                             logLvl = new SqlParameter("@Level", System.Data.SqlDbType.Int);
-                            tmpint = int.Parse(theQueryData[i].Substring(1));
-                            logLvl.Value = tmpint;
+                            logLvl.Value = int.Parse(theQueryData[i].Substring(1));
                             command.Parameters.Add(logLvl);
                             break;
                         default:
@@ -1844,11 +1840,11 @@ namespace Elnevex.SigNETPro.Business.Entity
                         {
                             byte[] installation = (byte[])dataReader[0];
                             DateTime modifiedTime = (DateTime)dataReader[1];
-                            int currentConfiguration = (int)dataReader[2];
+                            int changeViaPanel = (int)dataReader[2];
 
                             if (dataReader != null) dataReader.Close();
 
-                            theQuery = "INSERT into Installations (Installation, Modified, PanelUid, ChangeViaPanel) values (@installation, @Modified," + panelUid + "," + currentConfiguration + ")";
+                            theQuery = "INSERT into Installations (Installation, Modified, PanelUid, ChangeViaPanel) values (@installation, @Modified," + panelUid + "," + changeViaPanel + ")";
 
                             SqlCommand theCommand = new SqlCommand(theQuery, (SqlConnection)dbMgr.Connection());
 
@@ -2171,15 +2167,15 @@ namespace Elnevex.SigNETPro.Business.Entity
         public ConfigHolder GetDiffGram(int panelUid, Int64 ticks)
         {
             DbDataReader dataReader = null;
-            string theQuery2 = null;
+            string theQuery = null;
             SqlCommand theCommand = null;
             ConfigHolder retHolder = new ConfigHolder();
             DatabaseManager dbMgr = null;
 
-            theQuery2 = "select DiffGram,OldConfigurationID,NewConfigurationID  from EngineerActions where panelUid = " +
+            theQuery = "select DiffGram,OldConfigurationID,NewConfigurationID  from EngineerActions where panelUid = " +
                 panelUid + " AND DiffTime = @TimeMatch";
             dbMgr = new DatabaseManager();
-            theCommand = new SqlCommand(theQuery2, (SqlConnection)dbMgr.Connection());
+            theCommand = new SqlCommand(theQuery, (SqlConnection)dbMgr.Connection());
 
             SqlParameter param = new SqlParameter("@TimeMatch", System.Data.SqlDbType.DateTime);
             param.Value = new DateTime(ticks);
