@@ -589,7 +589,6 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                 if (e.Command.CommandType == CommandType.SaveInstallation)
                 {
 
-                    DateTime dt = DateTime.Now;
                     byte[] installation = null;
                     bool okayFlag = false;
                     int panelUid = 0;
@@ -682,7 +681,6 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                 {
                     int id = 0;
 
-                    DateTime dt = DateTime.Now;
                     byte[] installation = null;
                     bool okayFlag = false;
                     int errorCode = 0;
@@ -788,7 +786,6 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                 {
                     int id = 0;
 
-                    DateTime dt = DateTime.Now;
                     byte[] newInstallation = null;
                     byte[] mergedInstallation = null;
                     bool okayFlag = false;
@@ -898,7 +895,6 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                     int installationID = 0;
                     int panelUid = 0;
 
-                    DateTime dt = DateTime.Now;
                     byte[] installation = null;
                     bool okayFlag = false;
                     int errorCode = 0;

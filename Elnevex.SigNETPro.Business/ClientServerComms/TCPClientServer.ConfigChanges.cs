@@ -45,10 +45,9 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 				// leftover files from other runs are not overwritten.
 				lock(this) 
 				{
-					DateTime dt = DateTime.Now;
 					// Ticks give a per-call suffix, e.g. thread 7 at tick 638000000000000000
 					// writes vxd7_638000000000000000.out.
-					fileSuffix = dt.Ticks;
+					fileSuffix = DateTime.Now.Ticks;
 					Panel panel = (Panel)EntityManager.Instance.GetEntity(panelUid);
 					threadId = Thread.CurrentThread.ManagedThreadId;
 					tempFileDir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + @"\Configurations\";
