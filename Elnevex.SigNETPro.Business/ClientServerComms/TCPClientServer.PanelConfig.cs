@@ -348,10 +348,10 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 
             Panel panel = null;
             MediumType panelMedium;
-            bool commandSentRecdFromWebClient = false;
+            bool panelConnected = false;
             string panelUploadTime = null;
             DateTime initialUploadedConfigTime = DateTime.MaxValue;
-            bool webClient = false;
+            bool configSent = false;
 
             string eventLogoPath = null;
             int SPCSafeConnectionType = 0;
@@ -412,7 +412,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         {
                             // Records that the panel was reached; the failure reply carries it,
                             // for example "false:True".
-                            commandSentRecdFromWebClient = true;
+                            panelConnected = true;
                         }
                         // Serial number is checked first, then device ID; each check runs only
                         // when every earlier step passed.
@@ -448,8 +448,8 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                 LogManager.Instance.log(abLogger.typeLog.LOGFILE, 1, "TCPClientServer.DownloadConfiguration - failed to upload configuration from panel installation ID: " + panel.InstallationID);
                             }
                             // Once a download was attempted, a later failure sends ConfigFailed to
-                            // the panel in the webClient branch below.
-                            webClient = true;
+                            // the panel in the configSent branch below.
+                            configSent = true;
                         }
 
                         //Get the Panels time
@@ -502,7 +502,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             ipConnection.SocketSendReceive_PSComplete(SPCSafeConnectionType, (int)TypeProgramStatus.ConfigOk, secsSince2000.ToString());
                         }
                     }
-                    else if (webClient)
+                    else if (configSent)
                     {
                         ipConnection.SocketSendReceive_PSComplete(SPCSafeConnectionType, (int)TypeProgramStatus.ConfigFailed, "0");
                     }
@@ -574,7 +574,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                 {
                     //send back fail response
                     Command cmdConfigID = new Command(CommandType.DownloadConfiguration,
-                        origCommand.SenderIP, "false" + ":" + commandSentRecdFromWebClient,
+                        origCommand.SenderIP, "false" + ":" + panelConnected,
                         origCommand.SenderIP, origCommand.SenderPort, 0);
                     cmdConfigID.SenderName = "server";
                     SendCommandToTarget(cmdConfigID);
