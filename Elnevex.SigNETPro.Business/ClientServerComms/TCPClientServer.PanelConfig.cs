@@ -27,24 +27,24 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
             Panel panel = null;
             FileStream config = null;
 
-            string random;
+            string fileSuffix;
             byte[] mergedConfig = null;
 
             try
             {
                 // The tick count is added to both temp names to separate this call's files from
                 // other calls for the same panel.
-                random = DateTime.Now.Ticks.ToString();
+                fileSuffix = DateTime.Now.Ticks.ToString();
 
                 //installation data compress path
                 newCfgPath = Path.GetDirectoryName(
                     Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) +
-                    "\\Configurations\\PanelVerify" + panelUid + random + ".cfg";
+                    "\\Configurations\\PanelVerify" + panelUid + fileSuffix + ".cfg";
 
                 //installation data decompress path
                 installationDataPath = Path.GetDirectoryName(
                     Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) +
-                    "\\Configurations\\PanelVerify" + panelUid + random + ".xml";
+                    "\\Configurations\\PanelVerify" + panelUid + fileSuffix + ".xml";
 
                 // store the received installation data to file
                 config = new FileStream(newCfgPath, FileMode.Create, FileAccess.Write);
@@ -337,7 +337,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
         /// Returns true only when fetch, save and StoreConfigChanges all succeed.
         /// </summary>
         private bool DownloadConfiguration(int panelUid, int userId, Command origCommand,
-            EthernetClient exitingIpConnection)
+            EthernetClient existingIpConnection)
         {
             byte[] savedConfig = null;
             bool sucessFull = true;
@@ -377,10 +377,10 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         //reopen existing immediatley after upgrade
                         //since new port would be open for file transfer
 
-                        if (exitingIpConnection != null)
+                        if (existingIpConnection != null)
                         {
                             //connect the slave as it is still connected
-                            ipConnection = exitingIpConnection;
+                            ipConnection = existingIpConnection;
                             // SPCSafeConnectionType goes to SocketSendReceive_PSComplete: 1 when
                             // the caller's connection is reused, 2 when a new one is opened here.
                             SPCSafeConnectionType = 1;
