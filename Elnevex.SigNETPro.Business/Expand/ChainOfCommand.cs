@@ -86,11 +86,11 @@ namespace Elnevex.SigNETPro.Business.Expand
         {
             try
             {
-                XmlBitMap BitMap = new XmlBitMap(element, subElement, attribute, data);
+                XmlBitMap bitMap = new XmlBitMap(element, subElement, attribute, data);
 
                 // Requests always enter at the first processor. If the chain is empty or Init
                 // failed, this throws and the catch below clears Html.
-                this.theChain[0].ProcessRequest(BitMap);
+                this.theChain[0].ProcessRequest(bitMap);
 
 
 
