@@ -113,16 +113,16 @@ namespace Elnevex.SigNETPro.Business.Entity
                         }
                         switch (type)
                         {
-                            case 0:
+                            case (int)Entity.entityType.GENERIC:
                                 entity = new Generic();
                                 break;
-                            case 1:
+                            case (int)Entity.entityType.PANEL:
                                 entity = new Panel();
                                 break;
-                            case 2:
+                            case (int)Entity.entityType.CLIENT:
                                 entity = new Client();
                                 break;
-                            case 3:
+                            case (int)Entity.entityType.SERVICECOMPANY:
                                 entity = new ServiceCompany();
                                 break;
                             default:
@@ -204,9 +204,9 @@ namespace Elnevex.SigNETPro.Business.Entity
 
                         switch ((int)dataReader[8])
                         {
-                            case 0:
+                            case (int)Entity.entityType.GENERIC:
                                 break;
-                            case 1:
+                            case (int)Entity.entityType.PANEL:
                                 dbMgr2 = new DatabaseManager();
                                 dataReader2 = dbMgr2.ExecuteReader("SELECT Panel.* FROM Panel, Entity Where Panel.EntityUID = Entity.Uid And (Entity.Deleted = 0) And EntityUID =" + dataReader[0]);
 
@@ -459,7 +459,7 @@ namespace Elnevex.SigNETPro.Business.Entity
 
                                 _entityDict[entity.Uid] = entity;
                                 break;
-                            case 2:
+                            case (int)Entity.entityType.CLIENT:
 
                                 dbMgr2 = new DatabaseManager();
                                 dataReader2 = dbMgr2.ExecuteReader("SELECT Client.* FROM Client, Entity Where Client.EntityUID = Entity.Uid And (Entity.Deleted = 0) And EntityUID =" + dataReader[0]);
@@ -630,7 +630,7 @@ namespace Elnevex.SigNETPro.Business.Entity
 
                                 _entityDict[entity.Uid] = entity;
                                 break;
-                            case 3:
+                            case (int)Entity.entityType.SERVICECOMPANY:
                                 dbMgr2 = new DatabaseManager();
                                 dataReader2 = dbMgr2.ExecuteReader("SELECT ServiceCompany.* FROM ServiceCompany, Entity Where ServiceCompany.EntityUID = Entity.Uid And (Entity.Deleted = 0) And EntityUID =" + dataReader[0]);
 
@@ -1676,7 +1676,6 @@ namespace Elnevex.SigNETPro.Business.Entity
 
             List<string> retData = new List<string>();
 
-            int tmpint;
             string[] theQueryData;
             try
             {
@@ -1702,22 +1701,19 @@ namespace Elnevex.SigNETPro.Business.Entity
                         case 'T':
                             command.CommandText += " And Type<=@Type";
                             logLvl = new SqlParameter("@Type", System.Data.SqlDbType.Int);
-                            tmpint = int.Parse(theQueryData[i].Substring(1));
-                            logLvl.Value = tmpint;
+                            logLvl.Value = int.Parse(theQueryData[i].Substring(1));
                             command.Parameters.Add(logLvl);
                             break;
                         case 'U':
                             command.CommandText += " And UserID=@User";
                             userID = new SqlParameter("@User", System.Data.SqlDbType.Int);
-                            tmpint = int.Parse(theQueryData[i].Substring(1));
-                            userID.Value = tmpint;
+                            userID.Value = int.Parse(theQueryData[i].Substring(1));
                             command.Parameters.Add(userID);
                             break;
                         case 'L':
                             command.CommandText += " And [Level]<=@Level";
                             logLvl = new SqlParameter("@Level", System.Data.SqlDbType.Int);
-                            tmpint = int.Parse(theQueryData[i].Substring(1));
-                            logLvl.Value = tmpint;
+                            logLvl.Value = int.Parse(theQueryData[i].Substring(1));
                             command.Parameters.Add(logLvl);
                             break;
                         default:
@@ -1844,11 +1840,11 @@ namespace Elnevex.SigNETPro.Business.Entity
                         {
                             byte[] installation = (byte[])dataReader[0];
                             DateTime modifiedTime = (DateTime)dataReader[1];
-                            int currentConfiguration = (int)dataReader[2];
+                            int changeViaPanel = (int)dataReader[2];
 
                             if (dataReader != null) dataReader.Close();
 
-                            theQuery = "INSERT into Installations (Installation, Modified, PanelUid, ChangeViaPanel) values (@installation, @Modified," + panelUid + "," + currentConfiguration + ")";
+                            theQuery = "INSERT into Installations (Installation, Modified, PanelUid, ChangeViaPanel) values (@installation, @Modified," + panelUid + "," + changeViaPanel + ")";
 
                             SqlCommand theCommand = new SqlCommand(theQuery, (SqlConnection)dbMgr.Connection());
 
@@ -2171,15 +2167,15 @@ namespace Elnevex.SigNETPro.Business.Entity
         public ConfigHolder GetDiffGram(int panelUid, Int64 ticks)
         {
             DbDataReader dataReader = null;
-            string theQuery2 = null;
+            string theQuery = null;
             SqlCommand theCommand = null;
             ConfigHolder retHolder = new ConfigHolder();
             DatabaseManager dbMgr = null;
 
-            theQuery2 = "select DiffGram,OldConfigurationID,NewConfigurationID  from EngineerActions where panelUid = " +
+            theQuery = "select DiffGram,OldConfigurationID,NewConfigurationID  from EngineerActions where panelUid = " +
                 panelUid + " AND DiffTime = @TimeMatch";
             dbMgr = new DatabaseManager();
-            theCommand = new SqlCommand(theQuery2, (SqlConnection)dbMgr.Connection());
+            theCommand = new SqlCommand(theQuery, (SqlConnection)dbMgr.Connection());
 
             SqlParameter param = new SqlParameter("@TimeMatch", System.Data.SqlDbType.DateTime);
             param.Value = new DateTime(ticks);
@@ -2499,7 +2495,7 @@ namespace Elnevex.SigNETPro.Business.Entity
             }
         }
 
-        public int GetPanelUidByInstallationUid(int installationUid)
+        public int GetPanelUidByInstallationUid(int installationID)
         {
             int uid = 0;
             DatabaseManager dbMgr = null;
@@ -2507,12 +2503,12 @@ namespace Elnevex.SigNETPro.Business.Entity
             try
             {
                 dbMgr = new DatabaseManager();
-                uid = (int)dbMgr.ExecuteTransactionScalar("SELECT EntityUID FROM Panel,Entity where Entity.Uid = Panel.EntityUid And Entity.Deleted = 0 And InstallationID = " + installationUid);
+                uid = (int)dbMgr.ExecuteTransactionScalar("SELECT EntityUID FROM Panel,Entity where Entity.Uid = Panel.EntityUid And Entity.Deleted = 0 And InstallationID = " + installationID);
                 return uid;
             }
             catch (Exception e)
             {
-                _logManager.log(abLogger.typeLog.Exception, 1, "EntityManager.GetPanelUidByInstallationUiod finding panel " + installationUid + " " + e.ToString());
+                _logManager.log(abLogger.typeLog.Exception, 1, "EntityManager.GetPanelUidByInstallationUiod finding panel " + installationID + " " + e.ToString());
                 return 0;
 
             }

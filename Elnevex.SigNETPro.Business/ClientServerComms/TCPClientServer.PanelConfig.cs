@@ -11,14 +11,6 @@ using Elnevex.SigNETPro.TechnicalServices.XmlParsing;
 
 namespace Elnevex.SigNETPro.Business.ClientServerComms
 {
-    /// <summary>
-    /// empty NamespaceDoc class used for documetation tool
-    /// </summary>
-    class NamespaceDoc
-    {
-        //empty namespace docs
-    }
-
     public partial class TCPClientServer
     {
         /// <summary>
@@ -35,24 +27,24 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
             Panel panel = null;
             FileStream config = null;
 
-            string random;
+            string fileSuffix;
             byte[] mergedConfig = null;
 
             try
             {
                 // The tick count is added to both temp names to separate this call's files from
                 // other calls for the same panel.
-                random = DateTime.Now.Ticks.ToString();
+                fileSuffix = DateTime.Now.Ticks.ToString();
 
                 //installation data compress path
                 newCfgPath = Path.GetDirectoryName(
                     Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) +
-                    "\\Configurations\\PanelVerify" + panelUid + random + ".cfg";
+                    "\\Configurations\\PanelVerify" + panelUid + fileSuffix + ".cfg";
 
                 //installation data decompress path
                 installationDataPath = Path.GetDirectoryName(
                     Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) +
-                    "\\Configurations\\PanelVerify" + panelUid + random + ".xml";
+                    "\\Configurations\\PanelVerify" + panelUid + fileSuffix + ".xml";
 
                 // store the received installation data to file
                 config = new FileStream(newCfgPath, FileMode.Create, FileAccess.Write);
@@ -345,7 +337,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
         /// Returns true only when fetch, save and StoreConfigChanges all succeed.
         /// </summary>
         private bool DownloadConfiguration(int panelUid, int userId, Command origCommand,
-            EthernetClient exitingIpConnection)
+            EthernetClient existingIpConnection)
         {
             byte[] savedConfig = null;
             bool sucessFull = true;
@@ -356,10 +348,10 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 
             Panel panel = null;
             MediumType panelMedium;
-            bool commandSentRecdFromWebClient = false;
+            bool panelConnected = false;
             string panelUploadTime = null;
             DateTime initialUploadedConfigTime = DateTime.MaxValue;
-            bool webClient = false;
+            bool configSent = false;
 
             string eventLogoPath = null;
             int SPCSafeConnectionType = 0;
@@ -385,10 +377,10 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         //reopen existing immediatley after upgrade
                         //since new port would be open for file transfer
 
-                        if (exitingIpConnection != null)
+                        if (existingIpConnection != null)
                         {
                             //connect the slave as it is still connected
-                            ipConnection = exitingIpConnection;
+                            ipConnection = existingIpConnection;
                             // SPCSafeConnectionType goes to SocketSendReceive_PSComplete: 1 when
                             // the caller's connection is reused, 2 when a new one is opened here.
                             SPCSafeConnectionType = 1;
@@ -420,7 +412,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         {
                             // Records that the panel was reached; the failure reply carries it,
                             // for example "false:True".
-                            commandSentRecdFromWebClient = true;
+                            panelConnected = true;
                         }
                         // Serial number is checked first, then device ID; each check runs only
                         // when every earlier step passed.
@@ -456,8 +448,8 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                 LogManager.Instance.log(abLogger.typeLog.LOGFILE, 1, "TCPClientServer.DownloadConfiguration - failed to upload configuration from panel installation ID: " + panel.InstallationID);
                             }
                             // Once a download was attempted, a later failure sends ConfigFailed to
-                            // the panel in the webClient branch below.
-                            webClient = true;
+                            // the panel in the configSent branch below.
+                            configSent = true;
                         }
 
                         //Get the Panels time
@@ -506,11 +498,11 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         {
                             // On success the panel gets ConfigOk with the upload time converted by
                             // ConvertDateTimeToSecsSince2000.
-                            UInt64 datesecAfter20000 = ConvertDateTimeToSecsSince2000(initialUploadedConfigTime);
-                            ipConnection.SocketSendReceive_PSComplete(SPCSafeConnectionType, (int)TypeProgramStatus.ConfigOk, datesecAfter20000.ToString());
+                            UInt64 secsSince2000 = ConvertDateTimeToSecsSince2000(initialUploadedConfigTime);
+                            ipConnection.SocketSendReceive_PSComplete(SPCSafeConnectionType, (int)TypeProgramStatus.ConfigOk, secsSince2000.ToString());
                         }
                     }
-                    else if (webClient)
+                    else if (configSent)
                     {
                         ipConnection.SocketSendReceive_PSComplete(SPCSafeConnectionType, (int)TypeProgramStatus.ConfigFailed, "0");
                     }
@@ -582,7 +574,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                 {
                     //send back fail response
                     Command cmdConfigID = new Command(CommandType.DownloadConfiguration,
-                        origCommand.SenderIP, "false" + ":" + commandSentRecdFromWebClient,
+                        origCommand.SenderIP, "false" + ":" + panelConnected,
                         origCommand.SenderIP, origCommand.SenderPort, 0);
                     cmdConfigID.SenderName = "server";
                     SendCommandToTarget(cmdConfigID);
@@ -626,9 +618,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
             try
             {
                 //Dns returns different results depending on implementation
-                string strHostName = "";
-
-                strHostName = System.Net.Dns.GetHostName();
+                string strHostName = System.Net.Dns.GetHostName();
                 System.Net.IPHostEntry iphostentry = System.Net.Dns.GetHostEntry(strHostName);
                 System.Net.IPAddress[] ipaddress = iphostentry.AddressList;
                 return ipaddress[ipaddress.Length - 1].ToString();

@@ -50,8 +50,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                 {
                     // a new client is logging in and provides the username and password separated by a colon.
                     User result = null;
-                    string[] commandData = null;
-                    commandData = e.Command.MetaData.Split(':');
+                    string[] commandData = e.Command.MetaData.Split(':');
                     if (commandData != null)
                     {
                         if (commandData.Length == 2)
@@ -125,14 +124,13 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                 {
                     bool bSucessState = true;
                     XmlParser xp = new XmlParser();
-                    Entity.Entity e_t = null;
                     // the client has passed us an XML representation of the entity and we need to convert it back to an entity object type.
-                    e_t = xp.GetEntityFromXml(e.Command.MetaData);
+                    Entity.Entity entity = xp.GetEntityFromXml(e.Command.MetaData);
 
-                    if (e_t != null)
+                    if (entity != null)
                     {
 
-                        if (!EntityManager.Instance.AddEntity(e_t))
+                        if (!EntityManager.Instance.AddEntity(entity))
                         {
                             // if it was not successful, then we will send back an error status.
                             Command newCommand = new Command(CommandType.AddedEntity, e.Command.SenderIP, "false:999",
@@ -142,21 +140,21 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             SendCommandToTarget(newCommand);
 
                             LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 2,
-                                "Add entity failed for " + e_t.ID +
-                                " (Uid : " + e_t.Uid + ") ", e.Command.UserId.ToString());
+                                "Add entity failed for " + entity.ID +
+                                " (Uid : " + entity.Uid + ") ", e.Command.UserId.ToString());
                         }
                         else
                         {
                         //Loading default configs for panels less than version 1.3
-                        if ((e_t.Type == Entity.Entity.entityType.PANEL) && (((Panel)e_t).FirmwareVersion < 13))
+                        if ((entity.Type == Entity.Entity.entityType.PANEL) && (((Panel)entity).FirmwareVersion < 13))
                         {
-                                byte[] panelConfig = AttachDefaultConfigToPanel(e_t.Uid);
+                                byte[] panelConfig = AttachDefaultConfigToPanel(entity.Uid);
 
-                                if ((panelConfig != null) && (EntityManager.Instance.SaveNewInstallation(e_t.Uid, panelConfig, 0)))
+                                if ((panelConfig != null) && (EntityManager.Instance.SaveNewInstallation(entity.Uid, panelConfig, 0)))
                                 {
                                     LogManager.LogManager.Instance.log(
                                             LogManager.abLogger.typeLog.CLIENTSERVER, 2,
-                                            "Good Add of default config for uid : " + e_t.Uid + " Name: " + e_t.ID, e.Command.UserId.ToString());
+                                            "Good Add of default config for uid : " + entity.Uid + " Name: " + entity.ID, e.Command.UserId.ToString());
                                     bSucessState = true;
                                 }
                                 else
@@ -166,26 +164,26 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                         {
                                         LogManager.LogManager.Instance.log(
                                             LogManager.abLogger.typeLog.CLIENTSERVER, 2,
-                                            "DefaultConfiguration of panel uid is null : " + e_t.Uid + " Name: " + e_t.ID, e.Command.UserId.ToString());
+                                            "DefaultConfiguration of panel uid is null : " + entity.Uid + " Name: " + entity.ID, e.Command.UserId.ToString());
                                         }
                                         else
                                         {
                                             LogManager.LogManager.Instance.log(
                                                 LogManager.abLogger.typeLog.CLIENTSERVER, 2,
-                                                "saveNewInstallation failed for panel uid is null : " + e_t.Uid + " Name: " + e_t.ID, e.Command.UserId.ToString());
+                                                "saveNewInstallation failed for panel uid is null : " + entity.Uid + " Name: " + entity.ID, e.Command.UserId.ToString());
                                         }
                                         LogManager.LogManager.Instance.log(
                                             LogManager.abLogger.typeLog.DATABASE, 2,
-                                            "Failed to Add  default config for uid : " + e_t.Uid + " Name: " + e_t.ID, e.Command.UserId.ToString());
+                                            "Failed to Add  default config for uid : " + entity.Uid + " Name: " + entity.ID, e.Command.UserId.ToString());
                                     }
                                 }
                                 string assignCommandMetaData = string.Empty;
                                 if (bSucessState)
                                 {
-                                if (e_t.GetSuperUid() > 0)
-                                    assignCommandMetaData = "true" + ":" + e_t.Uid + ":" + e_t.GetSuperUid();
+                                if (entity.GetSuperUid() > 0)
+                                    assignCommandMetaData = "true" + ":" + entity.Uid + ":" + entity.GetSuperUid();
                             else
-                                assignCommandMetaData = "true" + ":" + e_t.Uid;
+                                assignCommandMetaData = "true" + ":" + entity.Uid;
                                 }
                                 else
                                     assignCommandMetaData = "false:999";
@@ -197,13 +195,13 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             SendCommandToTarget(addedCommand);
                             if (!bSucessState)
                             {
-                                EntityManager.Instance.DeleteEntity(e_t.Uid);
+                                EntityManager.Instance.DeleteEntity(entity.Uid);
                                 return;
                             }
 
                             #region Added code to broadcast the list of entities as well as send a individual command for the entity
                             CommandType addStateCommand = CommandType.Entities;
-                            string newEntityXML = xp.GetXmlFromEntity(e_t);
+                            string newEntityXML = xp.GetXmlFromEntity(entity);
                             addedCommand = new Command(CommandType.Entities, e.Command.SenderIP, newEntityXML,
                                                e.Command.SenderIP,
                                                e.Command.SenderPort, 0);
@@ -214,7 +212,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 
                             // Send individual command for the added entity.
                             
-                            switch (e_t.Type)
+                            switch (entity.Type)
                             {
                                 case Entity.Entity.entityType.GENERIC:
                                     {
@@ -223,13 +221,13 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                     }
                                 case Entity.Entity.entityType.CLIENT:
                                     {
-                                        newEntityXML = xp.GetXmlFromEntity((Entity.Client)e_t);
+                                        newEntityXML = xp.GetXmlFromEntity((Entity.Client)entity);
                                         addStateCommand = CommandType.Client;
                                         break;
                                     }
                                 case Entity.Entity.entityType.PANEL:
                                     {
-                                        newEntityXML = xp.GetXmlFromEntity((Entity.Panel)e_t);
+                                        newEntityXML = xp.GetXmlFromEntity((Entity.Panel)entity);
                                         addStateCommand = CommandType.Panel;
                                         addedCommand = new Command(CommandType.Panel, e.Command.SenderIP, newEntityXML, e.Command.SenderIP,
                                                                        e.Command.SenderPort, 0);
@@ -239,7 +237,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                     }
                                 case Entity.Entity.entityType.SERVICECOMPANY:
                                     {
-                                        newEntityXML = xp.GetXmlFromEntity((Entity.ServiceCompany)e_t);
+                                        newEntityXML = xp.GetXmlFromEntity((Entity.ServiceCompany)entity);
                                         addStateCommand = CommandType.ServiceCompany;
                                         break;
                                     }
@@ -256,8 +254,8 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             #endregion
 
                             LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.CLIENTSERVER, 2,
-                            "Successfully added entity " + e_t.ID +
-                            " (Uid : " + e_t.Uid + ") ", e.Command.UserId.ToString());
+                            "Successfully added entity " + entity.ID +
+                            " (Uid : " + entity.Uid + ") ", e.Command.UserId.ToString());
 
                         }
                     }
@@ -267,13 +265,12 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                 {
                     // The client is passing us changes to an entity and wants the changes updated.
                     XmlParser xp = new XmlParser();
-                    Entity.Entity e_t = null;
                     // translate back an object from the XML chunk
-                    e_t = xp.GetEntityFromXml(e.Command.MetaData);
+                    Entity.Entity entity = xp.GetEntityFromXml(e.Command.MetaData);
 
-                    if (e_t != null)
+                    if (entity != null)
                     {
-                        if (!EntityManager.Instance.UpdateEntity(e_t))
+                        if (!EntityManager.Instance.UpdateEntity(entity))
                     // Update the entity, but if the update is not sucessful
                         {// send back an error status.
                             Command newCommand = new Command(CommandType.UpdatedEntity, e.Command.SenderIP, "false", e.Command.SenderIP,
@@ -283,8 +280,8 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 
 
                             LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 2,
-                                "Update entity failed : " + e_t.ID +
-                                " (Uid : " + e_t.Uid + ") ", e.Command.UserId.ToString());
+                                "Update entity failed : " + entity.ID +
+                                " (Uid : " + entity.Uid + ") ", e.Command.UserId.ToString());
                         }
 
                         else
@@ -296,17 +293,17 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             SendCommandToTarget(newCommand);
                             
                             CommandType cmdType = CommandType.Entities;
-                            string newEntityXML = xp.GetXmlFromEntity(e_t);
+                            string newEntityXML = xp.GetXmlFromEntity(entity);
                             newCommand = new Command(CommandType.Entities, e.Command.SenderIP, newEntityXML, e.Command.SenderIP,
                                                e.Command.SenderPort, 0);
                             newCommand.SenderName = "server";
                             BroadCastCommand(newCommand, false);
 
-                            switch (e_t.Type)
+                            switch (entity.Type)
                             {
                                 case Entity.Entity.entityType.CLIENT:
                                     {
-                                        newEntityXML = xp.GetXmlFromEntity((Entity.Client)e_t);
+                                        newEntityXML = xp.GetXmlFromEntity((Entity.Client)entity);
                                         cmdType = CommandType.Client;
                                         break;
                                     }
@@ -317,13 +314,13 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                     }
                                 case Entity.Entity.entityType.PANEL:
                                     {
-                                        newEntityXML = xp.GetXmlFromEntity((Entity.Panel)e_t);
+                                        newEntityXML = xp.GetXmlFromEntity((Entity.Panel)entity);
                                         cmdType = CommandType.Panel;
                                         break;
                                     }
                                 case Entity.Entity.entityType.SERVICECOMPANY:
                                     {
-                                        newEntityXML = xp.GetXmlFromEntity((Entity.ServiceCompany)e_t);
+                                        newEntityXML = xp.GetXmlFromEntity((Entity.ServiceCompany)entity);
                                         cmdType = CommandType.ServiceCompany;
                                         break;
                                     }
@@ -336,8 +333,8 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             BroadCastCommand(newCommand, false);
 
                             LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.CLIENTSERVER, 2,
-                            "Sucessfully updated entity " + e_t.ID +
-                            " (Uid : " + e_t.Uid + ") ", e.Command.UserId.ToString());
+                            "Sucessfully updated entity " + entity.ID +
+                            " (Uid : " + entity.Uid + ") ", e.Command.UserId.ToString());
                         }
                     }
                     else
@@ -359,23 +356,23 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                 }
                 if (e.Command.CommandType == CommandType.MoveEntity)
                 {
-                    int curParentUid = 0;
+                    int entityUid = 0;
                     int newParentUid = 0;
 
-                    int tempCurPar = 0;
-                    int tempNewPar = 0;
-                    int tempProIdx = 0;
+                    int clientId = 0;
+                    int serviceCompanyId = 0;
+                    int panelUid = 0;
                     string[] splitArr = e.Command.MetaData.Split(':');
-                    curParentUid = Int32.Parse(splitArr[0]);
+                    entityUid = Int32.Parse(splitArr[0]);
                     newParentUid = Int32.Parse(splitArr[1]);
                     if (splitArr.Length == 5)
                     {
-                        tempCurPar = Int32.Parse(splitArr[2]);
-                        tempNewPar = Int32.Parse(splitArr[3]);
-                        tempProIdx = Int32.Parse(splitArr[4]);
+                        clientId = Int32.Parse(splitArr[2]);
+                        serviceCompanyId = Int32.Parse(splitArr[3]);
+                        panelUid = Int32.Parse(splitArr[4]);
                     }
             
-                    if (!EntityManager.Instance.MoveEntity(curParentUid, newParentUid, tempCurPar, tempNewPar, tempProIdx))
+                    if (!EntityManager.Instance.MoveEntity(entityUid, newParentUid, clientId, serviceCompanyId, panelUid))
                     {// send back an error status.
                         Command newCommand = new Command(CommandType.UpdatedEntity, e.Command.SenderIP, "false", e.Command.SenderIP,
                                                          e.Command.SenderPort, 0);
@@ -393,7 +390,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 
                         CommandType cmdType = CommandType.Entities;
                         XmlParser xp = new XmlParser();
-                        Entity.Entity entity = EntityManager.Instance.GetEntity(curParentUid);
+                        Entity.Entity entity = EntityManager.Instance.GetEntity(entityUid);
                         entity.ParentID = newParentUid;
                         string newEntityXML = xp.GetXmlFromEntity(entity);
                         newCommand = new Command(CommandType.Entities, e.Command.SenderIP, newEntityXML, e.Command.SenderIP,
@@ -435,7 +432,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 
                         LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.CLIENTSERVER, 2,
                         "Successfully moved entity " + entity.ID +
-                        " (Uid : " + curParentUid + ") to " + newParentUid, e.Command.UserId.ToString());
+                        " (Uid : " + entityUid + ") to " + newParentUid, e.Command.UserId.ToString());
                     }
 
                     return;
@@ -554,9 +551,9 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                     Panel panel = null;
                     try
                     {
-                        string[] useruids = e.Command.MetaData.Split(':');
-                        installUid = Int32.Parse(useruids[0]);
-                        panelUid = Int32.Parse(useruids[1]);
+                        string[] uids = e.Command.MetaData.Split(':');
+                        installUid = Int32.Parse(uids[0]);
+                        panelUid = Int32.Parse(uids[1]);
                         installation = EntityManager.Instance.GetInstallation(installUid);
                         panel = (Panel)EntityManager.Instance.GetEntity(panelUid);
                     }
@@ -592,7 +589,6 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                 if (e.Command.CommandType == CommandType.SaveInstallation)
                 {
 
-                    DateTime dt = DateTime.Now;
                     byte[] installation = null;
                     bool okayFlag = false;
                     int panelUid = 0;
@@ -600,17 +596,17 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 
                     try
                     {
-                        string[] useruids = e.Command.MetaData.Split(':');
+                        string[] uids = e.Command.MetaData.Split(':');
 
-                        if (useruids == null || useruids.Length != 2)
+                        if (uids == null || uids.Length != 2)
                             return;
 
-                        Int32.Parse(useruids[0]);
-                        panelUid = Int32.Parse(useruids[1]);
+                        Int32.Parse(uids[0]);
+                        panelUid = Int32.Parse(uids[1]);
 
                         installation = e.Command.BinaryMetaData;
 
-                        if (EntityManager.Instance.SaveInstallation(panelUid, Int32.Parse(useruids[0]), installation))
+                        if (EntityManager.Instance.SaveInstallation(panelUid, Int32.Parse(uids[0]), installation))
                         {
 
                             // STORE config upgrade to history
@@ -685,7 +681,6 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                 {
                     int id = 0;
 
-                    DateTime dt = DateTime.Now;
                     byte[] installation = null;
                     bool okayFlag = false;
                     int errorCode = 0;
@@ -791,7 +786,6 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                 {
                     int id = 0;
 
-                    DateTime dt = DateTime.Now;
                     byte[] newInstallation = null;
                     byte[] mergedInstallation = null;
                     bool okayFlag = false;
@@ -898,10 +892,9 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 
                 if (e.Command.CommandType == CommandType.SaveNewInstallationByInstallationID)
                 {
-                    int installationUID = 0;
+                    int installationID = 0;
                     int panelUid = 0;
 
-                    DateTime dt = DateTime.Now;
                     byte[] installation = null;
                     bool okayFlag = false;
                     int errorCode = 0;
@@ -911,12 +904,12 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                     try
                     {
                         string[] userMetaData = e.Command.MetaData.Split(':');
-                        installationUID = Int32.Parse(userMetaData[0]);
+                        installationID = Int32.Parse(userMetaData[0]);
 
                         installation = e.Command.BinaryMetaData;
 
                         //get uid from installation ID
-                        panelUid = EntityManager.Instance.GetPanelUidByInstallationUid(installationUID);
+                        panelUid = EntityManager.Instance.GetPanelUidByInstallationUid(installationID);
 
                         errorCode = 0;
                         errorCode = VerifyConfiguration(installation, panelUid);
@@ -989,7 +982,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                 "TCPClientServer.SaveNewInstallation: " + okayFlag.ToString() + " for panel Installation Id: " + panel.InstallationID, e.Command.UserId.ToString());
                         else
                             LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
-                                "TCPClientServer.SaveNewInstallation: " + okayFlag.ToString() + " for panel Installation Id: " + installationUID, e.Command.UserId.ToString());
+                                "TCPClientServer.SaveNewInstallation: " + okayFlag.ToString() + " for panel Installation Id: " + installationID, e.Command.UserId.ToString());
 
                         if (okayFlag)
                         {
@@ -1053,12 +1046,10 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                 if (e.Command.CommandType == CommandType.AddUser)
                 {
                     XmlParser xp = new XmlParser();
-                    User args = null;
-
-                    args = xp.GetUserFromXml(e.Command.MetaData);
-                    if (args != null)
+                    User user = xp.GetUserFromXml(e.Command.MetaData);
+                    if (user != null)
                     {
-                        if (!UserManager.Instance.saveNewUser(args))
+                        if (!UserManager.Instance.saveNewUser(user))
                         {
                             Command newCommand = new Command(CommandType.AddUser, e.Command.SenderIP, "false:999", e.Command.SenderIP,
                                                             e.Command.SenderPort, 0);
@@ -1066,18 +1057,17 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             SendCommandToTarget(newCommand);
 
                             LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 2,
-                                "Failed to add user : " + args.UserName, e.Command.UserId.ToString());
+                                "Failed to add user : " + user.UserName, e.Command.UserId.ToString());
                         }
                         else
                         {
-                            string assignCommandMetaData = string.Empty;
-                            assignCommandMetaData = "true" + ":" + args.UserID;
+                            string assignCommandMetaData = "true" + ":" + user.UserID;
                             Command newCommand = new Command(CommandType.AddUser, e.Command.SenderIP, assignCommandMetaData, e.Command.SenderIP,
                                                             e.Command.SenderPort, 0);
                             newCommand.SenderName = "server";
                             SendCommandToTarget(newCommand);
 
-                            string newUserXML = xp.GetXmlFromUser(args);
+                            string newUserXML = xp.GetXmlFromUser(user);
                             newCommand = new Command(CommandType.AddedUser, e.Command.SenderIP, newUserXML, e.Command.SenderIP,
                                                            e.Command.SenderPort, 0);
                             newCommand.SenderName = "server";
@@ -1085,7 +1075,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             BroadCastCommand(newCommand, true);
 
                             LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.CLIENTSERVER, 2,
-                                "Sucessfully added user : " + args.UserName, e.Command.UserId.ToString());
+                                "Sucessfully added user : " + user.UserName, e.Command.UserId.ToString());
 
                         }
                     }
@@ -1095,12 +1085,12 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                 if (e.Command.CommandType == CommandType.UpdateUser)
                 {
                     XmlParser xp = new XmlParser();
-                    User user_v = xp.GetUserFromXml(e.Command.MetaData);
+                    User user = xp.GetUserFromXml(e.Command.MetaData);
                     string data = e.Command.MetaData;
 
-                    if (user_v != null)
+                    if (user != null)
                     {
-                        if (!UserManager.Instance.saveExistingUser(user_v))
+                        if (!UserManager.Instance.saveExistingUser(user))
                         {
                         Command newCommand = new Command(CommandType.UpdateUser, e.Command.SenderIP, "false",
                                                             e.Command.SenderPort);
@@ -1108,7 +1098,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             SendCommandToTarget(newCommand);
 
                             LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 2,
-                                "Failed to add user : " + user_v.UserName, e.Command.UserId.ToString());
+                                "Failed to add user : " + user.UserName, e.Command.UserId.ToString());
                         }
                         else
                         {
@@ -1124,7 +1114,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             BroadCastCommand(newCommand, true);
 
                             LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.CLIENTSERVER, 2,
-                                "Sucessfully updated user : " + user_v.UserName, e.Command.UserId.ToString());
+                                "Sucessfully updated user : " + user.UserName, e.Command.UserId.ToString());
                         }
                     }
                     return;
@@ -1209,19 +1199,19 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         {
                             foreach (string row in records)
                             {
-                                Command c = new Command(CommandType.LogEntry, e.Command.SenderIP, row, e.Command.SenderIP, e.Command.SenderPort, 0);
-                                c.SenderName = "server";
-                                SendCommandToTarget(c);
+                                Command rowCommand = new Command(CommandType.LogEntry, e.Command.SenderIP, row, e.Command.SenderIP, e.Command.SenderPort, 0);
+                                rowCommand.SenderName = "server";
+                                SendCommandToTarget(rowCommand);
                             }
-                            Command cc = new Command(CommandType.EndLogQuery, e.Command.SenderIP, "true", e.Command.SenderIP, e.Command.SenderPort, 0);
-                            cc.SenderName = "server";
-                            SendCommandToTarget(cc);
+                            Command endCommand = new Command(CommandType.EndLogQuery, e.Command.SenderIP, "true", e.Command.SenderIP, e.Command.SenderPort, 0);
+                            endCommand.SenderName = "server";
+                            SendCommandToTarget(endCommand);
                         }
                         else
                         {
-                            Command cx = new Command(CommandType.EndLogQuery, e.Command.SenderIP, "high", e.Command.SenderIP, e.Command.SenderPort, 0);
-                            cx.SenderName = "server";
-                            SendCommandToTarget(cx);
+                            Command endCommand = new Command(CommandType.EndLogQuery, e.Command.SenderIP, "high", e.Command.SenderIP, e.Command.SenderPort, 0);
+                            endCommand.SenderName = "server";
+                            SendCommandToTarget(endCommand);
                         }
                         return;
                     }
@@ -1241,7 +1231,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 
                     MemoryStream memStream = null;
                     XmlTextWriter tw = null;
-                    TextWriter tw1 = null;
+                    TextWriter htmlWriter = null;
                     FileStream fsW = null;
                     FileInfo fileInfo = null;
                     bool smartDiff = false;
@@ -1261,8 +1251,8 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         int configUid = 0;
                         int panelUid = 0;
                         bool smartComparison = false;
-                        ConfigHolder sec = null;
-                        ConfigHolder fir = null;
+                        ConfigHolder currentDiff = null;
+                        ConfigHolder previousDiff = null;
                         Panel panel = null;
                         string[] metaData = e.Command.MetaData.Split(':');
                         if (metaData != null && metaData.Length == 3)
@@ -1274,14 +1264,14 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         panel = (Panel)EntityManager.Instance.GetEntity(panelUid);
                         externCGlobalFun.typePanel panelType;
 
-                        if (panel.PanelType == 2)
+                        if (panel.PanelType == (int)SigNETPanelType.PANEL_4000)
                             panelType = externCGlobalFun.typePanel.typePanel_4000;
                         else
                             panelType = externCGlobalFun.typePanel.typePanel_Safe;
 
-                        sec = EntityManager.Instance.GetDiffGram(configUid);
-                        fir = EntityManager.Instance.GetDiffGram(sec.PreviousConfigurationUid);
-                        diffGramFromConfig = sec.DiffGram;
+                        currentDiff = EntityManager.Instance.GetDiffGram(configUid);
+                        previousDiff = EntityManager.Instance.GetDiffGram(currentDiff.PreviousConfigurationUid);
+                        diffGramFromConfig = currentDiff.DiffGram;
 
                         if (diffGramFromConfig == null || diffGramFromConfig.Length == 0)
                         {
@@ -1290,7 +1280,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             return;
                         }
 
-                        byte[] oldConfig = EntityManager.Instance.GetInstallation(sec.PreviousConfigurationUid);
+                        byte[] oldConfig = EntityManager.Instance.GetInstallation(currentDiff.PreviousConfigurationUid);
                         if (oldConfig == null || oldConfig.Length == 0)
                         {
                             LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
@@ -1298,8 +1288,8 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             return;
                         }
 
-                        DateTime currentConfigModifiedDate = EntityManager.Instance.GetConfigTimestamp(sec.CurrentConfigurationUid);
-                        DateTime compareConfigModifiedDate = EntityManager.Instance.GetConfigTimestamp(sec.PreviousConfigurationUid);
+                        DateTime currentConfigModifiedDate = EntityManager.Instance.GetConfigTimestamp(currentDiff.CurrentConfigurationUid);
+                        DateTime compareConfigModifiedDate = EntityManager.Instance.GetConfigTimestamp(currentDiff.PreviousConfigurationUid);
 
                         // Write the old configuration file to a secondary location with a unqiue identifier.
                         fs = new FileStream(destinationDir + "config_old" + threadId.ToString() + ".cfg", FileMode.Create, FileAccess.Write);
@@ -1341,31 +1331,31 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 
                         tw = new XmlTextWriter(new StreamWriter(memStream));
 
-                        tw1 = new StreamWriter(new FileStream(destinationDir + "diff" + threadId.ToString() + ".html", FileMode.Create, FileAccess.Write));
+                        htmlWriter = new StreamWriter(new FileStream(destinationDir + "diff" + threadId.ToString() + ".html", FileMode.Create, FileAccess.Write));
 
-                        tw1.WriteLine("<html><head>");
-                        tw1.WriteLine("<style TYPE='text/css' MEDIA='screen'>");
-                        tw1.Write(
+                        htmlWriter.WriteLine("<html><head>");
+                        htmlWriter.WriteLine("<style TYPE='text/css' MEDIA='screen'>");
+                        htmlWriter.Write(
                             "<!-- td { font-family: Courier New; font-size:14; } th { font-family: Arial; } p { font-family: Arial; } -->");
 
-                        tw1.WriteLine("</style></head>");
+                        htmlWriter.WriteLine("</style></head>");
 
-                        tw1.WriteLine(
+                        htmlWriter.WriteLine(
                             "<body><h3 style='font-family:Arial'>SPC Pro Panel Configuration compare</h3><table border='0'><tr><td><table border='0'>");
-                        tw1.WriteLine(
+                        htmlWriter.WriteLine(
                             "<tr><td colspan='2' align='center'><b>Legend:</b> <font style='background-color: yellow' color='black'>added</font>&nbsp;&nbsp;<font style='background-color: red' color='black'>removed</font>&nbsp;&nbsp;<font style='background-color: lightgreen' color='black'>changed</font>&nbsp;&nbsp;<font style='background-color: red' color='blue'>moved from</font>&nbsp;&nbsp;<font style='background-color: yellow' color='blue'>moved to</font>&nbsp;&nbsp;<font style='background-color: white' color='#AAAAAA'>ignored</font></td></tr>");
-                        tw1.WriteLine("<tr><th>Previous Configuration File</th><th>Current Configuration File</th></tr><tr><td colspan=2><hr size=1></td></tr>");
+                        htmlWriter.WriteLine("<tr><th>Previous Configuration File</th><th>Current Configuration File</th></tr><tr><td colspan=2><hr size=1></td></tr>");
 
-                        if (fir.CurrentConfigurationUid == 0)
+                        if (previousDiff.CurrentConfigurationUid == 0)
                         {
                             currentConfigDate = compareConfigModifiedDate;
                         }
                         else
-                            currentConfigDate = fir.DiffTime;
+                            currentConfigDate = previousDiff.DiffTime;
 
-                        tw1.WriteLine("<tr><th>" + FormatDateTimeValue(currentConfigDate) +
-                            "</th><th>" + FormatDateTimeValue(sec.DiffTime) + "</th></tr><tr><td colspan=2><hr size=1></td></tr>");
-                        tw1.WriteLine("<tr><td colspan='2' align='middle'>Files compare.</td></tr>");
+                        htmlWriter.WriteLine("<tr><th>" + FormatDateTimeValue(currentConfigDate) +
+                            "</th><th>" + FormatDateTimeValue(currentDiff.DiffTime) + "</th></tr><tr><td colspan=2><hr size=1></td></tr>");
+                        htmlWriter.WriteLine("<tr><td colspan='2' align='middle'>Files compare.</td></tr>");
 
                         string smartString;
                         if (diffView.Load( inputOne, inputTwo ))
@@ -1377,10 +1367,10 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         else
                             smartString = "1";
 
-                            diffView.GetHtml( tw1 );
-                            tw1.WriteLine("</table></table></body></html>");
+                            diffView.GetHtml( htmlWriter );
+                            htmlWriter.WriteLine("</table></table></body></html>");
 
-                            tw1.Close();
+                            htmlWriter.Close();
 
                             fileInfo = new FileInfo(destinationDir + "diff" + threadId.ToString() + ".html");
                             fs = new FileStream(destinationDir + "diff" + threadId.ToString() + ".html", FileMode.Open, FileAccess.Read);
@@ -1437,8 +1427,8 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             memStream.Close();
                         if (tw != null)
                             tw.Close();
-                        if (tw1 != null)
-                            tw1.Close();
+                        if (htmlWriter != null)
+                            htmlWriter.Close();
                         if (fsW != null)
                             fsW.Close();
 
@@ -1531,7 +1521,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 
                     MemoryStream memStream = null;
                     XmlTextWriter tw = null;
-                    TextWriter tw1 = null;
+                    TextWriter htmlWriter = null;
                     FileStream fsW = null;
                     FileInfo fileInfo = null;
                     String destinationDir = null;
@@ -1565,7 +1555,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         panel = (Panel)EntityManager.Instance.GetEntity(panelUid);
                         externCGlobalFun.typePanel panelType;
 
-                        if (panel.PanelType == 2)
+                        if (panel.PanelType == (int)SigNETPanelType.PANEL_4000)
                             panelType = externCGlobalFun.typePanel.typePanel_4000;
                         else
                             panelType = externCGlobalFun.typePanel.typePanel_Safe;
@@ -1629,20 +1619,20 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
 
                         memStream = new MemoryStream();
                         tw = new XmlTextWriter(new StreamWriter(memStream));
-                        tw1 = new StreamWriter(new FileStream(destinationDir + "diff" + threadId.ToString() + ".html", FileMode.Create, FileAccess.Write));
+                        htmlWriter = new StreamWriter(new FileStream(destinationDir + "diff" + threadId.ToString() + ".html", FileMode.Create, FileAccess.Write));
 
-                        tw1.WriteLine("<html><head>");
-                        tw1.WriteLine("<style TYPE='text/css' MEDIA='screen'>");
-                        tw1.Write(
+                        htmlWriter.WriteLine("<html><head>");
+                        htmlWriter.WriteLine("<style TYPE='text/css' MEDIA='screen'>");
+                        htmlWriter.Write(
                             "<!-- td { font-family: Courier New; font-size:14; } th { font-family: Arial; } p { font-family: Arial; } -->");
 
-                        tw1.WriteLine("</style></head>");
+                        htmlWriter.WriteLine("</style></head>");
 
-                        tw1.WriteLine(
+                        htmlWriter.WriteLine(
                             "<body><h3 style='font-family:Arial'>SPC Pro Panel Configuration compare</h3><table border='0'><tr><td><table border='0'>");
-                        tw1.WriteLine(
+                        htmlWriter.WriteLine(
                             "<tr><td colspan='2' align='center'><b>Legend:</b> <font style='background-color: yellow' color='black'>added</font>&nbsp;&nbsp;<font style='background-color: red' color='black'>removed</font>&nbsp;&nbsp;<font style='background-color: lightgreen' color='black'>changed</font>&nbsp;&nbsp;<font style='background-color: red' color='blue'>moved from</font>&nbsp;&nbsp;<font style='background-color: yellow' color='blue'>moved to</font>&nbsp;&nbsp;<font style='background-color: white' color='#AAAAAA'>ignored</font></td></tr>");
-                        tw1.WriteLine("<tr><th>Previous Configuration File</th><th>Current Configuration File</th></tr><tr><td colspan=2><hr size=1></td></tr>");
+                        htmlWriter.WriteLine("<tr><th>Previous Configuration File</th><th>Current Configuration File</th></tr><tr><td colspan=2><hr size=1></td></tr>");
 
                         DateTime currentConfigDate;
                         if (firstCompare.CurrentConfigurationUid == 0)
@@ -1652,16 +1642,16 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         else
                             currentConfigDate = firstCompare.DiffTime;
 
-                        tw1.WriteLine("<tr><th>" + FormatDateTimeValue(currentConfigDate) +
+                        htmlWriter.WriteLine("<tr><th>" + FormatDateTimeValue(currentConfigDate) +
     "</th><th>" + FormatDateTimeValue(compare.DiffTime) + "</th></tr><tr><td colspan=2><hr size=1></td></tr>");
-                        tw1.WriteLine("<tr><td colspan='2' align='middle'>Files compare.</td></tr>");
+                        htmlWriter.WriteLine("<tr><td colspan='2' align='middle'>Files compare.</td></tr>");
 
                         LoadSmartComparison();
                         diffView.Load( inputOne, inputTwo );
-                        diffView.GetHtml( tw1 );
-                        tw1.WriteLine("</table></table></body></html>");
+                        diffView.GetHtml( htmlWriter );
+                        htmlWriter.WriteLine("</table></table></body></html>");
 
-                        tw1.Close();
+                        htmlWriter.Close();
 
                         fileInfo = new FileInfo(destinationDir + "diff" + threadId.ToString() + ".html");
                         fs = new FileStream(destinationDir + "diff" + threadId.ToString() + ".html", FileMode.Open, FileAccess.Read);
@@ -1712,8 +1702,8 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             memStream.Close();
                         if (tw != null)
                             tw.Close();
-                        if (tw1 != null)
-                            tw1.Close();
+                        if (htmlWriter != null)
+                            htmlWriter.Close();
                         if (fsW != null)
                             fsW.Close();
 
@@ -1762,9 +1752,9 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             MediumType medium = CheckMedium(panel);
                             if (medium == MediumType.Ethernet)
                             {
-                                Encryption e1 = new Encryption();
+                                Encryption encrypt = new Encryption();
                                 ec = new EthernetClient(panel.IPAddress, panel.Port,
-                                                        e1.decryptStr(panel.Password), _readWait);
+                                                        encrypt.decryptStr(panel.Password), _readWait);
                                 if (!ec.ConnectIP())
                                 {
                                     okayFlag = false;
@@ -1776,7 +1766,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                 if (okayFlag)
                                 {
                                     errorCode = CheckSerialNumber(ec, panel);
-                                    if (errorCode == 0)
+                                    if (errorCode == (int)PanelVerificationResult.SerialNumbersMatch)
                                     {
                                         okayFlag = true;
                                     }
@@ -1823,9 +1813,9 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                 bool connectionToSwitch = false;
                                 try
                                 {
-                                    Encryption e1 = new Encryption();
+                                    Encryption encrypt = new Encryption();
                                     string configPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName);
-                                    mc = new ModemConnection(Path.Combine(configPath, ".\\config.xml"), e1.decryptStr(panel.Password),false,false);
+                                    mc = new ModemConnection(Path.Combine(configPath, ".\\config.xml"), encrypt.decryptStr(panel.Password),false,false);
                                     //if modem listening, then take it out before continuing or if its in use return error
                                     if (mc.responseStatus == (int)ModemConnection.modemComm.IN_USE)
                                     {
@@ -1833,7 +1823,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                         {
                                             mc.stopListening();
                                             connectionToSwitch = true;
-                                            mc.Password = e1.decryptStr(panel.Password);
+                                            mc.Password = encrypt.decryptStr(panel.Password);
                                             okayFlag = true;
                                         }
                                         else
@@ -1977,13 +1967,13 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                 f.Read(installation, 0, installation.Length);
                                 f.Close();
 
-                                if (!EntityManager.Instance.SaveNewInstallation(id, installation, 2, panelUploadTime))
+                                if (!EntityManager.Instance.SaveNewInstallation(id, installation, (int)ConfigType.RuntimeConfig, panelUploadTime))
                                 {
                                     LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                                             "TCPClientServer.DownloadConfiguration - failed to save new config to d/b: for panel installation ID: " + panel.InstallationID, e.Command.UserId.ToString());
                                     if (ec != null)
                                     {
-                                        ec.SocketSendReceive_PSComplete(2, 3, "0");
+                                        ec.SocketSendReceive_PSComplete(2, (int)TypeProgramStatus.ConfigFailed, "0");
                                     }
                                     okayFlag = false;
                                 }
@@ -1992,7 +1982,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                     ulong currentPanelTime = ConvertDateTimeToSecsSince2000(panelUploadTime);
                                     if (ec != null)
                                     {
-                                        ec.SocketSendReceive_PSComplete(2, 0, currentPanelTime.ToString());
+                                        ec.SocketSendReceive_PSComplete(2, (int)TypeProgramStatus.ConfigOk, currentPanelTime.ToString());
                                     }
                                 }
                             }
@@ -2000,7 +1990,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             {
                                 if (uploadValid)
                                 {
-                                    ec.SocketSendReceive_PSComplete(2, 3, "0");
+                                    ec.SocketSendReceive_PSComplete(2, (int)TypeProgramStatus.ConfigFailed, "0");
                                 }
                             }
                         }
@@ -2100,9 +2090,9 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                             MediumType medium = CheckMedium(panel);
                             if (medium == MediumType.Ethernet)
                             {
-                                Encryption e1 = new Encryption();
+                                Encryption encrypt = new Encryption();
                                 ec = new EthernetClient(panel.IPAddress, panel.Port,
-                                                        e1.decryptStr(panel.Password), _readWait);
+                                                        encrypt.decryptStr(panel.Password), _readWait);
                                 if (!ec.ConnectIP())
                                 {
                                     okayFlag = false;
@@ -2133,7 +2123,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                 if (okayFlag)
                                 {
                                     errorCode = CheckSerialNumber(ec, panel);
-                                    if (errorCode == 0)
+                                    if (errorCode == (int)PanelVerificationResult.SerialNumbersMatch)
                                     {
                                         okayFlag = true;
                                     }
@@ -2174,7 +2164,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                     }
                                     if (!okayFlag)
                                     {
-                                        ec.SocketSendReceive_PSComplete(1, 3, "0");
+                                        ec.SocketSendReceive_PSComplete(1, (int)TypeProgramStatus.ConfigFailed, "0");
                                         LogManager.LogManager.Instance.log(LogManager.abLogger.typeLog.DATABASE, 1,
                                         "TCPClientServer.UploadConfiguration - failed to upload configuration to panel installation ID: " + panel.InstallationID, e.Command.UserId.ToString());
                                     }
@@ -2187,9 +2177,9 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                 bool connectionToSwitch = false;
                                 try
                                 {
-                                    Encryption e1 = new Encryption();
+                                    Encryption encrypt = new Encryption();
                                     string configPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName);
-                                    mc = new ModemConnection(Path.Combine(configPath, ".\\config.xml"), e1.decryptStr(panel.Password), false, false);
+                                    mc = new ModemConnection(Path.Combine(configPath, ".\\config.xml"), encrypt.decryptStr(panel.Password), false, false);
                                     //if modem listening, then take it out before continuing or if its in use return error
 
                                     if (mc.responseStatus == (int)ModemConnection.modemComm.IN_USE)
@@ -2198,7 +2188,7 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                                         {
                                             mc.stopListening();
                                             connectionToSwitch = true;
-                                            mc.Password = e1.decryptStr(panel.Password);
+                                            mc.Password = encrypt.decryptStr(panel.Password);
                                             okayFlag = true;
                                         }
                                         else
@@ -2388,14 +2378,12 @@ namespace Elnevex.SigNETPro.Business.ClientServerComms
                         {
                           Command nextCommand = new Command(CommandType.UploadConfiguration, e.Command.SenderIP, "false:" + errorCode, e.Command.SenderIP,
                                                      e.Command.SenderPort, 0);
-                          byte[] installationOut = null;
 
                           if (errorCode == 1)
                           {
                             try
                             {
-                              installationOut = EntityManager.Instance.GetInstallation(panel.CurrentConfigurationID);
-                              nextCommand.BinaryMetaData = installationOut;
+                              nextCommand.BinaryMetaData = EntityManager.Instance.GetInstallation(panel.CurrentConfigurationID);
                             }
                             catch(Exception)
                             {
